@@ -1,0 +1,14 @@
+using System.Web;
+
+namespace Britevan.Center.RestApi.Models.B2CModel
+{
+    /// <summary>
+    /// Status, message and payload envelope for the size guide.
+    /// </summary>
+    public class B2CBedenRehberiResponse
+    {
+        public bool status { get; set; }
+        public string description { get; set; }
+        public object data { get; set; }
+    }
+}
