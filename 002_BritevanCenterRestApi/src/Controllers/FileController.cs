@@ -7,8 +7,6 @@ namespace Britevan.Center.RestApi.Controllers
     using System.Web.Http.Description;
     using System.Web.Mvc;
     using Models;
-    using Britevan.Center.Logic;
-    using Britevan.Center.Models;
     using Britevan.Center.RestApi.Libraries;
     using Newtonsoft.Json;
     using System.IO.Compression;

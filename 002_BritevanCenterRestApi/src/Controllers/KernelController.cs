@@ -1,4 +1,3 @@
-using Britevan.Center.RestApi.Helpers.Database;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Results;
@@ -760,7 +759,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorResult(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorResult(true, expired);
                 }
                 else
                 {
@@ -817,7 +816,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorDataResult<SecurityModel>(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorDataResult<SecurityModel>(true, expired);
                 }
                 else
                 {
@@ -842,7 +841,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorDataResult<string[]>(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorDataResult<string[]>(true, expired);
                 }
                 else
                 {
@@ -870,7 +869,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorDataResult<List<YetkiModel>>(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorDataResult<List<YetkiModel>>(true, expired);
                 }
                 else
                 {
@@ -972,7 +971,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorDataResult<TokenModel>(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorDataResult<TokenModel>(true, expired);
                 }
                 else
                 {
@@ -1009,7 +1008,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorDataResult<List<KullanicilarModel>>(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorDataResult<List<KullanicilarModel>>(true, expired);
                 }
                 else
                 {
@@ -1236,7 +1235,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorResult(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorResult(true, expired);
                 }
                 else
                 {
@@ -1326,7 +1325,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorResult(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorResult(true, expired);
                 }
                 else
                 {
@@ -1432,7 +1431,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Helper.TokenKontrol(token, out expired, out security);
                 if (security == null)
                 {
-                    return new ErrorResult(SHOW_MESSAGE: true, message: expired);
+                    return new ErrorResult(true, expired);
                 }
                 else
                 {

@@ -1,13 +1,10 @@
 using Britevan.Center.RestApi.Models.Team;
-using Britevan.Center.RestApi.Common;
 using Britevan.Center.RestApi.Models.Stok;
 using Britevan.Center.RestApi.Results;
 using System;
 using System.Data;
 using System.Web.Http;
-using Britevan.Center.RestApi.Common.Utilities;
-using System.Web.Http.Cors;
-using Britevan.Center.Database;
+using Britevan.Center.RestApi.Results.Interface;
 using System.Web.Http.Description;
 using System.Collections;
 using System.Linq;

@@ -20,7 +20,7 @@ namespace Resources {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Resources.Resource", global::System.Reflection.Assembly.Load("App_GlobalResources"));
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Resources.Resource", typeof(Resource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -44,6 +44,18 @@ namespace Resources {
         internal static string AccessCodeYaratilamadi {
             get {
                 return ResourceManager.GetString("AccessCodeYaratilamadi", resourceCulture);
+            }
+        }
+        
+        internal static string AktifDonemKontrol {
+            get {
+                return ResourceManager.GetString("AktifDonemKontrol", resourceCulture);
+            }
+        }
+        
+        internal static string AlacakliKodBos {
+            get {
+                return ResourceManager.GetString("AlacakliKodBos", resourceCulture);
             }
         }
         
@@ -107,6 +119,12 @@ namespace Resources {
             }
         }
         
+        internal static string BaziSiparislerBulunamadi {
+            get {
+                return ResourceManager.GetString("BaziSiparislerBulunamadi", resourceCulture);
+            }
+        }
+        
         internal static string BirdenFazlaTanimliSirketKodu {
             get {
                 return ResourceManager.GetString("BirdenFazlaTanimliSirketKodu", resourceCulture);
@@ -119,9 +137,51 @@ namespace Resources {
             }
         }
         
+        internal static string CariGoruntulemeYetkisiYok {
+            get {
+                return ResourceManager.GetString("CariGoruntulemeYetkisiYok", resourceCulture);
+            }
+        }
+        
         internal static string CariKoduBulunamadi {
             get {
                 return ResourceManager.GetString("CariKoduBulunamadi", resourceCulture);
+            }
+        }
+        
+        internal static string ConnectApiAyarlarıGoruntuleYetkiYok {
+            get {
+                return ResourceManager.GetString("ConnectApiAyarlarıGoruntuleYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string ConnectApiAyarlarıGuncellemeYetkiYok {
+            get {
+                return ResourceManager.GetString("ConnectApiAyarlarıGuncellemeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string ConnectApiAyarlarıKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("ConnectApiAyarlarıKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string ConnectApiAyarlarıSilmeYetkiYok {
+            get {
+                return ResourceManager.GetString("ConnectApiAyarlarıSilmeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string ConnectSiparisGoruntulemeYetkiYok {
+            get {
+                return ResourceManager.GetString("ConnectSiparisGoruntulemeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string DatDetayListeYetkisizİslem {
+            get {
+                return ResourceManager.GetString("DatDetayListeYetkisizİslem", resourceCulture);
             }
         }
         
@@ -140,6 +200,24 @@ namespace Resources {
         internal static string DepoKoduGirilmeyenKayitlarVar {
             get {
                 return ResourceManager.GetString("DepoKoduGirilmeyenKayitlarVar", resourceCulture);
+            }
+        }
+        
+        internal static string DepoSiparisPaketEkleBasarili {
+            get {
+                return ResourceManager.GetString("DepoSiparisPaketEkleBasarili", resourceCulture);
+            }
+        }
+        
+        internal static string DepoSiparisPaketEkleBasarisiz {
+            get {
+                return ResourceManager.GetString("DepoSiparisPaketEkleBasarisiz", resourceCulture);
+            }
+        }
+        
+        internal static string DepoSiparisPaketEkleStokBulunamadi {
+            get {
+                return ResourceManager.GetString("DepoSiparisPaketEkleStokBulunamadi", resourceCulture);
             }
         }
         
@@ -167,6 +245,24 @@ namespace Resources {
             }
         }
         
+        internal static string DovizBulunamadi {
+            get {
+                return ResourceManager.GetString("DovizBulunamadi", resourceCulture);
+            }
+        }
+        
+        internal static string DovizGoruntulemeYetkisiYok {
+            get {
+                return ResourceManager.GetString("DovizGoruntulemeYetkisiYok", resourceCulture);
+            }
+        }
+        
+        internal static string DurumGüncellerkenHata {
+            get {
+                return ResourceManager.GetString("DurumGüncellerkenHata", resourceCulture);
+            }
+        }
+        
         internal static string DuzeltmeBasarili {
             get {
                 return ResourceManager.GetString("DuzeltmeBasarili", resourceCulture);
@@ -182,6 +278,12 @@ namespace Resources {
         internal static string DuzeltmeYapilamadi {
             get {
                 return ResourceManager.GetString("DuzeltmeYapilamadi", resourceCulture);
+            }
+        }
+        
+        internal static string EBelgeAciklamaSil {
+            get {
+                return ResourceManager.GetString("EBelgeAciklamaSil", resourceCulture);
             }
         }
         
@@ -233,6 +335,24 @@ namespace Resources {
             }
         }
         
+        internal static string GenelParametreBulunamadi {
+            get {
+                return ResourceManager.GetString("GenelParametreBulunamadi", resourceCulture);
+            }
+        }
+        
+        internal static string GiderKartiBulunamadi {
+            get {
+                return ResourceManager.GetString("GiderKartiBulunamadi", resourceCulture);
+            }
+        }
+        
+        internal static string GiderKodBos {
+            get {
+                return ResourceManager.GetString("GiderKodBos", resourceCulture);
+            }
+        }
+        
         internal static string GirisBasarili {
             get {
                 return ResourceManager.GetString("GirisBasarili", resourceCulture);
@@ -281,6 +401,30 @@ namespace Resources {
             }
         }
         
+        internal static string HesapKayitDovizTipGerekli {
+            get {
+                return ResourceManager.GetString("HesapKayitDovizTipGerekli", resourceCulture);
+            }
+        }
+        
+        internal static string KargoEtiketBasBelgeBulunamadi {
+            get {
+                return ResourceManager.GetString("KargoEtiketBasBelgeBulunamadi", resourceCulture);
+            }
+        }
+        
+        internal static string KargoEtiketBasGönderildi {
+            get {
+                return ResourceManager.GetString("KargoEtiketBasGönderildi", resourceCulture);
+            }
+        }
+        
+        internal static string KasaKayitDovizTipiGerekli {
+            get {
+                return ResourceManager.GetString("KasaKayitDovizTipiGerekli", resourceCulture);
+            }
+        }
+        
         internal static string KayitBasarili {
             get {
                 return ResourceManager.GetString("KayitBasarili", resourceCulture);
@@ -305,6 +449,228 @@ namespace Resources {
             }
         }
         
+        internal static string KullaniciAlisParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciAlisParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciAlisParametreOkuYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciAlisParametreOkuYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciBiletParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciBiletParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciBiletParametreleriOku {
+            get {
+                return ResourceManager.GetString("KullaniciBiletParametreleriOku", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciDepoFaturaOlusturYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciDepoFaturaOlusturYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciDepoSiparisPaketDetayGoruntulemeYetkisiYok {
+            get {
+                return ResourceManager.GetString("KullaniciDepoSiparisPaketDetayGoruntulemeYetkisiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciDepoSiparisPaketIcerikSilmeYetkisiYok {
+            get {
+                return ResourceManager.GetString("KullaniciDepoSiparisPaketIcerikSilmeYetkisiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciDepoSiparisPaketSilmeYetkisiYok {
+            get {
+                return ResourceManager.GetString("KullaniciDepoSiparisPaketSilmeYetkisiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciDepoSiparisToplamaDetayGoruntulemeYetkisiYok {
+            get {
+                return ResourceManager.GetString("KullaniciDepoSiparisToplamaDetayGoruntulemeYetkisiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciDepoSiparisToplamaYetkisiYok {
+            get {
+                return ResourceManager.GetString("KullaniciDepoSiparisToplamaYetkisiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciEFaturaKaydetmeYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciEFaturaKaydetmeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciEFaturaOkumaYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciEFaturaOkumaYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciEFaturaSilmeYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciEFaturaSilmeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciExcelKolonlariGetirmeYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciExcelKolonlariGetirmeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciGenelParametreOkuYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciGenelParametreOkuYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciGiderFisiKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciGiderFisiKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciGiderFisiListeGoruntulemeYok {
+            get {
+                return ResourceManager.GetString("KullaniciGiderFisiListeGoruntulemeYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciGiderFisiSilYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciGiderFisiSilYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciMagazaParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciMagazaParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciMusteriEkraniKaydetYetkisiYok {
+            get {
+                return ResourceManager.GetString("KullaniciMusteriEkraniKaydetYetkisiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciMusteriEkraniOku {
+            get {
+                return ResourceManager.GetString("KullaniciMusteriEkraniOku", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininKolonGetirmeYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininKolonGetirmeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininMagazaParametreOkumaYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininMagazaParametreOkumaYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininMuhasebeParametreKaydetmeYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininMuhasebeParametreKaydetmeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininMuhasebeParametreOkuYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininMuhasebeParametreOkuYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininOzelParametreOkumaYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininOzelParametreOkumaYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininRehberKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininRehberKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininRestoranParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininRestoranParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininRestoranParametreOkumaYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininRestoranParametreOkumaYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininYazarKasaParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininYazarKasaParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullanicininYazarKasaParametreOkumaYetkiYok {
+            get {
+                return ResourceManager.GetString("KullanicininYazarKasaParametreOkumaYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciOzelParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciOzelParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciOzelParametreSilmeYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciOzelParametreSilmeYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciSatisParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciSatisParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciTabloGetirYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciTabloGetirYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciUretimParametreKaydetYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciUretimParametreKaydetYetkiYok", resourceCulture);
+            }
+        }
+        
+        internal static string KullaniciUretimParametreOkumaYetkiYok {
+            get {
+                return ResourceManager.GetString("KullaniciUretimParametreOkumaYetkiYok", resourceCulture);
+            }
+        }
+        
         internal static string KullaniciYetkiBulunamadi {
             get {
                 return ResourceManager.GetString("KullaniciYetkiBulunamadi", resourceCulture);
@@ -314,6 +680,24 @@ namespace Resources {
         internal static string KullanilmisSayimKodu {
             get {
                 return ResourceManager.GetString("KullanilmisSayimKodu", resourceCulture);
+            }
+        }
+        
+        internal static string KurGetirBasarisiz {
+            get {
+                return ResourceManager.GetString("KurGetirBasarisiz", resourceCulture);
+            }
+        }
+        
+        internal static string KurGetirDövizGüncellemeHata {
+            get {
+                return ResourceManager.GetString("KurGetirDövizGüncellemeHata", resourceCulture);
+            }
+        }
+        
+        internal static string KurGetirTcmbHata {
+            get {
+                return ResourceManager.GetString("KurGetirTcmbHata", resourceCulture);
             }
         }
         
@@ -341,6 +725,48 @@ namespace Resources {
             }
         }
         
+        internal static string MuhasebelesmisBelgeSilinemez {
+            get {
+                return ResourceManager.GetString("MuhasebelesmisBelgeSilinemez", resourceCulture);
+            }
+        }
+        
+        internal static string ÖlcüBirimHata {
+            get {
+                return ResourceManager.GetString("ÖlcüBirimHata", resourceCulture);
+            }
+        }
+        
+        internal static string ÖzelParemetreBulunamadı {
+            get {
+                return ResourceManager.GetString("ÖzelParemetreBulunamadı", resourceCulture);
+            }
+        }
+        
+        internal static string PaketlemeBitirEksikÜrün {
+            get {
+                return ResourceManager.GetString("PaketlemeBitirEksikÜrün", resourceCulture);
+            }
+        }
+        
+        internal static string PaketlemeBitirİslemTamam {
+            get {
+                return ResourceManager.GetString("PaketlemeBitirİslemTamam", resourceCulture);
+            }
+        }
+        
+        internal static string PaketlemeİslemiBasarisiz {
+            get {
+                return ResourceManager.GetString("PaketlemeİslemiBasarisiz", resourceCulture);
+            }
+        }
+        
+        internal static string PaketlemeİslemiSiparisBulunamadi {
+            get {
+                return ResourceManager.GetString("PaketlemeİslemiSiparisBulunamadi", resourceCulture);
+            }
+        }
+        
         internal static string PdfDosyaKaydiYapilamadi {
             get {
                 return ResourceManager.GetString("PdfDosyaKaydiYapilamadi", resourceCulture);
@@ -365,9 +791,27 @@ namespace Resources {
             }
         }
         
-        internal static string PlasiyerKoduBulunamadı {
+        internal static string PlasiyerKoduBosGecilemez {
             get {
-                return ResourceManager.GetString("PlasiyerKoduBulunamadı", resourceCulture);
+                return ResourceManager.GetString("PlasiyerKoduBosGecilemez", resourceCulture);
+            }
+        }
+        
+        internal static string PlasiyerKoduBulunamadi {
+            get {
+                return ResourceManager.GetString("PlasiyerKoduBulunamadi", resourceCulture);
+            }
+        }
+        
+        internal static string ProjeKodBosGecilemez {
+            get {
+                return ResourceManager.GetString("ProjeKodBosGecilemez", resourceCulture);
+            }
+        }
+        
+        internal static string ProjeKodBulunamadi {
+            get {
+                return ResourceManager.GetString("ProjeKodBulunamadi", resourceCulture);
             }
         }
         
@@ -413,6 +857,24 @@ namespace Resources {
             }
         }
         
+        internal static string ServisAyniIsımSahip {
+            get {
+                return ResourceManager.GetString("ServisAyniIsımSahip", resourceCulture);
+            }
+        }
+        
+        internal static string ServisDurumBulunamadi {
+            get {
+                return ResourceManager.GetString("ServisDurumBulunamadi", resourceCulture);
+            }
+        }
+        
+        internal static string ServisDurumuTanimlamaYetkisiYok {
+            get {
+                return ResourceManager.GetString("ServisDurumuTanimlamaYetkisiYok", resourceCulture);
+            }
+        }
+        
         internal static string SifreDegisti {
             get {
                 return ResourceManager.GetString("SifreDegisti", resourceCulture);
@@ -434,6 +896,60 @@ namespace Resources {
         internal static string SilmeYapilamadi {
             get {
                 return ResourceManager.GetString("SilmeYapilamadi", resourceCulture);
+            }
+        }
+        
+        internal static string SiparisBasariylaKaydedildi {
+            get {
+                return ResourceManager.GetString("SiparisBasariylaKaydedildi", resourceCulture);
+            }
+        }
+        
+        internal static string SiparisFaturalandirOlusturulmusFatura {
+            get {
+                return ResourceManager.GetString("SiparisFaturalandirOlusturulmusFatura", resourceCulture);
+            }
+        }
+        
+        internal static string SiparisFaturalandirToplamaListesiYok {
+            get {
+                return ResourceManager.GetString("SiparisFaturalandirToplamaListesiYok", resourceCulture);
+            }
+        }
+        
+        internal static string SiparisKaydetmeBasarisiz {
+            get {
+                return ResourceManager.GetString("SiparisKaydetmeBasarisiz", resourceCulture);
+            }
+        }
+        
+        internal static string SiparislerinDurumuGüncellemeBasarili {
+            get {
+                return ResourceManager.GetString("SiparislerinDurumuGüncellemeBasarili", resourceCulture);
+            }
+        }
+        
+        internal static string SiparislerPaketUrunlerEkleÜrünSiparisAitDegil {
+            get {
+                return ResourceManager.GetString("SiparislerPaketUrunlerEkleÜrünSiparisAitDegil", resourceCulture);
+            }
+        }
+        
+        internal static string SiparisPaketUrunEkleİslemBasarisiz {
+            get {
+                return ResourceManager.GetString("SiparisPaketUrunEkleİslemBasarisiz", resourceCulture);
+            }
+        }
+        
+        internal static string SiparisPaketUrunlerEkleBasarili {
+            get {
+                return ResourceManager.GetString("SiparisPaketUrunlerEkleBasarili", resourceCulture);
+            }
+        }
+        
+        internal static string SiparisPaketUrunlerEkleMiktarAsim {
+            get {
+                return ResourceManager.GetString("SiparisPaketUrunlerEkleMiktarAsim", resourceCulture);
             }
         }
         

@@ -1,4 +1,3 @@
-using Britevan.Center.RestApi.Models.Administration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;

@@ -1,0 +1,17 @@
+using Britevan.Center.RestApi.Models.Kernel;
+using System.Data;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+
+/// <summary>
+/// MsSQLDatabase and Helper.KullaniciYetkiKontrol are synchronous, while half of the callers
+/// await them: awaiting one of these results just takes the value.
+/// </summary>
+internal static class AwaitExtensions
+{
+    public static TaskAwaiter<DataTable> GetAwaiter(this DataTable value) => Task.FromResult(value).GetAwaiter();
+
+    public static TaskAwaiter<int> GetAwaiter(this int value) => Task.FromResult(value).GetAwaiter();
+
+    public static TaskAwaiter<YetkiModel> GetAwaiter(this YetkiModel value) => Task.FromResult(value).GetAwaiter();
+}

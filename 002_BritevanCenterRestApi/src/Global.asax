@@ -1,0 +1,1 @@
+<%@ Application Inherits="Britevan.Center.RestApi.WebApiApplication" Language="C#" %>
