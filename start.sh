@@ -1,6 +1,9 @@
 #!/usr/bin/env bash
-# Starts the Web API (002): fastcgi-mono-server4 serving 002_BritevanCenterRestApi/src, behind
-# nginx on 127.0.0.1:$PORT (default 8080). Process ids and logs go to .run/; stop.sh stops them.
+# Starts the program, in order: PostgreSQL, the SQL Server stand-in (stubs/SqlServer, on
+# 127.0.0.1:1433; it creates the database from 002's App_Data on first start), the SMTP stand-in
+# (stubs/Smtp, 127.0.0.1:2525, mail stored in .run/mail), then the Web API
+# (002): fastcgi-mono-server4 serving 002_BritevanCenterRestApi/src, behind nginx on
+# 127.0.0.1:$PORT (default 8080). Process ids and logs go to .run/; stop.sh stops them.
 set -euo pipefail
 root=$(cd "$(dirname "$0")" && pwd)
 run="$root/.run"
@@ -9,6 +12,26 @@ fcgi_port=${FCGI_PORT:-9000}
 mkdir -p "$run"
 app="$root/002_BritevanCenterRestApi/src"
 [ -f "$app/bin/Britevan.Center.RestApi.dll" ] || dotnet build "$root/Britevan.sln" -nologo -v q
+
+if ! pg_isready -h 127.0.0.1 -q; then
+  read -r ver cluster datadir < <(pg_lsclusters -h | awk 'NR==1 {print $1, $2, $6}')
+  pg_ctlcluster "$ver" "$cluster" start
+  head -1 "$datadir/postmaster.pid" >"$run/postgres.pid"
+fi
+su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname = 'britevan'\"" | grep -q 1 ||
+  su postgres -c "psql -qc \"CREATE ROLE britevan SUPERUSER LOGIN PASSWORD 'britevan'\""
+[ -f "$root/stubs/SqlServer/bin/SqlServer.dll" ] || dotnet build "$root/stubs/SqlServer" -nologo -v q
+nohup dotnet "$root/stubs/SqlServer/bin/SqlServer.dll" --port 1433 --log "$run/sqlserver.log" \
+  --schema "$app/App_Data" --fresh "${FRESH_DB:-false}" >"$run/sqlserver.out" 2>&1 &
+echo $! >"$run/sqlserver.pid"
+for i in $(seq 1 60); do
+  (echo >/dev/tcp/127.0.0.1/1433) 2>/dev/null && break
+  sleep 0.5
+done
+
+[ -f "$root/stubs/Smtp/bin/Smtp.dll" ] || dotnet build "$root/stubs/Smtp" -nologo -v q
+nohup dotnet "$root/stubs/Smtp/bin/Smtp.dll" --port 2525 --dir "$run/mail" >"$run/smtp.out" 2>&1 &
+echo $! >"$run/smtp.pid"
 
 export MONO_IOMAP=all
 nohup fastcgi-mono-server4 /applications=/:"$app/" /socket=tcp:127.0.0.1:$fcgi_port \

@@ -6,17 +6,21 @@ root=$(cd "$(dirname "$0")" && pwd)
 cd "$root"
 dotnet build Britevan.sln -nologo -v q || exit 1
 "$root/stop.sh"
-"$root/start.sh" || { "$root/stop.sh"; exit 1; }
+rm -f .run/sqlserver.log
+FRESH_DB=true "$root/start.sh" || { "$root/stop.sh"; exit 1; }
 mkdir -p .run/eventlog
 export MONO_EVENTLOG_TYPE=local:$root/.run/eventlog
 runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net48/xunit.console.exe | tail -1)
 mono "$runner" tests/Britevan.Tests/bin/Debug/net48/Britevan.Tests.dll -noshadow -parallel none | tee .run/tests.log
 code=${PIPESTATUS[0]}
 "$root/stop.sh"
+# MsSQLDatabase.GetDataTable swallows SQL errors: any statement the stand-in could not run fails the run.
+sqlerrors=$(grep -c " ERROR db=" .run/sqlserver.log)
+[ "$sqlerrors" -gt 0 ] && { grep -A6 " ERROR db=" .run/sqlserver.log; echo "stand-in log: $sqlerrors failed statements"; code=1; }
 summary=$(grep -E "Total: [0-9]+" .run/tests.log | tail -1)
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")
 failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")
 errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$summary")
 skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")
-echo "$((total - failed - errors - skipped)) passed, $((failed + errors)) failed"
+echo "$((total - failed - errors - skipped)) passed, $((failed + errors + (sqlerrors > 0))) failed"
 exit $code

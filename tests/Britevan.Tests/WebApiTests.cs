@@ -10,7 +10,7 @@ namespace Britevan.Tests
     /// </summary>
     public class WebApiTests
     {
-        internal static readonly HttpClient Http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("BRITEVAN_URL") ?? "http://127.0.0.1:8080/") };
+        private static HttpClient Http => Api.Http;
 
         [Fact]
         public void StartPage_ListsTheApi()

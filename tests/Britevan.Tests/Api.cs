@@ -1,0 +1,58 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Data.SqlClient;
+using System.Net.Http;
+using System.Text;
+
+namespace Britevan.Tests
+{
+    /// <summary>
+    /// Requests to the started program, and direct SQL to its database (the SQL Server stand-in)
+    /// for the rows a test needs and the program has no route for.
+    /// </summary>
+    internal static class Api
+    {
+        internal static readonly HttpClient Http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("BRITEVAN_URL") ?? "http://127.0.0.1:8080/") };
+
+        private static readonly string Baglanti = Environment.GetEnvironmentVariable("BRITEVAN_DB") ?? "Data Source=127.0.0.1,1433;Initial Catalog=BritevanCenter;User ID=britevan;Password=britevan;Encrypt=False";
+
+        internal static JObject Get(string url) => Send(new HttpRequestMessage(HttpMethod.Get, url));
+
+        internal static JObject Post(string url, object body) => Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = Json(body) });
+
+        internal static JObject Put(string url, object body) => Send(new HttpRequestMessage(HttpMethod.Put, url) { Content = Json(body) });
+
+        internal static JObject Delete(string url) => Send(new HttpRequestMessage(HttpMethod.Delete, url));
+
+        private static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+
+        private static JObject Send(HttpRequestMessage request)
+        {
+            var response = Http.SendAsync(request).Result;
+            return JObject.Parse(response.Content.ReadAsStringAsync().Result);
+        }
+
+        internal static string Token(string kullaniciAdi = "admin", string sifre = "Yonetici.2026")
+        {
+            var cevap = Post("api/kernel/create-token", new { KullaniciAdi = kullaniciAdi, Sifre = sifre });
+            return (string)cevap["Data"]["token"] ?? throw new InvalidOperationException(cevap.ToString());
+        }
+
+        internal static object Scalar(string sql, params object[] degerler)
+        {
+            using (var baglanti = new SqlConnection(Baglanti))
+            using (var komut = new SqlCommand(sql, baglanti))
+            {
+                for (int i = 0; i < degerler.Length; i++)
+                {
+                    komut.Parameters.AddWithValue("@p" + i, degerler[i]);
+                }
+                baglanti.Open();
+                return komut.ExecuteScalar();
+            }
+        }
+
+        internal static string Benzersiz(string onEk) => onEk + Guid.NewGuid().ToString("N").Substring(0, 8);
+    }
+}
