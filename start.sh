@@ -29,6 +29,14 @@ for i in $(seq 1 60); do
   sleep 0.5
 done
 
+# Printers: CUPS with a PDF queue (Debian's cups-pdf) stands in for the office's printers.
+if ! pgrep -x cupsd >/dev/null; then
+  cupsd
+  sleep 0.5
+  pgrep -xo cupsd >"$run/cups.pid"
+fi
+lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd 2>/dev/null
+
 [ -f "$root/stubs/Smtp/bin/Smtp.dll" ] || dotnet build "$root/stubs/Smtp" -nologo -v q
 nohup dotnet "$root/stubs/Smtp/bin/Smtp.dll" --port 2525 --dir "$run/mail" >"$run/smtp.out" 2>&1 &
 echo $! >"$run/smtp.pid"

@@ -2,6 +2,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 
@@ -51,6 +53,27 @@ namespace Britevan.Tests
                 baglanti.Open();
                 return komut.ExecuteScalar();
             }
+        }
+
+        /// <summary>
+        /// The newest message the SMTP stand-in stored for this address (BRITEVAN_MAIL names its folder).
+        /// </summary>
+        internal static string SonEposta(string adres)
+        {
+            string klasor = Environment.GetEnvironmentVariable("BRITEVAN_MAIL") ?? ".run/mail";
+            return Directory.GetFiles(klasor, "*.eml").OrderByDescending(f => f).Select(File.ReadAllText)
+                .FirstOrDefault(m => m.Contains("To: " + adres));
+        }
+
+        /// <summary>
+        /// A user of company 1, branch 1 saved through the program; returns its user name.
+        /// </summary>
+        internal static string YeniKullanici(string eposta, string sifre)
+        {
+            string ad = Benzersiz("k");
+            var cevap = Post($"api/kernel/{Token()}/kullanici/kaydet", new { Id = 0, KullaniciAdi = ad, AdiSoyadi = "Deneme Kullanıcı", Sifre = sifre, Aktif = true, Email = eposta });
+            if (!(bool)cevap["Status"]) throw new InvalidOperationException(cevap.ToString());
+            return ad;
         }
 
         internal static string Benzersiz(string onEk) => onEk + Guid.NewGuid().ToString("N").Substring(0, 8);

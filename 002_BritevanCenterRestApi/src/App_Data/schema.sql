@@ -108,3 +108,34 @@ CREATE TABLE [dbo].[AccessCode] (
     [Expire] datetime NOT NULL
 )
 GO
+CREATE TABLE [dbo].[Siparis] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisTip] varchar(1) NULL,
+    [SiparisNo] nvarchar(15) NULL,
+    [CariKodu] nvarchar(35) NULL,
+    [Tipi] int NULL,
+    [Tarih] datetime NULL,
+    [SirketKodu] int NULL,
+    [SubeKodu] int NULL
+)
+GO
+CREATE TABLE [dbo].[SiparisEk] (
+    [SiparisId] int NOT NULL,
+    [EkAciklama1] nvarchar(200) NULL,
+    [EkAciklama2] nvarchar(200) NULL,
+    [EkAciklama3] nvarchar(200) NULL,
+    [EkAciklama4] nvarchar(200) NULL,
+    [EkAciklama5] nvarchar(200) NULL,
+    [EkAciklama6] nvarchar(200) NULL,
+    [EkAciklama7] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[SiparisHareket] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [FisNo] nvarchar(15) NULL,
+    [StokKodu] nvarchar(35) NULL,
+    [Miktar] decimal(18, 4) NULL,
+    [EkAlan2] nvarchar(50) NULL,
+    [Tarih] datetime NULL
+)
+GO
