@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the program, in order: PostgreSQL, the SQL Server stand-in (stubs/SqlServer, on
-# 127.0.0.1:1433; it creates the database from 002's App_Data on first start), the SMTP stand-in
-# (stubs/Smtp, 127.0.0.1:2525, mail stored in .run/mail), then the Web API
+# 127.0.0.1:1433; it creates the database from 002's App_Data on first start), CUPS with a PDF
+# printer, the SMTP stand-in (stubs/Smtp, 127.0.0.1:2525, mail stored in .run/mail), the Google
+# sign-in stand-in (stubs/GoogleKeys, 127.0.0.1:8888), then the Web API
 # (002): fastcgi-mono-server4 serving 002_BritevanCenterRestApi/src, behind nginx on
 # 127.0.0.1:$PORT (default 8080). Process ids and logs go to .run/; stop.sh stops them.
 set -euo pipefail
@@ -40,6 +41,15 @@ lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups
 [ -f "$root/stubs/Smtp/bin/Smtp.dll" ] || dotnet build "$root/stubs/Smtp" -nologo -v q
 nohup dotnet "$root/stubs/Smtp/bin/Smtp.dll" --port 2525 --dir "$run/mail" >"$run/smtp.out" 2>&1 &
 echo $! >"$run/smtp.pid"
+
+# Google's sign-in keys: the program's outside HTTPS goes through the sign-in stand-in
+# (stubs/GoogleKeys), whose own CA Mono is told to trust.
+[ -f "$root/stubs/GoogleKeys/bin/GoogleKeys.dll" ] || dotnet build "$root/stubs/GoogleKeys" -nologo -v q
+nohup dotnet "$root/stubs/GoogleKeys/bin/GoogleKeys.dll" --port 8888 --dir "$run/googlekeys" >"$run/googlekeys.out" 2>&1 &
+echo $! >"$run/googlekeys.pid"
+for i in $(seq 1 60); do [ -f "$run/googlekeys/ca.pem" ] && break; sleep 0.5; done
+cert-sync --quiet --user "$run/googlekeys/ca.pem"
+export https_proxy=http://127.0.0.1:8888 http_proxy=http://127.0.0.1:8888 no_proxy=127.0.0.1,localhost
 
 export MONO_IOMAP=all
 nohup fastcgi-mono-server4 /applications=/:"$app/" /socket=tcp:127.0.0.1:$fcgi_port \

@@ -82,6 +82,26 @@ namespace Britevan.Tests
         }
 
         [Fact]
+        public void GoogleLogin_TakesATokenSignedByTheSignInService_ForTheProgramsAudience()
+        {
+            string eposta = Api.Benzersiz("google") + "@ornek.com";
+            string ad = Api.YeniKullanici(eposta, "Google.1");
+            string google = Environment.GetEnvironmentVariable("BRITEVAN_GOOGLE") ?? "http://127.0.0.1:8888/";
+            Func<string, string, string> idToken = (adres, aud) => Api.Http.GetStringAsync($"{google}token?email={adres}&aud={aud}").Result;
+
+            var giris = Api.Post("api/kernel/google-login", new { SirketKodu = 1, SubeKodu = 1, Provider = "GOOGLE", IdToken = idToken(eposta, "GOOGLE_ANDROID_CLIENT_ID_PLACEHOLDER") });
+            var baskaUygulama = Api.Post("api/kernel/google-login", new { SirketKodu = 1, SubeKodu = 1, Provider = "GOOGLE", IdToken = idToken(eposta, "baska-uygulama") });
+            var bilinmeyen = Api.Post("api/kernel/google-login", new { SirketKodu = 1, SubeKodu = 1, Provider = "GOOGLE", IdToken = idToken("kimse@ornek.com", "GOOGLE_WEB_CLIENT_ID_PLACEHOLDER") });
+
+            Assert.True((bool)giris["Status"], giris.ToString());
+            Assert.Equal(ad, (string)giris["Data"]["userInfo"]["KullaniciAdi"]);
+            Assert.False((bool)baskaUygulama["Status"]);
+            Assert.Equal("JWT contains untrusted 'aud' claim.", (string)baskaUygulama["Error"]["InnerException"]["Message"]);
+            Assert.False((bool)bilinmeyen["Status"]);
+            Assert.Equal("Kullanıcı adı veya şifre hatalı.", (string)bilinmeyen["Description"]);
+        }
+
+        [Fact]
         public void AppleLogin_TakesTheEmailClaim()
         {
             string eposta = Api.Benzersiz("apple") + "@ornek.com";
