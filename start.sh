@@ -45,10 +45,12 @@ echo $! >"$run/smtp.pid"
 # Google's sign-in keys: the program's outside HTTPS goes through the sign-in stand-in
 # (stubs/GoogleKeys), whose own CA Mono is told to trust.
 [ -f "$root/stubs/GoogleKeys/bin/GoogleKeys.dll" ] || dotnet build "$root/stubs/GoogleKeys" -nologo -v q
-nohup dotnet "$root/stubs/GoogleKeys/bin/GoogleKeys.dll" --port 8888 --dir "$run/googlekeys" >"$run/googlekeys.out" 2>&1 &
+# The CA is kept per user, so the trust store gets one.
+keys="${XDG_DATA_HOME:-$HOME/.local/share}/britevan/googlekeys"
+nohup dotnet "$root/stubs/GoogleKeys/bin/GoogleKeys.dll" --port 8888 --dir "$keys" >"$run/googlekeys.out" 2>&1 &
 echo $! >"$run/googlekeys.pid"
-for i in $(seq 1 60); do [ -f "$run/googlekeys/ca.pem" ] && break; sleep 0.5; done
-cert-sync --quiet --user "$run/googlekeys/ca.pem"
+for i in $(seq 1 60); do [ -f "$keys/ca.pem" ] && break; sleep 0.5; done
+cert-sync --quiet --user "$keys/ca.pem"
 export https_proxy=http://127.0.0.1:8888 http_proxy=http://127.0.0.1:8888 no_proxy=127.0.0.1,localhost
 
 export MONO_IOMAP=all

@@ -1,10 +1,9 @@
 // Stand-in for Google's sign-in service, whose token keys Google.Apis.Auth fetches from
-// https://www.googleapis.com/oauth2/v3/certs. Web.config's system.net/defaultProxy points the
-// program's outside HTTPS at this server (127.0.0.1:--port): for CONNECT it answers TLS itself with a
-// certificate from its own CA (--dir/ca.pem, which start.sh adds to Mono's trust store with
-// cert-sync) and serves its own signing key as the key set. GET /token?email=..&aud=.. signs an ID
-// token for that e-mail with that key, as Google's sign-in would give a user. Everything else
-// through the proxy is refused.
+// https://www.googleapis.com/oauth2/v3/certs. start.sh points the program's outside HTTP(S) at this
+// server (https_proxy=127.0.0.1:--port): for CONNECT it answers TLS itself with a certificate from
+// its own CA (--dir/ca.pem, which start.sh adds to Mono's trust store with cert-sync) and serves its
+// own signing key as the key set. GET /token?email=..&aud=.. signs an ID token for that e-mail with
+// that key, as Google's sign-in would give a user. Everything else through the proxy is refused.
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
@@ -104,7 +103,8 @@ static X509Certificate2 KokSertifika(string klasor)
     if (File.Exists(pfx))
         return X509CertificateLoader.LoadPkcs12FromFile(pfx, null, X509KeyStorageFlags.Exportable);
     using var anahtar = RSA.Create(2048);
-    var istek = new CertificateRequest("CN=Britevan local sign-in stand-in CA", anahtar, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+    // A name of its own: Mono finds a trusted CA by its name.
+    var istek = new CertificateRequest("CN=Britevan sign-in stand-in CA " + Convert.ToHexString(RandomNumberGenerator.GetBytes(4)), anahtar, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
     istek.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
     istek.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.CrlSign, true));
     var ca = istek.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5));
