@@ -52,6 +52,36 @@ namespace Britevan.Center.RestApi
         }
 
         /// <summary>
+        /// api/ayarlar/{token}/{rehber}: the lookups, each over the table its name names.
+        /// </summary>
+        public enum RehberEnum
+        {
+            Cari,
+            Stok,
+            Plasiyer,
+            HesapPlani,
+            Sube
+        }
+
+        public static class RehberSorgular
+        {
+            /// <summary>
+            /// The lookup's query; AyarlarController.Rehber wraps it to filter, count and page.
+            /// </summary>
+            public static string GetQuery(RehberEnum rehber)
+            {
+                switch (rehber)
+                {
+                    case RehberEnum.Cari: return "SELECT CariKodu, CariIsim, CariTelefon FROM CariKarti";
+                    case RehberEnum.Stok: return "SELECT StokKodu, StokAdi, OlcuBirim1 FROM StokKarti";
+                    case RehberEnum.Plasiyer: return "SELECT PlasiyerKodu, PlasiyerAciklama FROM Plasiyer";
+                    case RehberEnum.HesapPlani: return "SELECT HesapKodu, HesapAdi FROM HesapPlani";
+                    default: return "SELECT SubeKodu, SubeAdi FROM Sube";
+                }
+            }
+        }
+
+        /// <summary>
         /// Opens a token made by CreateToken: "Sirket|Sube|KullaniciId|AdiSoyadi|Admin|PlasiyerKodu|
         /// KullaniciAdi|Sifre|Donem|Email[|bitiş]". On a bad or expired token security is null and
         /// message says why.

@@ -1,4 +1,3 @@
-using ValletorDB;
 using System;
 using System.Collections;
 using System.Data;

@@ -336,6 +336,7 @@ public sealed class Rewriter
     public List<Node> Seq(List<Node> seq)
     {
         seq = StripHints(seq);
+        seq = ForXmlPath(seq);
         MarkKeywords(seq);
         seq = Top(seq);
         seq = SelectAliases(seq);
@@ -397,6 +398,17 @@ public sealed class Rewriter
             o.Add(n);
         }
         return o;
+    }
+
+    /// <summary>SELECT x [AS [text()]] FROM .. [ORDER BY ..] FOR XML PATH('') -> SELECT string_agg(x, '' ORDER BY ..) FROM ..: the rows joined into one string.</summary>
+    static List<Node> ForXmlPath(List<Node> seq)
+    {
+        int f = seq.FindIndex(n => n.Is("FOR")), from = seq.FindIndex(n => n.Is("FROM")), ord = seq.FindIndex(n => n.Is("ORDER"));
+        if (f < 0 || f + 3 >= seq.Count || !seq[f + 1].Is("XML") || !seq[f + 2].Is("PATH") || !seq[0].Is("SELECT") || from < 0) return seq;
+        var item = seq.GetRange(1, from - 1);
+        int a = item.FindLastIndex(n => n.Is("AS")); if (a > 0) item = item.GetRange(0, a);
+        var order = ord > from ? seq.GetRange(ord, f - ord) : new List<Node>();
+        return L(seq[0], "string_agg(CAST(", item, "AS text), ''", order, ")", seq.GetRange(from, (ord > from ? ord : f) - from), seq.Skip(f + 4).ToList());
     }
 
     /// <summary>Contextual keywords: OFFSET .. ROWS FETCH NEXT .. ROWS ONLY.</summary>

@@ -76,6 +76,16 @@ namespace Britevan.Tests
             return ad;
         }
 
+        /// <summary>
+        /// The token of a new user whose own rights on the module allow nothing.
+        /// </summary>
+        internal static string YetkisizToken(string modul)
+        {
+            string ad = YeniKullanici(Benzersiz("y") + "@example.com", "Y.1");
+            Scalar("INSERT INTO KullaniciYetki (KullaniciId, ModulId, ReadIslem, InsertIslem, UpdateIslem, DeleteIslem) SELECT K.Id, M.Id, 0, 0, 0, 0 FROM Kullanicilar K, Modul M WHERE K.KullaniciAdi = @p0 AND M.Child = @p1", ad, modul);
+            return Token(ad, "Y.1");
+        }
+
         internal static string Benzersiz(string onEk) => onEk + Guid.NewGuid().ToString("N").Substring(0, 8);
     }
 }

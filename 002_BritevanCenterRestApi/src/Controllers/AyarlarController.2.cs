@@ -278,6 +278,8 @@ namespace Britevan.Center.RestApi.Controllers
                     data["@KayitYapan"] = security.KullaniciAdi;
                     data["@KayitTarihi"] = DateTime.Now;
                     data["@Aciklama"] = eFaturaAciklama.Aciklama;
+                    data["@SirketKodu"] = security.SirketKodu;
+                    data["@SubeKodu"] = security.SubeKodu;
 
                     sonuc = await db.Insert(security, tablo, data);
                 }

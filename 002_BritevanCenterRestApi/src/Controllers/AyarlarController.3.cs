@@ -1,10 +1,7 @@
 using Britevan.Center.RestApi.Models.Ayarlar;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.Personel;
-using Britevan.Center.RestApi.Models.Satis;
 using Britevan.Center.RestApi.Results;
 using System;
-using System.Data.Entity.Migrations;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Http;

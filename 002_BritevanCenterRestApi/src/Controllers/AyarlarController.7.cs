@@ -1,6 +1,5 @@
 using Britevan.Center.RestApi.Models.Ayarlar;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.RequestModels;
 using Britevan.Center.RestApi.Resources;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;

@@ -21,7 +21,7 @@ using MultipartFormDataStreamProvider = System.Net.Http.MultipartFormDataStreamP
 
 namespace Britevan.Center.RestApi.Controllers
 {
-    public class AyarlarController : ApiController
+    public partial class AyarlarController : ApiController
     {
         #region Yazar Kasa Parametreleri
 
@@ -628,7 +628,8 @@ namespace Britevan.Center.RestApi.Controllers
 
                 // The stream is disposed only after the column names have been read. A
                 // non-spreadsheet upload throws inside Open and comes back as a server error.
-                using (var stream = await fileContent.ReadAsStreamAsync())
+                // Mono's package reader can't open the read-only stream of a multipart part: read the bytes.
+                using (var stream = new MemoryStream(await fileContent.ReadAsByteArrayAsync()))
                 {
                     var kolonlar = GetExcelColumnNames(stream);
                     return Ok(kolonlar);

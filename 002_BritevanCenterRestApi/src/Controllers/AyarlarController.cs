@@ -1,7 +1,3 @@
-using Britevan.Center.RestApi.CrossCutting;
-using Britevan.Center.RestApi.CrossCutting.Database;
-using Britevan.Center.RestApi.CrossCutting.Enums;
-using Britevan.Center.RestApi.CrossCutting.Static;
 using Britevan.Center.RestApi.Models.Ayarlar;
 using Britevan.Center.RestApi.Models.Fatura;
 using Britevan.Center.RestApi.Models.Genel;

@@ -437,13 +437,10 @@ namespace Britevan.Center.RestApi.Controllers
 				var bankas = dt.AsEnumerable().Select(s =>
 					new ServisDurumModel
 					{
-						Id = Convert.ToInt32(s["Id"]),
-						Durum = Convert.ToString(s["Durum"]),
-						Gorunurluk = Convert.ToBoolean(s["Gorunurluk"]),
-						KayitTarihi = string.IsNullOrEmpty(Convert.ToString(s["KayitTarihi"])) ? null : (DateTime?)Convert.ToDateTime(s["KayitTarihi"]),
-						KayitYapan = Convert.ToString(s["KayitYapan"]),
-						DuzeltmeTarihi = string.IsNullOrEmpty(Convert.ToString(s["DuzeltmeTarihi"])) ? null : (DateTime?)Convert.ToDateTime(s["DuzeltmeTarihi"]),
-						DuzeltmeYapan = Convert.ToString(s["DuzeltmeYapan"])
+						Id = Convert.ToInt32(s["ServisId"]),
+						Durum = Convert.ToString(s["Durumu"]),
+						KayitTarihi = string.IsNullOrEmpty(Convert.ToString(s["Tarih"])) ? null : (DateTime?)Convert.ToDateTime(s["Tarih"]),
+						DuzeltmeTarihi = string.IsNullOrEmpty(Convert.ToString(s["TeslimTarihi"])) ? null : (DateTime?)Convert.ToDateTime(s["TeslimTarihi"])
 					}).ToList();
 
 				int totalCount = dt.Rows.Count > 0 ? Convert.ToInt32(dt.Rows[0]["totalCount"]) : 0;

@@ -55,6 +55,7 @@ namespace Britevan.Center.RestApi.Models.Ayarlar
         public bool EIrsaliye { get; set; }
         public string EIrsaliyeSeri { get; set; }
         public bool EIrsaliyeFiyatGonderilsin { get; set; }
+        public bool KurBilgisi { get; set; }
 
     }
 }

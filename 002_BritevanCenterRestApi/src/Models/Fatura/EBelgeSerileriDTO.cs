@@ -6,6 +6,7 @@ namespace Britevan.Center.RestApi.Models.Fatura
         public string Seri { get; set; }
         public string Aciklama { get; set; }
         public string KullaniciKodu { get; set; }
+        public int Tip { get; set; }
         /// <summary>
         /// Defaults to "X" for every new DTO unless the caller overwrites it.
         /// </summary>

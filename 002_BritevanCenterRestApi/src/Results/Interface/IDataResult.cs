@@ -1,4 +1,4 @@
-namespace Britevan.Center.RestApi.Results.Interface
+namespace Britevan.Center.RestApi.Results
 {
     /// <summary>
     /// Reply of an endpoint that carries data and, for lists, paging.

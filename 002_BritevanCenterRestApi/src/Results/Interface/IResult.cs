@@ -1,4 +1,4 @@
-namespace Britevan.Center.RestApi.Results.Interface
+namespace Britevan.Center.RestApi.Results
 {
     /// <summary>
     /// Reply of an endpoint that carries no data.
@@ -9,3 +9,6 @@ namespace Britevan.Center.RestApi.Results.Interface
         string Description { get; }
     }
 }
+
+// Half the controllers find the interfaces through Results, the other half through Results.Interface.
+namespace Britevan.Center.RestApi.Results.Interface { }
