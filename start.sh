@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the program, in order: PostgreSQL, the SQL Server stand-in (stubs/SqlServer, on
 # 127.0.0.1:1433; it creates the database from 002's App_Data on first start), CUPS with a PDF
-# printer, the SMTP stand-in (stubs/Smtp, 127.0.0.1:2525, mail stored in .run/mail), the Google
+# printer, the SMTP stand-in (stubs/Smtp, 127.0.0.1:2525, mail stored in .run/mail), the
+# exchange-rate stand-in (stubs/Kurlar, 127.0.0.1:8890), the Google
 # sign-in stand-in (stubs/GoogleKeys, 127.0.0.1:8888), then the Web API
 # (002): fastcgi-mono-server4 serving 002_BritevanCenterRestApi/src, behind nginx on
 # 127.0.0.1:$PORT (default 8080). Process ids and logs go to .run/; stop.sh stops them.
@@ -41,6 +42,11 @@ lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups
 [ -f "$root/stubs/Smtp/bin/Smtp.dll" ] || dotnet build "$root/stubs/Smtp" -nologo -v q
 nohup dotnet "$root/stubs/Smtp/bin/Smtp.dll" --port 2525 --dir "$run/mail" >"$run/smtp.out" 2>&1 &
 echo $! >"$run/smtp.pid"
+
+# The exchange-rate sources (Web.config TcmbKurAdresi, HaremAltinKurAdresi): stubs/Kurlar.
+[ -f "$root/stubs/Kurlar/bin/Kurlar.dll" ] || dotnet build "$root/stubs/Kurlar" -nologo -v q
+nohup dotnet "$root/stubs/Kurlar/bin/Kurlar.dll" --port 8890 --data "$root/stubs/Kurlar/kurlar.csv" >"$run/kurlar.out" 2>&1 &
+echo $! >"$run/kurlar.pid"
 
 # Google's sign-in keys: the program's outside HTTPS goes through the sign-in stand-in
 # (stubs/GoogleKeys), whose own CA Mono is told to trust.

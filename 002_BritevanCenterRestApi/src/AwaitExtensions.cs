@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
 /// <summary>
-/// MsSQLDatabase and Helper.KullaniciYetkiKontrol are synchronous, while half of the callers
+/// MsSQLDatabase, Helper.KullaniciYetkiKontrol and the *Islemler helpers are synchronous, while half of the callers
 /// await them: awaiting one of these results just takes the value.
 /// </summary>
 internal static class AwaitExtensions
@@ -12,6 +12,10 @@ internal static class AwaitExtensions
     public static TaskAwaiter<DataTable> GetAwaiter(this DataTable value) => Task.FromResult(value).GetAwaiter();
 
     public static TaskAwaiter<int> GetAwaiter(this int value) => Task.FromResult(value).GetAwaiter();
+
+    public static TaskAwaiter<bool> GetAwaiter(this bool value) => Task.FromResult(value).GetAwaiter();
+
+    public static TaskAwaiter<string> GetAwaiter(this string value) => Task.FromResult(value).GetAwaiter();
 
     public static TaskAwaiter<YetkiModel> GetAwaiter(this YetkiModel value) => Task.FromResult(value).GetAwaiter();
 }

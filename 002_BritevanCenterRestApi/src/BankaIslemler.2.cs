@@ -175,5 +175,15 @@ namespace Britevan.Center.RestApi
             }
             return sonuc;
         }
+        /// <summary>
+        /// The bank account's currency (BankaHesap.DovizTipi); 0 when the code is unknown.
+        /// </summary>
+        public static int BankaDovizTipi(string bankaHesapKodu)
+        {
+            Hashtable ht = new Hashtable();
+            ht["@HesapKodu"] = bankaHesapKodu;
+            DataTable tblDT = new MsSQLDatabase().GetDataTable("SELECT DovizTipi FROM BankaHesap WITH(NOLOCK) WHERE HesapKodu = @HesapKodu", ht);
+            return tblDT.Rows.Count > 0 ? Convert.ToInt32(tblDT.Rows[0]["DovizTipi"]) : 0;
+        }
     }
 }

@@ -409,7 +409,7 @@ namespace Britevan.Center.RestApi
             try
             {
                 ParametreIslemleri islemler = new ParametreIslemleri();
-                EFaturaParametre eFaturaParametre = islemler.EFaturaParametreOku(sirketKodu, subeKodu);
+                EFaturaParametre eFaturaParametre = islemler.EFaturaParametreOku(sirketKodu, subeKodu).Result;
 
                 MsSQLDatabase db = new MsSQLDatabase();
 

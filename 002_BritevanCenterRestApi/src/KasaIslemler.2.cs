@@ -10,7 +10,6 @@ using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using DataTable = System.Data.DataTable;
 using System.Security.Cryptography.X509Certificates;
-using Britevan.Center.RestApi.Models.Response;
 
 namespace Britevan.Center.RestApi
 {
@@ -63,5 +62,15 @@ namespace Britevan.Center.RestApi
 
 
 
+        /// <summary>
+        /// The register's currency (Kasa.DovizTipi); 0 when the code is unknown.
+        /// </summary>
+        public static int KasaDovizTipi(string kasaKodu)
+        {
+            Hashtable ht = new Hashtable();
+            ht["@KasaKodu"] = kasaKodu;
+            DataTable tblDT = new MsSQLDatabase().GetDataTable("SELECT DovizTipi FROM Kasa WITH(NOLOCK) WHERE KasaKodu = @KasaKodu", ht);
+            return tblDT.Rows.Count > 0 ? Convert.ToInt32(tblDT.Rows[0]["DovizTipi"]) : 0;
+        }
     }
 }

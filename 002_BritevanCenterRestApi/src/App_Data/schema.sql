@@ -789,3 +789,373 @@ CREATE TABLE [dbo].[Bilet] (
     [Aktif] bit NOT NULL DEFAULT 1
 )
 GO
+CREATE TABLE [dbo].[Kasa] (
+    [KasaKodu] nvarchar(50) NOT NULL,
+    [KasaAdi] nvarchar(100) NULL,
+    [SonDevirTarihi] datetime NULL,
+    [SonDevirTutari] decimal(18, 4) NULL DEFAULT 0,
+    [DovizliKasa] bit NULL DEFAULT 0,
+    [DovizTipi] int NULL DEFAULT 0,
+    [DovizDegerTipi] int NULL DEFAULT 0,
+    [DovizDevirTutari] decimal(18, 4) NULL DEFAULT 0,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    PRIMARY KEY ([KasaKodu])
+)
+GO
+CREATE TABLE [dbo].[KasaHareket] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [KasaKodu] nvarchar(100) NULL,
+    [Tarih] datetime NULL,
+    [FisNo] nvarchar(100) NULL,
+    [GCKod] nvarchar(1) NULL,
+    [Tip] nvarchar(1) NULL,
+    [Kod] nvarchar(100) NULL,
+    [Aciklama] nvarchar(250) NULL,
+    [Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [DovizTip] int NULL DEFAULT 0,
+    [DovizTutar] decimal(18, 4) NULL DEFAULT 0,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [Zaman] datetime NULL,
+    [EntegreKey] nvarchar(100) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[CariHareket] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [CariKodu] nvarchar(100) NULL,
+    [Tarih] datetime NULL,
+    [VadeTarihi] datetime NULL,
+    [BelgeNo] nvarchar(100) NULL,
+    [Aciklama] nvarchar(250) NULL,
+    [Borc] decimal(18, 4) NULL DEFAULT 0,
+    [Alacak] decimal(18, 4) NULL DEFAULT 0,
+    [HareketTuru] nvarchar(1) NULL,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [OdemeKodu] nvarchar(100) NULL,
+    [DovizTuru] tinyint NULL DEFAULT 0,
+    [DovizTutar] decimal(18, 4) NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[BankaHesapHareket] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [HesapKodu] nvarchar(100) NULL,
+    [Tarih] datetime NULL,
+    [VadeTarihi] datetime NULL,
+    [BorcAlacak] nvarchar(1) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [DovizTipi] int NULL DEFAULT 0,
+    [DovizTutar] decimal(18, 4) NULL DEFAULT 0,
+    [Aciklama] nvarchar(250) NULL,
+    [BelgeNo] nvarchar(100) NULL,
+    [HareketTipi] int NULL DEFAULT 0,
+    [HareketTuru] int NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[HizliTahsilat] (
+    [GirisCikisKod] nvarchar(1) NULL,
+    [FisNo] nvarchar(100) NULL,
+    [Tarih] datetime NULL,
+    [CariKodu] nvarchar(100) NULL,
+    [ToplamTutar] decimal(18, 4) NULL DEFAULT 0,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [KayitAciklama] nvarchar(250) NULL,
+    [BelgeNo] nvarchar(100) NULL,
+    [Aktarildi] bit NULL DEFAULT 0,
+    [ExtraAlfaNumeric1] nvarchar(100) NULL,
+    [ExtraAlfaNumeric2] nvarchar(100) NULL,
+    [ExtraNumeric1] real NOT NULL DEFAULT 0,
+    [ExtraNumeric2] real NOT NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[Cek] (
+    [CekNo] nvarchar(100) NULL,
+    [CekSeri] nvarchar(100) NULL,
+    [GirisTarihi] datetime NULL,
+    [VadeTarihi] datetime NULL,
+    [OdemeTarihi] datetime NULL,
+    [CikisTarihi] datetime NULL,
+    [VerenKod] nvarchar(100) NULL,
+    [VerilenKod] nvarchar(100) NULL,
+    [AsilBorclu] nvarchar(100) NULL,
+    [AsilCiro] nvarchar(1) NOT NULL DEFAULT ' ',
+    [SonDurum] nvarchar(1) NULL,
+    [Yeri] nvarchar(1) NULL,
+    [Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [AlindiBodroNo] nvarchar(100) NULL,
+    [VerildiBodroNo] nvarchar(100) NULL,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [CekIl] nvarchar(100) NULL,
+    [CekIlce] nvarchar(100) NULL,
+    [CekSube] nvarchar(100) NULL,
+    [Iban] nvarchar(100) NULL,
+    [Aciklama1] nvarchar(250) NULL,
+    [Aciklama2] nvarchar(250) NULL,
+    [Aciklama3] nvarchar(250) NULL,
+    [HizliTahsilatFisNo] nvarchar(100) NULL,
+    [VerildiHizliTahsilatNo] nvarchar(100) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[Senet] (
+    [SenetNo] nvarchar(100) NULL,
+    [SenetSeri] nvarchar(100) NULL,
+    [GirisTarihi] datetime NULL,
+    [VadeTarihi] datetime NULL,
+    [OdemeTarihi] datetime NULL,
+    [CikisTarihi] datetime NULL,
+    [VerenKod] nvarchar(100) NULL,
+    [VerilenKod] nvarchar(100) NULL,
+    [AsilBorclu] nvarchar(100) NULL,
+    [AsilCiro] nvarchar(1) NOT NULL DEFAULT ' ',
+    [SonDurum] nvarchar(1) NULL,
+    [Yeri] nvarchar(1) NULL,
+    [Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [AlindiBodroNo] nvarchar(100) NULL,
+    [VerildiBodroNo] nvarchar(100) NULL,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [SenetIl] nvarchar(100) NULL,
+    [SenetIlce] nvarchar(100) NULL,
+    [SenetSube] nvarchar(100) NULL,
+    [Iban] nvarchar(100) NULL,
+    [Aciklama1] nvarchar(250) NULL,
+    [Aciklama2] nvarchar(250) NULL,
+    [Aciklama3] nvarchar(250) NULL,
+    [HizliTahsilatFisNo] nvarchar(100) NULL,
+    [VerildiHizliTahsilatNo] nvarchar(100) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[BorcCek] (
+    [CekNo] nvarchar(100) NULL,
+    [SeriNo] nvarchar(100) NULL,
+    [CikisTarihi] datetime NULL,
+    [VadeTarihi] datetime NULL,
+    [OdemeTarihi] datetime NULL,
+    [VerildiBodroNo] nvarchar(100) NULL,
+    [CekBanka] nvarchar(100) NULL,
+    [HesapNo] nvarchar(100) NULL,
+    [Iban] nvarchar(100) NULL,
+    [Yeri] nvarchar(1) NULL,
+    [SonDurum] nvarchar(1) NULL,
+    [Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [VerilenKodu] nvarchar(100) NULL,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [Aciklama1] nvarchar(250) NULL,
+    [Aciklama2] nvarchar(250) NULL,
+    [Aciklama3] nvarchar(250) NULL,
+    [HizliTahsilatFisNo] nvarchar(100) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[BorcSenet] (
+    [SenetNo] nvarchar(100) NULL,
+    [SenetYeri] nvarchar(100) NULL,
+    [CikisTarihi] datetime NULL,
+    [VadeTarihi] datetime NULL,
+    [OdemeTarihi] datetime NULL,
+    [VerildiBodroNo] nvarchar(100) NULL,
+    [Yeri] nvarchar(1) NULL,
+    [SonDurum] nvarchar(1) NULL,
+    [Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [VerilenKodu] nvarchar(100) NULL,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [Aciklama1] nvarchar(250) NULL,
+    [Aciklama2] nvarchar(250) NULL,
+    [Aciklama3] nvarchar(250) NULL,
+    [HizliTahsilatFisNo] nvarchar(100) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[Banka] (
+    [BankaKodu] nvarchar(50) NOT NULL,
+    [BankaAdi] nvarchar(100) NULL,
+    [WebAdres] nvarchar(100) NULL,
+    [Durum] bit NULL DEFAULT 0,
+    [Aktarildi] bit NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    PRIMARY KEY ([BankaKodu])
+)
+GO
+CREATE TABLE [dbo].[BankaSube] (
+    [BankaKodu] nvarchar(50) NOT NULL,
+    [HesSubeKodu] nvarchar(50) NOT NULL,
+    [HesSubeAdi] nvarchar(100) NULL,
+    [UlkeKodu] nvarchar(100) NULL,
+    [Adres] nvarchar(250) NULL,
+    [SehirKodu] nvarchar(100) NULL,
+    [Ilce] nvarchar(100) NULL,
+    [Telefon] nvarchar(100) NULL,
+    [Faks] nvarchar(100) NULL,
+    [Aciklama1] nvarchar(250) NULL,
+    [Aciklama2] nvarchar(250) NULL,
+    [Aciklama3] nvarchar(250) NULL,
+    [Durum] bit NULL DEFAULT 0,
+    [Ilgili] nvarchar(100) NULL,
+    [Aktarildi] bit NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    PRIMARY KEY ([BankaKodu], [HesSubeKodu])
+)
+GO
+CREATE TABLE [dbo].[BankaHesap] (
+    [HesapKodu] nvarchar(50) NOT NULL,
+    [Aciklama] nvarchar(250) NULL,
+    [BankaKodu] nvarchar(100) NULL,
+    [HesSubeKodu] nvarchar(100) NULL,
+    [BankaHesapNo] nvarchar(100) NULL,
+    [HesapTipi] int NULL DEFAULT 0,
+    [Durum] bit NULL DEFAULT 0,
+    [Kilit] bit NULL DEFAULT 0,
+    [BagliHesapKodu] nvarchar(100) NULL,
+    [Iban] nvarchar(100) NULL,
+    [DovizliHesap] bit NULL DEFAULT 0,
+    [DovizTipi] int NULL DEFAULT 0,
+    [SanalPos] bit NULL DEFAULT 0,
+    [MuhasebeKodu] nvarchar(100) NULL,
+    [YazarkasaIndex] int NULL DEFAULT 0,
+    [YazarkasaBankId] nvarchar(100) NULL,
+    [Aktarildi] bit NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    PRIMARY KEY ([HesapKodu])
+)
+GO
+CREATE TABLE [dbo].[SubeBankaHesapHaricTutulacak] (
+    [HesapKodu] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[GiderHareket] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Donem] int NULL DEFAULT 0,
+    [GiderDonemAy] int NULL DEFAULT 0,
+    [GiderDonem] nvarchar(100) NULL,
+    [GiderKodu] nvarchar(100) NULL,
+    [Tarih] datetime NULL,
+    [FisNo] nvarchar(100) NULL,
+    [AlacakliTipi] nvarchar(1) NULL,
+    [AlacakliKodu] nvarchar(100) NULL,
+    [BorcluTipi] nvarchar(1) NULL,
+    [BorcluKodu] nvarchar(100) NULL,
+    [KdvOran] decimal(18, 4) NULL DEFAULT 0,
+    [KdvHaricTutar] decimal(18, 4) NULL DEFAULT 0,
+    [KdvTutar] decimal(18, 4) NULL DEFAULT 0,
+    [KdvDahilTutar] decimal(18, 4) NULL DEFAULT 0,
+    [Aciklama] nvarchar(250) NULL,
+    [EkAlan] nvarchar(250) NULL,
+    [DovizTipi] int NULL DEFAULT 0,
+    [DovizTutar] decimal(18, 4) NULL DEFAULT 0,
+    [DovizKur] decimal(18, 4) NULL DEFAULT 0,
+    [PlasiyerKodu] nvarchar(100) NULL,
+    [ProjeKodu] nvarchar(100) NULL,
+    [MuhasebeEntegreKey] uniqueidentifier NULL,
+    [Aktarildi] bit NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[GiderKarti] (
+    [GiderKodu] nvarchar(50) NOT NULL,
+    [GiderIsmi] nvarchar(100) NULL,
+    PRIMARY KEY ([GiderKodu])
+)
+GO
+CREATE TABLE [dbo].[DovizIsim] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Birim] int NULL DEFAULT 0,
+    [Isim] nvarchar(100) NULL,
+    [ErpId] int NULL DEFAULT 0,
+    [DovizSimge] nvarchar(100) NULL,
+    [Aktarildi] bit NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(100) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[DovizKur] (
+    [DovizIsimId] int NULL DEFAULT 0,
+    [Tarih] datetime NULL,
+    [DovizAlis] decimal(18, 4) NULL DEFAULT 0,
+    [DovizSatis] decimal(18, 4) NULL DEFAULT 0,
+    [EffAlis] decimal(18, 4) NULL DEFAULT 0,
+    [EffSatis] decimal(18, 4) NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[Proje] (
+    [ProjeKodu] nvarchar(50) NOT NULL,
+    [ProjeAciklama] nvarchar(100) NULL,
+    PRIMARY KEY ([ProjeKodu])
+)
+GO

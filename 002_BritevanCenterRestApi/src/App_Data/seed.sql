@@ -58,3 +58,5 @@ INSERT INTO [dbo].[Modul] ([ParentId], [Child]) VALUES
     (0, N'Stok kodları'),
     (0, N'Toplama Listesi')
 GO
+-- The branch's general settings (all defaults), which every cash and expense job reads.
+INSERT INTO [dbo].[GenelParametreler] ([SirketKodu], [SubeKodu]) VALUES (1, 1)

@@ -4,6 +4,7 @@ using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
 using System;
+using System.Configuration;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,8 +15,6 @@ using System.Xml.Linq;
 using Point = System.Drawing.Point;
 using System.Drawing;
 using System.Threading.Tasks;
-using Spire.Xls;
-using WindowsFormsApp1;
 using static System.Net.WebRequestMethods;
 using System.Data;
 using Britevan.Center.RestApi.Models.Ayarlar;
@@ -814,10 +813,10 @@ namespace Britevan.Center.RestApi.Controllers
                 Hashtable parameters = new Hashtable();
                 if (Convert.ToInt32(DovizKaynak) == 1)
                 {
-                    var today = "http://www.tcmb.gov.tr/kurlar/today.xml";
+                    var today = ConfigurationManager.AppSettings["TcmbKurAdresi"] + "today.xml";
                     if (DateTime.Now.Date != tarih.Date)
                     {
-                        today = $"http://www.tcmb.gov.tr/kurlar/{tarih:yyyyMM}/{tarih:ddMMyyyy}.xml";
+                        today = ConfigurationManager.AppSettings["TcmbKurAdresi"] + $"{tarih:yyyyMM}/{tarih:ddMMyyyy}.xml";
                     }
                     try
                     {
@@ -888,7 +887,7 @@ namespace Britevan.Center.RestApi.Controllers
                 {
                     try
                     {
-                        string url = "https://www.haremaltin.com/gecmis-kurlar?tip=0";
+                        string url = ConfigurationManager.AppSettings["HaremAltinKurAdresi"];
                         string html = await _httpClient.GetStringAsync(url);
 
                         // Regex pattern for extracting data from the HTML

@@ -11,7 +11,7 @@ using Britevan.Center.RestApi.Models.Kernel;
 
 namespace Britevan.Center.RestApi.Controllers
 {
-    public class KasaController : ApiController
+    public partial class KasaController : ApiController
     {
         [HttpPost]
         [Route("api/kasa/hareket/{token}/kaydet")]
@@ -56,7 +56,7 @@ namespace Britevan.Center.RestApi.Controllers
                 #region Kaydet
 
                 ParametreIslemleri parametreIslemleri = new ParametreIslemleri();
-                Models.Ayarlar.GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(sModel.SirketKodu, sModel.SubeKodu);
+                Models.Ayarlar.GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(sModel.SirketKodu, sModel.SubeKodu).Result;
 
                 #region Validasyonlar
 

@@ -89,7 +89,7 @@ namespace Britevan.Center.RestApi.Controllers
                 }
                 ParametreIslemleri parametreIslemleri = new ParametreIslemleri();
 
-                GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(secModel.SirketKodu, secModel.SubeKodu);
+                GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(secModel.SirketKodu, secModel.SubeKodu).Result;
                 Dictionary<string, string[]> validationErrors = new Dictionary<string, string[]>();
                 string[] tipList = { "G", "C" };
                 string[] odemeTipList = { "C", "M", "B", "S", "E", "T" };
@@ -406,7 +406,7 @@ namespace Britevan.Center.RestApi.Controllers
                 }
                 ParametreIslemleri parametreIslemleri = new ParametreIslemleri();
 
-                GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(secModel.SirketKodu, secModel.SubeKodu);
+                GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(secModel.SirketKodu, secModel.SubeKodu).Result;
 
                 List<UpdateList> updateLists = new List<UpdateList>();
                 List<DeleteList> deleteLists = new List<DeleteList>();

@@ -12,7 +12,6 @@ namespace Britevan.Center.RestApi.Controllers
     using Britevan.Center.RestApi.Models.Kernel;
     using Britevan.Center.RestApi.Results;
     using Britevan.Center.RestApi.Results.Interface;
-    using Britevan.Center.RestApi.Utilities;
 
     public partial class KasaController : ApiController
     {
@@ -68,7 +67,7 @@ namespace Britevan.Center.RestApi.Controllers
                     }
                 }
                 var parametreIslemleri = new ParametreIslemleri();
-                var genelParametreler = parametreIslemleri.GenelParametreOku(session.SirketKodu, session.SubeKodu);
+                var genelParametreler = parametreIslemleri.GenelParametreOku(session.SirketKodu, session.SubeKodu).Result;
                 var hiz = new Dictionary<string, string[]>();
                 var girisCikisKodlari = new[] { "G", "C" };
                 // A sales rep code is required and checked only when the company/branch parameters

@@ -6,9 +6,7 @@ using System.Data;
 using System.Linq;
 using System.Web.Http;
 using Britevan.Center.RestApi.Models.Ayarlar;
-using Britevan.Center.RestApi.Models.Fatura.Constants;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.StokHareket;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
 using System.Web.Http.Description;
@@ -80,7 +78,7 @@ namespace Britevan.Center.RestApi.Controllers
                 var parametreler = new ParametreIslemleri();
                 // The general parameters are read per company and branch. They decide whether the
                 // sales-rep and project codes below are mandatory.
-                GenelParametreler genel = parametreler.GenelParametreOku(securityModel.SirketKodu, securityModel.SubeKodu);
+                GenelParametreler genel = parametreler.GenelParametreOku(securityModel.SirketKodu, securityModel.SubeKodu).Result;
 
                 //Kontroller
                 var errorDic = new Dictionary<string, string[]>();

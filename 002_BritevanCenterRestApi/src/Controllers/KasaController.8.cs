@@ -17,7 +17,21 @@ namespace Britevan.Center.RestApi.Controllers
 		public enum HizliTahsilatTipi
 		{
 			Gelir,
-			Gider
+			Gider,
+			Giris = Gelir,
+			Tahsilat = Gelir
+		}
+		/// <summary>
+		/// The counter-party of a cash movement (KasaHareket.Tip C, M, S, E, B, T).
+		/// </summary>
+		public enum OdemeTipi
+		{
+			Cari,
+			Muhtelif,
+			Senet,
+			Cek,
+			Banka,
+			Transfer
 		}
 
 		[HttpGet]

@@ -1,4 +1,3 @@
-using Britevan.Center.Business.Kernel.Filters;
 using Britevan.Center.RestApi.Models.Kasa;
 using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Results;

@@ -409,7 +409,7 @@ namespace Britevan.Center.RestApi.Models.Cari
         /// </summary>
         public CariRiskModel CariRiskBilgisi { get; set; }
 
-        public CariTotalModel CariTotal { get; set; }
+        public CariToplamBilgiModel CariTotal { get; set; }
 
 
     }

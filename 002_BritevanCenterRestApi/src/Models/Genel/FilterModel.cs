@@ -34,6 +34,8 @@ namespace Britevan.Center.RestApi.Models.Genel
 
         public int? StokDepo { get; set; }
 
+        public System.DateTime? DateOfRegistration { get; set; }
+
         public enum OrderBy
         {
             ASC, DESC

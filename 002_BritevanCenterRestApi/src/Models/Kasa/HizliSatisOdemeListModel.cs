@@ -1,5 +1,3 @@
-using Britevan.Center.RestApi.Models.Finance;
-using Britevan.Center.RestApi.ProjectClasses.Helper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,11 +1,8 @@
 using Britevan.Center.RestApi.Models.Kasa;
-using Britevan.Center.RestApi.Models.Sale;
-using Britevan.Center.RestApi.ProjectClasses.Helper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Http.Description;
-using static Britevan.Center.RestApi.ProjectClasses.Helper.Enums;
 
 namespace Britevan.Center.RestApi.Models.Kasa
 {

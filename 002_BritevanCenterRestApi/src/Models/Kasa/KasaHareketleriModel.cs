@@ -1,8 +1,6 @@
-using Britevan.Center.RestApi.ProjectClasses.Helper;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Http.Description;
-using static Britevan.Center.RestApi.ProjectClasses.Helper.Enums;
 
 namespace Britevan.Center.RestApi.Models.Kasa
 {

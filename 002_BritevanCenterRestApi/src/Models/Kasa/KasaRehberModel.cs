@@ -1,4 +1,3 @@
-using Britevan.Center.RestApi.ProjectClasses.Helper;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Http.Description;
 using System;
