@@ -353,7 +353,8 @@ public static class Log
     }
     public static void Info(string msg) => Write($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} INFO {msg}\n");
     public static void Stmt(string db, string tsql, string pg) { if (Trace) Write($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} SQL db={db}\n  T-SQL: {Indent(tsql)}\n  PG:    {Indent(pg)}\n"); }
-    public static void Error(string db, string tsql, string pg, string error) =>
-        Write($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} ERROR db={db}\n  T-SQL: {Indent(tsql)}\n  PG:    {Indent(pg ?? "(not translated)")}\n  Error: {Indent(error)}\n");
+    /// <summary>A statement that failed; a duplicate key, which SQL Server refuses the same way, is logged as REFUSED.</summary>
+    public static void Error(string db, string tsql, string pg, string error, string kind = "ERROR") =>
+        Write($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {kind} db={db}\n  T-SQL: {Indent(tsql)}\n  PG:    {Indent(pg ?? "(not translated)")}\n  Error: {Indent(error)}\n");
     static string Indent(string s) => (s ?? "").Trim().Replace("\n", "\n         ");
 }

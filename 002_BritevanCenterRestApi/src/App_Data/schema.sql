@@ -713,14 +713,6 @@ CREATE TABLE [dbo].[OzelParametreler] (
     PRIMARY KEY ([GrupKodu], [Anahtar])
 )
 GO
-CREATE TABLE [dbo].[StokKarti] (
-    [StokKodu] nvarchar(50) NOT NULL PRIMARY KEY,
-    [StokAdi] nvarchar(200) NULL,
-    [OlcuBirim1] nvarchar(20) NULL,
-    [OlcuBirim2] nvarchar(20) NULL,
-    [OlcuBirim3] nvarchar(20) NULL
-)
-GO
 CREATE TABLE [dbo].[EFaturaQuantityCode] (
     [OlcuBirim] nvarchar(20) NOT NULL PRIMARY KEY,
     [QuantityCode] nvarchar(10) NULL
@@ -1157,5 +1149,363 @@ CREATE TABLE [dbo].[Proje] (
     [ProjeKodu] nvarchar(50) NOT NULL,
     [ProjeAciklama] nvarchar(100) NULL,
     PRIMARY KEY ([ProjeKodu])
+)
+GO
+CREATE TABLE [dbo].[StokKarti] (
+    [PluNo] int IDENTITY(1,1) NOT NULL,
+    [StokKodu] nvarchar(35) NOT NULL PRIMARY KEY,
+    [StokAdi] nvarchar(200) NULL,
+    [GrupKodu] nvarchar(200) NULL,
+    [Kod1] nvarchar(200) NULL,
+    [Kod2] nvarchar(200) NULL,
+    [Kod3] nvarchar(200) NULL,
+    [Kod4] nvarchar(200) NULL,
+    [Kod5] nvarchar(200) NULL,
+    [OlcuBirim1] nvarchar(200) NULL,
+    [OlcuBirim2] nvarchar(200) NULL,
+    [OlcuBirim3] nvarchar(200) NULL,
+    [Pay1] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Payda1] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Pay2] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Payda2] decimal(18, 4) NOT NULL DEFAULT 0,
+    [AzemiStok] decimal(18, 4) NOT NULL DEFAULT 0,
+    [AsgariStok] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SatisFiyat1] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SatisFiyat2] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SatisFiyat3] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SatisFiyat4] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SatisDovizTipi] tinyint NOT NULL DEFAULT 0,
+    [SatisDovizFiyat] decimal(18, 4) NOT NULL DEFAULT 0,
+    [AlisDovizTipi] tinyint NOT NULL DEFAULT 0,
+    [AlisDovizFiyat] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SatisKdvOran] decimal(18, 4) NOT NULL DEFAULT 0,
+    [AlisKdvOran] decimal(18, 4) NOT NULL DEFAULT 0,
+    [DepoKodu] smallint NULL,
+    [Barkod1] nvarchar(200) NULL,
+    [Barkod2] nvarchar(200) NULL,
+    [Barkod3] nvarchar(200) NULL,
+    [AlisFiyat1] decimal(18, 4) NOT NULL DEFAULT 0,
+    [AlisFiyat2] decimal(18, 4) NOT NULL DEFAULT 0,
+    [AlisFiyat3] decimal(18, 4) NOT NULL DEFAULT 0,
+    [AlisFiyat4] decimal(18, 4) NOT NULL DEFAULT 0,
+    [GirisSeri] nvarchar(1) NULL,
+    [CikisSeri] nvarchar(1) NULL,
+    [SeriBakiye] nvarchar(1) NULL,
+    [SeriMiktar] nvarchar(1) NULL,
+    [Tartili] bit NOT NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [YazarkasaAktarildi] bit NOT NULL DEFAULT 0,
+    [Sira] int NULL DEFAULT 0,
+    [BiletMi] bit NOT NULL DEFAULT 0,
+    [BiletTipi] nvarchar(1) NULL,
+    [BiletGecisCarpan] int NULL DEFAULT 0,
+    [RiskAdedi] int NULL DEFAULT 0,
+    [RiskSuresi] int NULL DEFAULT 0,
+    [EksiBakiyeKisit] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [UreticiKodu] nvarchar(200) NULL,
+    [YazarkasaDepartman] int NULL DEFAULT 0,
+    [ToptanSatisKdvOrani] decimal(18, 4) NOT NULL DEFAULT 0,
+    [ToptanAlisKdvOrani] decimal(18, 4) NOT NULL DEFAULT 0,
+    [KarmaKoli] bit NOT NULL DEFAULT 0,
+    [Puan] int NULL DEFAULT 0,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [Tipi] nvarchar(1) NULL,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokKartiEk] (
+    [StokKodu] nvarchar(200) NULL,
+    [KullaniciTanimliAlfaSaha1] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha2] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha3] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha4] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha5] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha6] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha7] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha8] nvarchar(250) NULL,
+    [KullaniciTanimliAlfaSaha9] nvarchar(250) NULL,
+    [KullaniciTanimliNumericSaha1] float NULL,
+    [KullaniciTanimliNumericSaha2] float NULL,
+    [KullaniciTanimliNumericSaha3] float NULL,
+    [KullaniciTanimliNumericSaha4] float NULL,
+    [KullaniciTanimliNumericSaha5] float NULL,
+    [KullaniciTanimliNumericSaha6] float NULL,
+    [KullaniciTanimliNumericSaha7] float NULL,
+    [KullaniciTanimliNumericSaha8] float NULL,
+    [KullaniciTanimliNumericSaha9] float NULL,
+    [GTIP] nvarchar(200) NULL,
+    [Mensei] nvarchar(200) NULL,
+    [VadeGunu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokHareket] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [StokKodu] nvarchar(200) NULL,
+    [GcKod] nvarchar(200) NULL,
+    [Miktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [DepoKodu] smallint NULL,
+    [Onay] bit NOT NULL DEFAULT 1,
+    [Tarih] datetime NULL,
+    [FisNo] nvarchar(200) NULL,
+    [CariKod] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[Barkodlar] (
+    [StokKodu] nvarchar(200) NULL,
+    [Barkod] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[SubeStokHaricTutulacak] (
+    [StokKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokDepo] (
+    [DepoKodu] smallint NOT NULL,
+    [DepoAdi] nvarchar(200) NULL,
+    [DepoKilit] bit NOT NULL DEFAULT 0,
+    [EksiBakiye] bit NOT NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokGrupKodu] (
+    [GrupKodu] nvarchar(200) NULL,
+    [GrupAciklama] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokRaporKod1] (
+    [GrupKodu] nvarchar(200) NULL,
+    [GrupAciklama] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokRaporKod2] (
+    [GrupKodu] nvarchar(200) NULL,
+    [GrupAciklama] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokRaporKod3] (
+    [GrupKodu] nvarchar(200) NULL,
+    [GrupAciklama] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokRaporKod4] (
+    [GrupKodu] nvarchar(200) NULL,
+    [GrupAciklama] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokRaporKod5] (
+    [GrupKodu] nvarchar(200) NULL,
+    [GrupAciklama] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeStokGrupKoduHaricTutulacak] (
+    [GrupKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeStokKod1HaricTutulacak] (
+    [GrupKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeStokKod2HaricTutulacak] (
+    [GrupKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeStokKod3HaricTutulacak] (
+    [GrupKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeStokKod4HaricTutulacak] (
+    [GrupKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeStokKod5HaricTutulacak] (
+    [GrupKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[FiyatListesi] (
+    [FiyatKodu] nvarchar(200) NULL,
+    [StokKodu] nvarchar(200) NULL,
+    [DovizTipi] nvarchar(200) NULL,
+    [Fiyat1] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Fiyat2] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Fiyat3] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Fiyat4] decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[FiyatListesiTanim] (
+    [Kodu] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [ListeTipi] nvarchar(1) NULL,
+    [BaslangicTarihi] datetime NULL,
+    [BitisTarihi] datetime NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeFiyatHaricTutulacak] (
+    [FiyatKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokResimleri] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [StokKodu] nvarchar(200) NULL,
+    [ResimYolu] nvarchar(350) NULL,
+    [ResimAdi] nvarchar(200) NULL,
+    [ResimBoyutu] int NULL DEFAULT 0,
+    [Varsayilan] bit NOT NULL DEFAULT 0,
+    [Sira] int NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[Sayim] (
+    [SayimKodu] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [StokKodu] nvarchar(200) NULL,
+    [DepoKodu] smallint NULL,
+    [Miktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [MaliyetFiyat] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Aciklama] nvarchar(200) NULL,
+    [Tarih] datetime NULL,
+    [SayimAciklama] nvarchar(200) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[StokSeri] (
+    [SeriNo] nvarchar(200) NULL,
+    [GCKod] nvarchar(1) NULL,
+    [Miktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [StokHareketId] int NULL DEFAULT 0,
+    [Tarih] datetime NULL,
+    [Aciklama1] nvarchar(200) NULL,
+    [StokKodu] nvarchar(200) NULL,
+    [SonKullanmaTarihi] datetime NULL
+)
+GO
+CREATE TABLE [dbo].[StokCariEslestir] (
+    [StokKodu] nvarchar(200) NULL,
+    [CariKodu] nvarchar(200) NULL,
+    [Fiyat] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Limit] int NOT NULL DEFAULT 0,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[Recete] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [StokKodu] nvarchar(200) NULL,
+    [MamulMu] bit NOT NULL DEFAULT 0,
+    [BilesenMi] bit NOT NULL DEFAULT 0,
+    [OtoRecete] bit NOT NULL DEFAULT 0,
+    [FormulToplami] decimal(18, 4) NOT NULL DEFAULT 0,
+    [OlcuBirim] int NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [AltKirilim] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ReceteBilesen] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [MamulKodu] nvarchar(200) NULL,
+    [HammaddeKodu] nvarchar(200) NULL,
+    [Miktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [OlcuBirim] int NULL DEFAULT 0,
+    [OpersayonNo] int NULL DEFAULT 0,
+    [Aciklama] nvarchar(200) NULL,
+    [StokMaliyet] nvarchar(200) NULL,
+    [MiktarSabitle] nvarchar(200) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(200) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(200) NULL,
+    [MamulAltKirilim] nvarchar(200) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL DEFAULT 0
 )
 GO

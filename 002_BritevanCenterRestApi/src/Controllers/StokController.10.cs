@@ -52,7 +52,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 ParametreIslemleri getObject = new ParametreIslemleri();
 
-                var ozelParams = getObject.OzelParametreOku();
+                var ozelParams = getObject.OzelParametreOku().Result;
 
                 OzelParametreDTO stokResimPath = ozelParams.FirstOrDefault(q => q.GrupKodu == "RESIMSITEPATH");
 
@@ -358,7 +358,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 ParametreIslemleri getObject = new ParametreIslemleri();
 
-                GenelParametreler parametreler = getObject.GenelParametreOku(securityModel.SirketKodu, securityModel.SubeKodu);
+                GenelParametreler parametreler = getObject.GenelParametreOku(securityModel.SirketKodu, securityModel.SubeKodu).Result;
 
                 if (parametreler.DepoUygulamasi)
                 {

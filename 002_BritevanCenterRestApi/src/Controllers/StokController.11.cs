@@ -233,13 +233,6 @@ namespace Britevan.Center.RestApi.Controllers
             }
         }
 
-        private static bool GecerliKolonAdi(string kolon)
-        {
-            // Only letters, digits and underscores are accepted, so a name cannot carry SQL syntax
-            // into the query text.
-            return !string.IsNullOrEmpty(kolon) && Regex.IsMatch(kolon, "^[A-Za-z0-9_]+$");
-        }
-
         private static string InParametreleri(Hashtable ht, SearchModel item, string onEk)
         {
             // Value must not be null here. The values are split on commas only, so any spaces

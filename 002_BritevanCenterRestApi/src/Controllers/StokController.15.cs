@@ -1,4 +1,3 @@
-using Britevan.Center.RestApi.Services;
 using Britevan.Center.RestApi.Models.Stok;
 using Britevan.Center.RestApi.Results;
 using System;
@@ -12,12 +11,9 @@ using System.Web.Http.Description;
 using System.Data;
 using System.Data.SqlClient;
 using Britevan.Center.RestApi.Models.Ayarlar;
-using Britevan.Center.RestApi.Validations.Stok;
-using Britevan.Center.RestApi.Validations;
 using System.Net.NetworkInformation;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.Satin_Alma;
 using System.Web;
 using System.Text.RegularExpressions;
 
@@ -213,7 +209,7 @@ FETCH NEXT @Take ROWS ONLY;";
                 var prmServis = new ParametreIslemleri();
                 // The image base path comes from the special parameter with group code
                 // RESIMSITEPATH; without it links start with "/" after an empty base.
-                var mailfrom3 = prmServis.OzelParametreOku().FirstOrDefault(q => q.GrupKodu == "RESIMSITEPATH");
+                var mailfrom3 = prmServis.OzelParametreOku().Result.FirstOrDefault(q => q.GrupKodu == "RESIMSITEPATH");
                 if (mailfrom3 != null)
                     sitePath = mailfrom3.Anahtar;
                 var dt = db.GetDataTable(sqlCommand, parameters);

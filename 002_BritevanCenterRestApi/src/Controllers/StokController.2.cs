@@ -1,7 +1,6 @@
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Results;
-using Britevan.Database.Database;
 using System;
 using System.Collections;
 using System.Collections.Generic;

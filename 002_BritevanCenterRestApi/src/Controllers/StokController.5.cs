@@ -1,15 +1,8 @@
-using DevExpress.XtraReports.UI;
-using Britevan.Center.RestApi.Models.FiiliSevkiyat;
 using Britevan.Center.RestApi.Models.Genel;
-using Britevan.Center.RestApi.Models.Genel.IdariYapi;
-using Britevan.Center.RestApi.Models.Genel.Satinalma;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.LokalAmbalaj;
-using Britevan.Center.RestApi.Models.Satinalma;
 using Britevan.Center.RestApi.Models.Stok;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
-using NetOpenX30;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -20,7 +13,6 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Web.Http;
 using System.Web.Http.Description;
-using System.Web.Services.Description;
 
 namespace Britevan.Center.RestApi.Controllers
 {

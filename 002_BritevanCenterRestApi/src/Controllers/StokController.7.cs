@@ -1,10 +1,8 @@
-using Britevan.Center.DataProvider.Entity;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Models.Stok;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
-using RawPrint;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using System.Drawing.Imaging;
 using System.Linq;
 using System.Web.Http;
 using System.Web.Http.Description;
-using ZXing;
 
 namespace Britevan.Center.RestApi.Controllers
 {
@@ -92,7 +89,7 @@ namespace Britevan.Center.RestApi.Controllers
                     // placed directly after the column in ORDER BY.
                     string siralama = string.Format("{0} {1}", filters.OrderColumn, filters.Order.ToString());
 
-                    var sql = new Britevan.Center.DataProvider.Concrete.MsSQLDatabase();
+                    var sql = new MsSQLDatabase();
                     var dt = new Hashtable();
                     dt["@Skip"] = skip;
                     dt["@Take"] = filters.PageSize;
@@ -281,7 +278,7 @@ namespace Britevan.Center.RestApi.Controllers
                             }
                         }
 
-                        var sql = new Britevan.Center.DataProvider.Concrete.MsSQLDatabase();
+                        var sql = new MsSQLDatabase();
                         var dt = new Hashtable();
                         dt["@GrupKodu"] = grup.GrupKodu;
                         dt["@GrupAciklama"] = grup.GrupAciklama;
@@ -387,7 +384,7 @@ namespace Britevan.Center.RestApi.Controllers
                             }
                         }
 
-                        var sql = new Britevan.Center.DataProvider.Concrete.MsSQLDatabase();
+                        var sql = new MsSQLDatabase();
                         var dt = new Hashtable();
                         // GrupKodu is not in the set of updated values. It is only the row key in
                         // sqltable, so a code cannot be renamed through this call.
@@ -486,7 +483,7 @@ namespace Britevan.Center.RestApi.Controllers
                         }
                     }
 
-                    var sql = new Britevan.Center.DataProvider.Concrete.MsSQLDatabase();
+                    var sql = new MsSQLDatabase();
                     var dt = new Hashtable();
                     dt["@GrupKodu"] = grupKodu;
 
@@ -582,7 +579,7 @@ namespace Britevan.Center.RestApi.Controllers
                     string filtreler = "";
                     string siralama = string.Format("{0} {1}", filters.OrderColumn, filters.Order.ToString());
 
-                    var sql = new Britevan.Center.DataProvider.Concrete.MsSQLDatabase();
+                    var sql = new MsSQLDatabase();
                     var dt = new Hashtable();
                     dt["@Skip"] = skip;
                     dt["@Take"] = filters.PageSize;

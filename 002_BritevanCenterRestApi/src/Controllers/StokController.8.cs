@@ -1,4 +1,3 @@
-using Britevan.Center.RestApi.Hubs;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Models.Stok;

@@ -8,13 +8,8 @@ using System.Web.Http.Description;
 using System.Data;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
-using Britevan.Center.RestApi.Models.Branch;
-using Britevan.Center.RestApi.Models.MainBranch;
 using Britevan.Center.RestApi.Models.Genel;
-using Britevan.Center.RestApi.Models.Siparis;
 using Britevan.Center.RestApi.Models.Fatura;
-using Britevan.Center.RestApi.Models.LModul;
-using Britevan.Center.RestApi.Models.Firma;
 using Britevan.Center.RestApi.Models.Stok;
 
 namespace Britevan.Center.RestApi.Controllers
@@ -399,18 +394,6 @@ namespace Britevan.Center.RestApi.Controllers
             }
         }
 
-        private static string InParametreleri(Hashtable ht, string column, string value)
-        {
-            string[] degerler = value.Split(',');
-            List<string> parametreler = new List<string>();
-            for (int i = 0; i < degerler.Length; i++)
-            {
-                string parametre = "@" + column + "_in" + i;
-                ht[parametre] = degerler[i];
-                parametreler.Add(parametre);
-            }
-            return string.Join(",", parametreler);
-        }
         #endregion Stok rapor kod5 liste
 
         #region Stok rapor kod5 kaydet

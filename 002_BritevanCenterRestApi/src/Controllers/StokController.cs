@@ -1,13 +1,9 @@
 using System;
 using System.Data.SqlClient;
 using System.Web.Http;
-using Britevan.Center.RestApi.AppCode;
 using System.IO.Compression;
 using Newtonsoft.Json;
-using ZXing;
 using System.Text.RegularExpressions;
-using DevExpress.Printing.Native.ImagePreparation;
-using DevExpress.XtraPrinting;
 
 namespace Britevan.Center.RestApi.Controllers {
     public partial class StokController : ApiController {

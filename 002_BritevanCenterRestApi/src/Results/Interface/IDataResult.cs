@@ -1,4 +1,4 @@
-namespace Britevan.Center.RestApi.Results
+namespace Britevan.Center.RestApi.Results.Interface
 {
     /// <summary>
     /// Reply of an endpoint that carries data and, for lists, paging.

@@ -1,4 +1,4 @@
-namespace Britevan.Center.RestApi.Results
+namespace Britevan.Center.RestApi.Results.Interface
 {
     /// <summary>
     /// Reply of an endpoint that carries no data.
@@ -9,6 +9,3 @@ namespace Britevan.Center.RestApi.Results
         string Description { get; }
     }
 }
-
-// Half the controllers find the interfaces through Results, the other half through Results.Interface.
-namespace Britevan.Center.RestApi.Results.Interface { }
