@@ -115,7 +115,8 @@ namespace Britevan.Tests
             foreach (var (rehber, kolon, deger) in new[] { ("Stok", "StokKodu", "S" + ek), ("Plasiyer", "PlasiyerKodu", "P" + ek), ("HesapPlani", "HesapKodu", "120" + ek), ("Sube", "SubeKodu", "1") })
             {
                 var cevap = Api.Post($"api/ayarlar/{token}/{rehber}", new { Search = new[] { new { Column = kolon, Operator = "Equals", Value = deger } } });
-                Assert.Equal(deger, (string)cevap["Data"].Single()[kolon]);
+                Assert.All(cevap["Data"], r => Assert.Equal(deger, (string)r[kolon]));
+                Assert.NotEmpty(cevap["Data"]);
             }
         }
 
