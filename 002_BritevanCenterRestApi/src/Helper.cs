@@ -178,6 +178,42 @@ namespace Britevan.Center.RestApi
             };
         }
 
+        #region E-fatura entegratörleri
+        /// <summary>
+        /// The session ticket of the last integrator login (GetELogoMethods, GetEFaturaMethods); ""
+        /// when the login was refused.
+        /// </summary>
+        public static string Ticket { get; set; }
+
+        /// <summary>
+        /// The integrator's SOAP address: Web.config appSettings[key] (the integrator stand-in here).
+        /// </summary>
+        private static System.ServiceModel.EndpointAddress EntegratorAdresi(string key) =>
+            new System.ServiceModel.EndpointAddress(ConfigurationManager.AppSettings[key]);
+
+        private static System.ServiceModel.BasicHttpBinding EntegratorBaglantisi() =>
+            new System.ServiceModel.BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
+
+        public static eLogoTestService.ELogoClient GetELogoMethods(Models.Ayarlar.EFaturaParametre parametre)
+        {
+            var client = new eLogoTestService.ELogoClient(EntegratorBaglantisi(), EntegratorAdresi("ELogoAdresi"));
+            Ticket = client.Login(parametre.KullaniciAdi, parametre.Sifre);
+            return client;
+        }
+
+        public static HizliBilisimTestService.HizliBilisimClient GetHizliBilisimMethods(Models.Ayarlar.EFaturaParametre parametre)
+        {
+            return new HizliBilisimTestService.HizliBilisimClient(EntegratorBaglantisi(), EntegratorAdresi("HizliBilisimAdresi"));
+        }
+
+        public static n11FaturamTestService.EFaturaClient GetEFaturaMethods(Models.Ayarlar.EFaturaParametre parametre)
+        {
+            var client = new n11FaturamTestService.EFaturaClient(EntegratorBaglantisi(), EntegratorAdresi("EFaturaAdresi"));
+            Ticket = client.Login(parametre.KullaniciAdi, parametre.Sifre);
+            return client;
+        }
+        #endregion
+
         public static string ToSifrele(string metin)
         {
             return new Crypto(SifreKey).EncryptString(metin);

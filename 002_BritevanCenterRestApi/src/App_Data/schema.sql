@@ -116,7 +116,46 @@ CREATE TABLE [dbo].[Siparis] (
     [Tipi] int NULL,
     [Tarih] datetime NULL,
     [SirketKodu] int NULL,
-    [SubeKodu] int NULL
+    [SubeKodu] int NULL,
+    [BrutTutar] decimal(18, 4) NULL DEFAULT 0,
+    [SatirIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
+    [MalFazlasiIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto1] nvarchar(250) NULL,
+    [GenelIskonto2] nvarchar(250) NULL,
+    [GenelIskonto3] nvarchar(250) NULL,
+    [Kdv] decimal(18, 4) NULL DEFAULT 0,
+    [Aciklama] nvarchar(250) NULL,
+    [OdemeGunu] int NULL DEFAULT 0,
+    [OdemeTarihi] datetime NULL,
+    [KdvDahilMi] bit NOT NULL DEFAULT 0,
+    [SiparisKalemAdedi] int NULL DEFAULT 0,
+    [TeslimTarihi] datetime NULL,
+    [GenelToplam] decimal(18, 4) NULL DEFAULT 0,
+    [TevkifatTutar] decimal(18, 4) NULL DEFAULT 0,
+    [PlasiyerKodu] nvarchar(250) NULL,
+    [DovizTip] tinyint NULL DEFAULT 0,
+    [DovizTutar] decimal(18, 4) NULL DEFAULT 0,
+    [KasaKodu] nvarchar(250) NULL,
+    [ProjeKodu] nvarchar(250) NULL,
+    [FiyatTarihi] datetime NULL,
+    [GibFaturaNo] nvarchar(250) NULL,
+    [ErpBelgeNo] nvarchar(250) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(250) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(250) NULL,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [ZId] int NULL,
+    [IadeFaturaId] int NULL,
+    [IptalTarih] datetime NULL,
+    [IptalFaturaNo] nvarchar(250) NULL,
+    [FisMi] bit NOT NULL DEFAULT 0,
+    [InternetSatisi] bit NOT NULL DEFAULT 0,
+    [SubelerArasiTransfer] bit NOT NULL DEFAULT 0,
+    [GidenSubeKodu] int NULL,
+    [FiyatKodu] nvarchar(250) NULL,
+    [ToplamPuan] int NULL DEFAULT 0,
+    [Islem] bit NOT NULL DEFAULT 0
 )
 GO
 CREATE TABLE [dbo].[SiparisEk] (
@@ -127,7 +166,22 @@ CREATE TABLE [dbo].[SiparisEk] (
     [EkAciklama4] nvarchar(200) NULL,
     [EkAciklama5] nvarchar(200) NULL,
     [EkAciklama6] nvarchar(200) NULL,
-    [EkAciklama7] nvarchar(200) NULL
+    [EkAciklama7] nvarchar(200) NULL,
+    [EkAciklama8] nvarchar(250) NULL,
+    [EkAciklama9] nvarchar(250) NULL,
+    [EkAciklama10] nvarchar(250) NULL,
+    [EFaturaNo] nvarchar(250) NULL,
+    [EFaturaUUID] uniqueidentifier NULL,
+    [StatusCode] int NULL,
+    [StatusDescription] nvarchar(250) NULL,
+    [IsEFatura] bit NOT NULL DEFAULT 0,
+    [OdemeSekli] int NULL,
+    [OdemeSekliAciklama] nvarchar(250) NULL,
+    [InternetSiteKodu] nvarchar(250) NULL,
+    [KargoFirmaKodu] nvarchar(250) NULL,
+    [YazarKasaSicilNo] nvarchar(250) NULL,
+    [YazarKasaZNo] int NULL,
+    [YazarkasaBilgiFisNo] int NULL
 )
 GO
 CREATE TABLE [dbo].[SiparisHareket] (
@@ -136,7 +190,56 @@ CREATE TABLE [dbo].[SiparisHareket] (
     [StokKodu] nvarchar(35) NULL,
     [Miktar] decimal(18, 4) NULL,
     [EkAlan2] nvarchar(50) NULL,
-    [Tarih] datetime NULL
+    [Tarih] datetime NULL,
+    [GCKod] nvarchar(1) NULL,
+    [NetFiyat] decimal(18, 4) NULL DEFAULT 0,
+    [BrutFiyat] decimal(18, 4) NULL DEFAULT 0,
+    [Kdv] decimal(18, 4) NULL DEFAULT 0,
+    [DepoKodu] smallint NULL,
+    [Aciklama] nvarchar(250) NULL,
+    [Iskonto1] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto2] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto3] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto4] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto5] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto6] decimal(18, 4) NULL DEFAULT 0,
+    [MalFazlasi] decimal(18, 4) NULL DEFAULT 0,
+    [DovizTipi] int NULL DEFAULT 0,
+    [DovizFiyat] decimal(18, 4) NULL DEFAULT 0,
+    [DovizKur] decimal(18, 4) NULL DEFAULT 0,
+    [CariKod] nvarchar(250) NULL,
+    [PlasiyerKodu] nvarchar(250) NULL,
+    [EkAlan] nvarchar(250) NULL,
+    [Tip] nvarchar(1) NULL,
+    [BelgeTipi] nvarchar(1) NULL,
+    [OlcuBirim] tinyint NULL DEFAULT 0,
+    [SiparisTip] nvarchar(3) NULL,
+    [FaturaTip] nvarchar(3) NULL,
+    [GidenDepo] int NULL DEFAULT 0,
+    [IrsaliyeNo] nvarchar(250) NULL,
+    [IrsaliyeTarihi] datetime NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(250) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(250) NULL,
+    [Onay] bit NOT NULL DEFAULT 1,
+    [Red] bit NOT NULL DEFAULT 0,
+    [KampanyaKodu] nvarchar(250) NULL,
+    [VergiMuafiyet] nvarchar(250) NULL,
+    [TeslimTarihi] datetime NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [SiparisHareketId] int NULL,
+    [FiyatKodu] nvarchar(250) NULL,
+    [Puan] int NULL DEFAULT 0,
+    [KoliStokId] int NULL,
+    [TeslimMiktar] decimal(18, 4) NULL DEFAULT 0,
+    [VadeGunu] int NULL DEFAULT 0,
+    [TevkifatKodu] nvarchar(250) NULL,
+    [TevkifatOrani] decimal(18, 4) NULL DEFAULT 0,
+    [TevkifatTutari] decimal(18, 4) NULL DEFAULT 0,
+    [BiletSeansId] bigint NULL,
+    [RezervasyonTarih] datetime NULL
 )
 GO
 CREATE TABLE [dbo].[GenelParametreler] (
@@ -721,7 +824,40 @@ GO
 CREATE TABLE [dbo].[CariKarti] (
     [CariKodu] nvarchar(50) NOT NULL PRIMARY KEY,
     [CariIsim] nvarchar(200) NULL,
-    [CariTelefon] nvarchar(30) NULL
+    [CariTelefon] nvarchar(30) NULL,
+    [CariIl] nvarchar(250) NULL,
+    [CariIlce] nvarchar(250) NULL,
+    [UlkeKodu] nvarchar(250) NULL,
+    [CariTipi] nvarchar(1) NULL,
+    [GrupKodu] nvarchar(250) NULL,
+    [Kod1] nvarchar(250) NULL,
+    [Kod2] nvarchar(250) NULL,
+    [Kod3] nvarchar(250) NULL,
+    [Kod4] nvarchar(250) NULL,
+    [Kod5] nvarchar(250) NULL,
+    [CariAdres] nvarchar(250) NULL,
+    [VergiDairesi] nvarchar(250) NULL,
+    [VergiNumarasi] nvarchar(250) NULL,
+    [TcKimlikNo] nvarchar(250) NULL,
+    [Faks] nvarchar(250) NULL,
+    [IskontoOrani] decimal(18, 4) NULL DEFAULT 0,
+    [VadeGunu] int NULL DEFAULT 0,
+    [Acik1] nvarchar(250) NULL,
+    [Acik2] nvarchar(250) NULL,
+    [Acik3] nvarchar(250) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(250) NULL,
+    [Email] nvarchar(250) NULL,
+    [PlasiyerKodu] nvarchar(250) NULL,
+    [Web] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [FiyatKodu] nvarchar(250) NULL,
+    [SatisFiyatAlani] nvarchar(250) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [DovizliCari] bit NOT NULL DEFAULT 0,
+    [DovizTipi] int NULL DEFAULT 0,
+    [PostaKodu] nvarchar(250) NULL
 )
 GO
 CREATE TABLE [dbo].[Plasiyer] (
@@ -778,7 +914,24 @@ CREATE TABLE [dbo].[Bilet] (
     [StokKodu] nvarchar(50) NOT NULL,
     [BaslangicTarihi] datetime NOT NULL,
     [Adet] int NOT NULL DEFAULT 1,
-    [Aktif] bit NOT NULL DEFAULT 1
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [BiletGuid] uniqueidentifier NULL,
+    [BelgeNo] nvarchar(250) NULL,
+    [BitisTarihi] datetime NULL,
+    [AboneMi] bit NOT NULL DEFAULT 0,
+    [Gecis] int NULL DEFAULT 0,
+    [Kalan] int NULL DEFAULT 0,
+    [KayitYapan] nvarchar(250) NULL,
+    [KayitTarihi] datetime NULL,
+    [AboneAdiSoyadi] nvarchar(250) NULL,
+    [AboneTelefon] nvarchar(250) NULL,
+    [AboneEmail] nvarchar(250) NULL,
+    [BiletTutar] decimal(18, 4) NULL DEFAULT 0,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [StokHareketId] int NULL DEFAULT 0,
+    [TcpIp] nvarchar(250) NULL,
+    [Relation] nvarchar(1) NULL
 )
 GO
 CREATE TABLE [dbo].[Kasa] (
@@ -839,7 +992,8 @@ CREATE TABLE [dbo].[CariHareket] (
     [DuzeltmeTarihi] datetime NULL,
     [DuzeltmeYapan] nvarchar(100) NULL,
     [SirketKodu] int NULL DEFAULT 0,
-    [SubeKodu] int NULL DEFAULT 0
+    [SubeKodu] int NULL DEFAULT 0,
+    [Puan] int NULL DEFAULT 0
 )
 GO
 CREATE TABLE [dbo].[BankaHesapHareket] (
@@ -862,7 +1016,8 @@ CREATE TABLE [dbo].[BankaHesapHareket] (
     [DuzeltmeTarihi] datetime NULL,
     [DuzeltmeYapan] nvarchar(100) NULL,
     [SirketKodu] int NULL DEFAULT 0,
-    [SubeKodu] int NULL DEFAULT 0
+    [SubeKodu] int NULL DEFAULT 0,
+    [ReferansNo] int NULL DEFAULT 0
 )
 GO
 CREATE TABLE [dbo].[HizliTahsilat] (
@@ -1253,7 +1408,52 @@ CREATE TABLE [dbo].[StokHareket] (
     [Onay] bit NOT NULL DEFAULT 1,
     [Tarih] datetime NULL,
     [FisNo] nvarchar(200) NULL,
-    [CariKod] nvarchar(200) NULL
+    [CariKod] nvarchar(200) NULL,
+    [NetFiyat] decimal(18, 4) NULL DEFAULT 0,
+    [BrutFiyat] decimal(18, 4) NULL DEFAULT 0,
+    [Kdv] decimal(18, 4) NULL DEFAULT 0,
+    [Aciklama] nvarchar(250) NULL,
+    [Iskonto1] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto2] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto3] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto4] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto5] decimal(18, 4) NULL DEFAULT 0,
+    [Iskonto6] decimal(18, 4) NULL DEFAULT 0,
+    [MalFazlasi] decimal(18, 4) NULL DEFAULT 0,
+    [DovizTipi] int NULL DEFAULT 0,
+    [DovizFiyat] decimal(18, 4) NULL DEFAULT 0,
+    [DovizKur] decimal(18, 4) NULL DEFAULT 0,
+    [PlasiyerKodu] nvarchar(250) NULL,
+    [EkAlan] nvarchar(250) NULL,
+    [EkAlan2] nvarchar(250) NULL,
+    [Tip] nvarchar(1) NULL,
+    [BelgeTipi] nvarchar(1) NULL,
+    [OlcuBirim] tinyint NULL DEFAULT 0,
+    [FaturaTip] nvarchar(3) NULL,
+    [GidenDepo] int NULL DEFAULT 0,
+    [IrsaliyeNo] nvarchar(250) NULL,
+    [IrsaliyeTarihi] datetime NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(250) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(250) NULL,
+    [Red] bit NOT NULL DEFAULT 0,
+    [KampanyaKodu] nvarchar(250) NULL,
+    [VergiMuafiyet] nvarchar(250) NULL,
+    [TeslimTarihi] datetime NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [SiparisHareketId] int NULL,
+    [FiyatKodu] nvarchar(250) NULL,
+    [Puan] int NULL DEFAULT 0,
+    [BiletSeansId] bigint NULL,
+    [RezervasyonTarih] datetime NULL,
+    [KoliStokId] int NULL,
+    [KoliStokKodu] nvarchar(250) NULL,
+    [VadeGunu] int NULL DEFAULT 0,
+    [TevkifatKodu] nvarchar(250) NULL,
+    [TevkifatOrani] decimal(18, 4) NULL DEFAULT 0,
+    [TevkifatTutari] decimal(18, 4) NULL DEFAULT 0
 )
 GO
 CREATE TABLE [dbo].[Barkodlar] (
@@ -1459,7 +1659,17 @@ CREATE TABLE [dbo].[StokSeri] (
     [Tarih] datetime NULL,
     [Aciklama1] nvarchar(200) NULL,
     [StokKodu] nvarchar(200) NULL,
-    [SonKullanmaTarihi] datetime NULL
+    [SonKullanmaTarihi] datetime NULL,
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Aciklama2] nvarchar(250) NULL,
+    [Aciklama3] nvarchar(250) NULL,
+    [DepoKodu] smallint NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(250) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
 )
 GO
 CREATE TABLE [dbo].[StokCariEslestir] (
@@ -1507,5 +1717,181 @@ CREATE TABLE [dbo].[ReceteBilesen] (
     [SirketKodu] int NULL DEFAULT 0,
     [SubeKodu] int NULL DEFAULT 0,
     [Donem] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[Fatura] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [FaturaTip] nvarchar(3) NULL,
+    [FaturaNo] nvarchar(250) NULL,
+    [CariKodu] nvarchar(250) NULL,
+    [Tarih] datetime NULL,
+    [Tipi] int NULL DEFAULT 0,
+    [BrutTutar] decimal(18, 4) NULL DEFAULT 0,
+    [SatirIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
+    [MalFazlasiIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto1Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto2Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto3Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto1Oran] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto2Oran] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto3Oran] decimal(18, 4) NULL DEFAULT 0,
+    [Kdv] decimal(18, 4) NULL DEFAULT 0,
+    [Aciklama] nvarchar(250) NULL,
+    [OdemeGunu] int NULL DEFAULT 0,
+    [OdemeTarihi] datetime NULL,
+    [KdvDahilMi] bit NOT NULL DEFAULT 0,
+    [FaturaKalemAdedi] int NULL DEFAULT 0,
+    [TeslimTarihi] datetime NULL,
+    [GenelToplam] decimal(18, 4) NULL DEFAULT 0,
+    [TevkifatTutar] decimal(18, 4) NULL DEFAULT 0,
+    [PlasiyerKodu] nvarchar(250) NULL,
+    [DovizTip] tinyint NULL DEFAULT 0,
+    [DovizTutar] decimal(18, 4) NULL DEFAULT 0,
+    [KasaKodu] nvarchar(250) NULL,
+    [ProjeKodu] nvarchar(250) NULL,
+    [FiyatTarihi] datetime NULL,
+    [GibFaturaNo] nvarchar(250) NULL,
+    [ErpBelgeNo] nvarchar(250) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(250) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(250) NULL,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [ZId] int NULL,
+    [IadeFaturaId] int NULL,
+    [IptalTarih] datetime NULL,
+    [IptalFaturaNo] nvarchar(250) NULL,
+    [FisMi] bit NOT NULL DEFAULT 0,
+    [InternetSatisi] bit NOT NULL DEFAULT 0,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0,
+    [SubelerArasiTransfer] bit NOT NULL DEFAULT 0,
+    [GidenSubeKodu] int NULL,
+    [FiyatKodu] nvarchar(250) NULL,
+    [ToplamPuan] int NULL DEFAULT 0,
+    [Islem] bit NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[FaturaEk] (
+    [FaturaId] int NULL DEFAULT 0,
+    [EkAciklama1] nvarchar(250) NULL,
+    [EkAciklama2] nvarchar(250) NULL,
+    [EkAciklama3] nvarchar(250) NULL,
+    [EkAciklama4] nvarchar(250) NULL,
+    [EkAciklama5] nvarchar(250) NULL,
+    [EkAciklama6] nvarchar(250) NULL,
+    [EkAciklama7] nvarchar(250) NULL,
+    [EkAciklama8] nvarchar(250) NULL,
+    [EkAciklama9] nvarchar(250) NULL,
+    [EkAciklama10] nvarchar(250) NULL,
+    [EFaturaNo] nvarchar(250) NULL,
+    [EFaturaUUID] uniqueidentifier NULL,
+    [StatusCode] int NULL,
+    [StatusDescription] nvarchar(250) NULL,
+    [IsEFatura] bit NOT NULL DEFAULT 0,
+    [OdemeSekli] int NULL,
+    [OdemeSekliAciklama] nvarchar(250) NULL,
+    [InternetSiteKodu] nvarchar(250) NULL,
+    [KargoFirmaKodu] nvarchar(250) NULL,
+    [YazarKasaSicilNo] nvarchar(250) NULL,
+    [YazarKasaZNo] int NULL,
+    [YazarkasaBilgiFisNo] int NULL
+)
+GO
+CREATE TABLE [dbo].[Tahsilat] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SozlesmeKodu] nvarchar(250) NULL,
+    [TaksitSayisi] int NULL DEFAULT 0,
+    [DovizTip] tinyint NULL DEFAULT 0,
+    [DovizTutar] decimal(18, 4) NULL DEFAULT 0,
+    [Kur] decimal(18, 4) NULL DEFAULT 0,
+    [Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [KartNo] nvarchar(250) NULL,
+    [ProjeKodu] nvarchar(250) NULL,
+    [PlasiyerKodu] nvarchar(250) NULL,
+    [Aciklama] nvarchar(250) NULL,
+    [KasaKodu] nvarchar(250) NULL,
+    [FaturaId] int NULL DEFAULT 0,
+    [SiparisId] int NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(250) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(250) NULL,
+    [Iptal] bit NOT NULL DEFAULT 0,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[CariKartiEk] (
+    [CariKodu] nvarchar(250) NULL,
+    [KVKKTipi] int NULL,
+    [KVKKBelgeNo] nvarchar(250) NULL
+)
+GO
+CREATE TABLE [dbo].[CariRiskBilgisi] (
+    [CariKodu] nvarchar(250) NULL,
+    [SiparisRiskKontrol] bit NOT NULL DEFAULT 0,
+    [IrsaliyeRiskKontrol] bit NOT NULL DEFAULT 0,
+    [FaturaRiskKontrol] bit NOT NULL DEFAULT 0,
+    [RiskLimiti] decimal(18, 4) NULL DEFAULT 0,
+    [Teminati] decimal(18, 4) NULL DEFAULT 0,
+    [CariHareketBakiyeRiskOrani] decimal(18, 4) NULL DEFAULT 0,
+    [TeminatRiskOrani] decimal(18, 4) NULL DEFAULT 0,
+    [SenetAsilRiskOrani] decimal(18, 4) NULL DEFAULT 0,
+    [SenetCiroRiskOrani] decimal(18, 4) NULL DEFAULT 0,
+    [CekAsilRiskOrani] decimal(18, 4) NULL DEFAULT 0,
+    [CekCiroRiskOrani] decimal(18, 4) NULL DEFAULT 0,
+    [SiparisRiskOrani] decimal(18, 4) NULL DEFAULT 0,
+    [IrsaliyeRiskOrani] decimal(18, 4) NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeCariHaricTutulacak] (
+    [CariKodu] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[EFaturaMukellef] (
+    [IDENTIFIER] nvarchar(250) NULL,
+    [TITLE] nvarchar(250) NULL,
+    [ALIAS] nvarchar(250) NULL,
+    [TYPE] nvarchar(250) NULL
+)
+GO
+CREATE TABLE [dbo].[EIrsaliyeMukellef] (
+    [vkntckn] nvarchar(250) NULL,
+    [name] nvarchar(250) NULL,
+    [alias] nvarchar(250) NULL,
+    [type] nvarchar(250) NULL
+)
+GO
+CREATE TABLE [dbo].[EmaarOracleDefaultMapping] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [BooksId] int NOT NULL DEFAULT 0,
+    [Company] nvarchar(50) NULL,
+    [CompanyDescription] nvarchar(200) NULL,
+    [Lob] nvarchar(50) NULL,
+    [LobDescription] nvarchar(200) NULL,
+    [CostCenter] nvarchar(50) NULL,
+    [CostCenterDescription] nvarchar(200) NULL,
+    [ProjectCode] nvarchar(50) NULL,
+    [ProjectCodeDescription] nvarchar(200) NULL,
+    [Feature1] nvarchar(50) NULL,
+    [Feature1Description] nvarchar(200) NULL,
+    [Feature2] nvarchar(50) NULL,
+    [Feature2Description] nvarchar(200) NULL,
+    [EFaturaSeri] nvarchar(10) NULL,
+    [EArsivSeri] nvarchar(10) NULL,
+    [EFaturaNumara] int NOT NULL DEFAULT 0,
+    [EArsivNumara] int NOT NULL DEFAULT 0,
+    [EFaturaVarMi] bit NOT NULL DEFAULT 0,
+    [EArsivVarMi] bit NOT NULL DEFAULT 0,
+    [EFaturaInternetSeri] nvarchar(10) NULL,
+    [EArsivInternetSeri] nvarchar(10) NULL,
+    [SatisMaliyetKumulatif] bit NOT NULL DEFAULT 0,
+    [EFaturaAcikSeri] nvarchar(10) NULL,
+    [EArsivAcikSeri] nvarchar(10) NULL,
+    [SirketKodu] int NOT NULL,
+    [SubeKodu] int NOT NULL
 )
 GO

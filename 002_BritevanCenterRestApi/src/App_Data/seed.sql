@@ -58,5 +58,10 @@ INSERT INTO [dbo].[Modul] ([ParentId], [Child]) VALUES
     (0, N'Stok kodları'),
     (0, N'Toplama Listesi')
 GO
--- The branch's general settings (all defaults), which every cash and expense job reads.
+-- The branch's general, sales and e-invoice settings (all defaults), which the cash, expense and
+-- document jobs read.
 INSERT INTO [dbo].[GenelParametreler] ([SirketKodu], [SubeKodu]) VALUES (1, 1)
+GO
+INSERT INTO [dbo].[SatisParametreleri] ([SirketKodu], [SubeKodu]) VALUES (1, 1)
+GO
+INSERT INTO [dbo].[EFaturaParametreleri] ([SirketKodu], [SubeKodu]) VALUES (1, 1)

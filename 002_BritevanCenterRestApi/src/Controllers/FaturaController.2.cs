@@ -85,10 +85,10 @@ namespace Britevan.Center.RestApi.Controllers
                     }
                 }
                 ParametreIslemleri parametreIslemleri = new ParametreIslemleri();
-                GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(s.SirketKodu, s.SubeKodu);
-                SatisParametre satisParametre = parametreIslemleri.SatisParametreOku(s.SirketKodu, s.SubeKodu);
-                DefaultMappingDTO defaultMapping = parametreIslemleri.DefaultMappingOku(s.SirketKodu, s.SubeKodu);
-                EFaturaParametre eFaturaParametre = parametreIslemleri.EFaturaParametreOku(s.SirketKodu, s.SubeKodu);
+                GenelParametreler genelParametreler = parametreIslemleri.GenelParametreOku(s.SirketKodu, s.SubeKodu).Result;
+                SatisParametre satisParametre = parametreIslemleri.SatisParametreOku(s.SirketKodu, s.SubeKodu).Result;
+                DefaultMappingDTO defaultMapping = parametreIslemleri.DefaultMappingOku(s.SirketKodu, s.SubeKodu).Result;
+                EFaturaParametre eFaturaParametre = parametreIslemleri.EFaturaParametreOku(s.SirketKodu, s.SubeKodu).Result;
 
                 FaturaModel faturaModel = HesaplamalariYap(genelParametreler, fatura);
 

@@ -11,16 +11,10 @@ using System.Web.Http.Description;
 using Britevan.Center.RestApi.Models.Ayarlar;
 using Britevan.Center.RestApi.Models.Fatura;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.Musteri;
-using Britevan.Center.RestApi.Models.Urun;
 using Britevan.Center.RestApi.Results;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using GalroRix.Kernel.Dependencies.Data;
-using Britevan.Center.RestApi.Models.Musteri.Enum;
 using System.IO.Compression;
-using DevExpress.XtraReports.UI;
-using Britevan.Center.RestApi.Models.DBLogger;
 
 namespace Britevan.Center.RestApi.Controllers
 {
@@ -104,8 +98,8 @@ namespace Britevan.Center.RestApi.Controllers
                 }
 
                 var parametre = new ParametreIslemleri();
-                var genelParametre = parametre.GenelParametreOku(security.SirketKodu, security.SubeKodu);
-                var satisParametre = parametre.SatisParametreOku(security.SirketKodu, security.SubeKodu);
+                var genelParametre = parametre.GenelParametreOku(security.SirketKodu, security.SubeKodu).Result;
+                var satisParametre = parametre.SatisParametreOku(security.SirketKodu, security.SubeKodu).Result;
                 fatura = HesaplamalariYap(genelParametre, fatura);
                 var validList = new Dictionary<string, string[]>();
                 if (genelParametre.PlasiyerUygulamasi && string.IsNullOrEmpty(fatura.PlasiyerKodu))

@@ -15,7 +15,7 @@ namespace Britevan.Center.RestApi.Controllers
     /// Serves the read endpoint for invoices, dispatch notes, orders and stock transfers. All of
     /// these are read through the one FaturaModel shape, whichever table the document comes from.
     /// </summary>
-    public class FaturaController : ApiController
+    public partial class FaturaController : ApiController
     {
         /// <summary>
         /// Belgeyi Okur

@@ -4,12 +4,12 @@ using Britevan.Center.RestApi.Results;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web.Http;
 using System.Web.Http.Description;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.Tahsilat;
 
 namespace Britevan.Center.RestApi.Controllers
 {

@@ -11,7 +11,6 @@ using System.Web.Http.Description;
 using Britevan.Center.RestApi.eLogoTestService;
 using Britevan.Center.RestApi.HizliBilisimTestService;
 using Britevan.Center.RestApi.Models.Ayarlar;
-using Britevan.Center.RestApi.Models.EntegrasyonModel;
 using Britevan.Center.RestApi.Models.Fatura;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
@@ -35,7 +34,7 @@ namespace Britevan.Center.RestApi.Controllers
             {
                 var result = new InvoiceInfoResult();
                 var paramIslem = new ParametreIslemleri();
-                var efaturaparam = paramIslem.EFaturaParametreOku(security.SirketKodu, security.SubeKodu);
+                var efaturaparam = paramIslem.EFaturaParametreOku(security.SirketKodu, security.SubeKodu).Result;
 
                 if (efaturaparam.Entegrator == "eLogo")
                 {
