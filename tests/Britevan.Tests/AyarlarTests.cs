@@ -126,8 +126,8 @@ namespace Britevan.Tests
             string token = Api.Token();
             var tablolar = JArray.Parse(Api.Http.GetStringAsync($"api/ayarlar/{token}/db/tablo/getir").Result);
             Assert.Contains("GenelParametreler", tablolar.Select(t => (string)t));
-            var kolonlar = JArray.Parse(Api.Http.GetStringAsync($"api/ayarlar/{token}/db/kolon/getir/CariKarti").Result);
-            Assert.Equal(new[] { "CariIsim", "CariKodu", "CariTelefon" }, kolonlar.Select(k => (string)k["COLUMN_NAME"]).OrderBy(k => k));
+            var kolonlar = JArray.Parse(Api.Http.GetStringAsync($"api/ayarlar/{token}/db/kolon/getir/OzelParametreler").Result);
+            Assert.Equal(new[] { "Anahtar", "Deger", "GrupKodu" }, kolonlar.Select(k => (string)k["COLUMN_NAME"]).OrderBy(k => k));
             Assert.Equal("nvarchar", (string)kolonlar.First()["DATA_TYPE"]);
 
             var form = new MultipartFormDataContent { { new ByteArrayContent(Xlsx("StokKodu", "Fiyat")), "file", "fiyatlar.xlsx" } };
