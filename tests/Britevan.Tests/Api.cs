@@ -27,6 +27,8 @@ namespace Britevan.Tests
 
         internal static JObject Delete(string url) => Send(new HttpRequestMessage(HttpMethod.Delete, url));
 
+        internal static JObject Send(HttpMethod method, string url, object body) => Send(new HttpRequestMessage(method, url) { Content = Json(body) });
+
         private static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
         private static JObject Send(HttpRequestMessage request)

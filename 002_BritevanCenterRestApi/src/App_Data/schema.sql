@@ -120,9 +120,6 @@ CREATE TABLE [dbo].[Siparis] (
     [BrutTutar] decimal(18, 4) NULL DEFAULT 0,
     [SatirIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
     [MalFazlasiIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
-    [GenelIskonto1] nvarchar(250) NULL,
-    [GenelIskonto2] nvarchar(250) NULL,
-    [GenelIskonto3] nvarchar(250) NULL,
     [Kdv] decimal(18, 4) NULL DEFAULT 0,
     [Aciklama] nvarchar(250) NULL,
     [OdemeGunu] int NULL DEFAULT 0,
@@ -155,7 +152,13 @@ CREATE TABLE [dbo].[Siparis] (
     [GidenSubeKodu] int NULL,
     [FiyatKodu] nvarchar(250) NULL,
     [ToplamPuan] int NULL DEFAULT 0,
-    [Islem] bit NOT NULL DEFAULT 0
+    [Islem] bit NOT NULL DEFAULT 0,
+    [GenelIskonto1Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto2Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto3Tutar] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto1Oran] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto2Oran] decimal(18, 4) NULL DEFAULT 0,
+    [GenelIskonto3Oran] decimal(18, 4) NULL DEFAULT 0
 )
 GO
 CREATE TABLE [dbo].[SiparisEk] (
