@@ -76,7 +76,7 @@ namespace Britevan.Tests
         }
 
         [Fact]
-        public void ClosedInvoice_PostsItsCashAndCardPayments_AndAnOpenOneThCustomerDebt()
+        public void ClosedInvoice_PostsItsCashAndCardPayments_AndAnOpenOneTheCustomersDebt()
         {
             string kapali = No("K", new Random().Next(1000, 1000000)), acik = No("A", new Random().Next(1000, 1000000));
             var odemeler = new[] { new { Id = 0, SozlesmeKodu = "NAKİT", Tutar = 50m, KasaKodu = kasa }, new { Id = 0, SozlesmeKodu = pos, Tutar = 72.85m, KasaKodu = (string)null } };
