@@ -2,7 +2,8 @@
 # Starts the program, in order: PostgreSQL, the SQL Server stand-in (stubs/SqlServer, on
 # 127.0.0.1:1433; it creates the database from 002's App_Data on first start), CUPS with a PDF
 # printer, the SMTP stand-in (stubs/Smtp, 127.0.0.1:2525, mail stored in .run/mail), the
-# exchange-rate stand-in (stubs/Kurlar, 127.0.0.1:8890), the Google
+# exchange-rate stand-in (stubs/Kurlar, 127.0.0.1:8890), the e-invoice integrator stand-in
+# (stubs/EFaturaEntegrator, 127.0.0.1:8891), the Google
 # sign-in stand-in (stubs/GoogleKeys, 127.0.0.1:8888), then the Web API
 # (002): fastcgi-mono-server4 serving 002_BritevanCenterRestApi/src, behind nginx on
 # 127.0.0.1:$PORT (default 8080). Process ids and logs go to .run/; stop.sh stops them.
@@ -47,6 +48,13 @@ echo $! >"$run/smtp.pid"
 [ -f "$root/stubs/Kurlar/bin/Kurlar.dll" ] || dotnet build "$root/stubs/Kurlar" -nologo -v q
 nohup dotnet "$root/stubs/Kurlar/bin/Kurlar.dll" --port 8890 --data "$root/stubs/Kurlar/kurlar.csv" >"$run/kurlar.out" 2>&1 &
 echo $! >"$run/kurlar.pid"
+
+# The e-invoice integrators (Web.config ELogoAdresi, HizliBilisimAdresi, EFaturaAdresi): stubs/EFaturaEntegrator,
+# whose user is entegrator / entegrator.
+[ -f "$root/stubs/EFaturaEntegrator/bin/EFaturaEntegrator.dll" ] || dotnet build "$root/stubs/EFaturaEntegrator" -nologo -v q
+nohup dotnet "$root/stubs/EFaturaEntegrator/bin/EFaturaEntegrator.dll" --port 8891 --dir "$run/efatura" \
+  --user entegrator --password entegrator >"$run/efatura.out" 2>&1 &
+echo $! >"$run/efatura.pid"
 
 # Google's sign-in keys: the program's outside HTTPS goes through the sign-in stand-in
 # (stubs/GoogleKeys), whose own CA Mono is told to trust.

@@ -689,6 +689,7 @@ public sealed class Rewriter
         var w1 = st.Count > 1 ? st[1] : null;
         if (st[0].Is("CREATE") && w1 != null && w1.Is("TABLE")) return CreateTable(st, r);
         if (st[0].Is("ALTER") && w1 != null && w1.Is("TABLE")) return AlterTable(st, r);
+        if (st[0].Is("CREATE") && w1 != null && w1.Is("FUNCTION")) return CreateFunction(st);
         if (st[0].Is("TRUNCATE")) return Emit(st) + " RESTART IDENTITY";
         int idx = st.FindIndex(x => x.Is("INDEX"));
         if (st[0].Is("CREATE") && idx > 0 && idx <= 3)
@@ -744,6 +745,23 @@ public sealed class Rewriter
             return $"ALTER TABLE {tname} ALTER COLUMN {TSql.Q(col)} TYPE {PgType(b, args)}, ALTER COLUMN {TSql.Q(col)} {(notNull ? "SET" : "DROP")} NOT NULL";
         }
         return Emit(st);
+    }
+
+    /// <summary>CREATE FUNCTION name (@p type, ..) RETURNS type AS BEGIN RETURN (expr) END: a scalar
+    /// function whose body is one expression becomes a PostgreSQL SQL function ($n for @p).</summary>
+    string CreateFunction(List<Node> st)
+    {
+        int g = st.FindIndex(2, x => x.Kind == K.Group), ret = st.FindIndex(g, x => x.Is("RETURN")), end = st.FindLastIndex(x => x.Is("END"));
+        int retType = st.FindIndex(g, x => x.Is("RETURNS")), asIdx = st.FindIndex(retType, x => x.Is("AS"));
+        if (g < 0 || ret < 0 || end < ret || retType < 0 || asIdx < 0) throw new SqlErr(102, "Incorrect syntax near 'FUNCTION': only a body of one RETURN expression is supported.", 15);
+        var name = Chains(st.GetRange(2, g - 2))[0];
+        var pars = TSql.Args(st[g].Kids);
+        var numbers = pars.Select((p, i) => (p[0].Text, i + 1)).ToDictionary(x => x.Text, x => x.Item2, StringComparer.OrdinalIgnoreCase);
+        List<Node> Bind(List<Node> seq) => seq.Select(n => n.Kind == K.Var && numbers.TryGetValue(n.Text, out int k) ? Node.Raw("$" + k, true)
+            : n.Kind == K.Group ? Node.Grp(Bind(n.Kids)) : n).ToList();
+        string Type(List<Node> t) { var (b, a) = ParseType(t); return PgType(b, a); }
+        string args = string.Join(", ", pars.Select(p => Type(p.Skip(1).ToList())));
+        return $"CREATE OR REPLACE FUNCTION {TSql.Q(name.Parts[^1])}({args}) RETURNS {Type(st.GetRange(retType + 1, asIdx - retType - 1))} LANGUAGE sql AS $fn$ SELECT {Emit(Bind(st.GetRange(ret + 1, end - ret - 1)))} $fn$";
     }
 
     /// <summary>A column definition or table constraint of CREATE/ALTER TABLE.</summary>

@@ -31,6 +31,7 @@ CREATE TABLE [dbo].[Sube] (
     [VergiDairesi] nvarchar(100) NULL,
     [VergiNumarasi] nvarchar(20) NULL,
     [MersisNo] nvarchar(30) NULL,
+    [TicaretSicilNo] nvarchar(30) NULL,
     [Telefon] nvarchar(30) NULL,
     [Email] nvarchar(100) NULL,
     [WebSite] nvarchar(100) NULL,
@@ -1897,4 +1898,17 @@ CREATE TABLE [dbo].[EmaarOracleDefaultMapping] (
     [SirketKodu] int NOT NULL,
     [SubeKodu] int NOT NULL
 )
+GO
+-- The serial numbers of a document's lines, comma separated, for its printed form
+-- (FaturaController.FaturaUrunSerileri and the print designs).
+CREATE FUNCTION [dbo].[FuncSeriDizayn] (@FaturaNo nvarchar(15), @FaturaTip nvarchar(3))
+RETURNS nvarchar(max)
+AS
+BEGIN
+    RETURN (SUBSTRING((SELECT ', ' + StokSeri.SeriNo AS [text()]
+                       FROM StokSeri INNER JOIN StokHareket ON StokSeri.StokHareketId = StokHareket.Id
+                       WHERE StokHareket.FisNo = @FaturaNo AND StokHareket.FaturaTip = @FaturaTip
+                       ORDER BY StokSeri.Id
+                       FOR XML PATH('')), 3, 4000))
+END
 GO

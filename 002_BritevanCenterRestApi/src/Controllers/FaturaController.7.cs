@@ -120,7 +120,7 @@ namespace Britevan.Center.RestApi.Controllers
 
         /// <summary>
         /// Sends the saved invoice as a UBL-TR document (an e-archive invoice when the customer is
-        /// not an e-invoice taxpayer) through the integrator EFaturaParametre.Entegrator names, and
+        /// not an e-invoice taxpayer in EFaturaMukellef) through the integrator EFaturaParametre.Entegrator names, and
         /// records the answer in FaturaEk (EFaturaSonucKaydet).
         /// </summary>
         [NonAction]
@@ -136,7 +136,11 @@ namespace Britevan.Center.RestApi.Controllers
                 var parametre = new ParametreIslemleri().EFaturaParametreOku(security.SirketKodu, security.SubeKodu).Result;
                 var sube = new ParametreIslemleri().SubeBilgiOku(security.SubeKodu).Result;
 
-                bool eArsiv = model.Seneryo == EFaturaSeneryo.EARSIVFATURA || !(fatura.FaturaEk?.IsEFatura ?? false);
+                string vkn = string.IsNullOrEmpty(fatura.Cari?.VergiNumarasi) ? fatura.Cari?.TcKimlikNo : fatura.Cari.VergiNumarasi;
+                bool mukellef = false;
+                if (!string.IsNullOrEmpty(vkn))
+                    CariIslemler.EFaturaMukellefKontrol(security.SirketKodu, security.SubeKodu, vkn, out mukellef, out _, out _, out _);
+                bool eArsiv = model.Seneryo == EFaturaSeneryo.EARSIVFATURA || !mukellef;
                 string uuid = Guid.NewGuid().ToString();
                 string belgeNo = string.IsNullOrEmpty(fatura.GibFaturaNo) ? fatura.FaturaNo : fatura.GibFaturaNo;
                 byte[] ubl = Encoding.UTF8.GetBytes(UblFatura(fatura, sube, model.Seneryo, belgeNo, uuid).ToString());

@@ -51,7 +51,7 @@ namespace Britevan.Center.RestApi.Controllers
                     if (tip == "EFATURA")
                     {
                         Belge = FileService.getDocumentData(Helper.Ticket, uuid.ToString(), GetDocumentType.EINVOICE, DocumentDataType.PDF);
-                        var path = $"{HttpRuntime.AppDomainAppPath}\\eLogo\\E-Belge\\";
+                        var path = $"{HttpRuntime.AppDomainAppPath}eLogo/E-Belge/";
                         if (!Directory.Exists(path))
                             Directory.CreateDirectory(path);
 
@@ -116,7 +116,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 // The file is named after the UUID. Any earlier copy for the same
                                 // document is replaced.
                                 var faturaNo = $"{uuid}.pdf";
-                                var path = $"{HttpRuntime.AppDomainAppPath}\\HızlıBilişim\\E-Belge\\";
+                                var path = $"{HttpRuntime.AppDomainAppPath}HızlıBilişim/E-Belge/";
                                 if (!Directory.Exists(path))
                                     Directory.CreateDirectory(path);
 
@@ -137,7 +137,7 @@ namespace Britevan.Center.RestApi.Controllers
                             if (Belge.IsSucceeded)
                             {
                                 var faturaNo = $"{uuid}.pdf";
-                                var path = $"{HttpRuntime.AppDomainAppPath}\\HızlıBilişim\\E-Belge\\";
+                                var path = $"{HttpRuntime.AppDomainAppPath}HızlıBilişim/E-Belge/";
                                 if (!Directory.Exists(path))
                                     Directory.CreateDirectory(path);
 
