@@ -47,7 +47,7 @@ namespace Britevan.Center.RestApi.Controllers
 
 
 					ParametreIslemleri _parametreIslemleri = new ParametreIslemleri();
-					GenelParametreler _genelParametreler = _parametreIslemleri.GenelParametreOku(_baglantiModel.SirketKodu, _baglantiModel.SubeKodu);
+					GenelParametreler _genelParametreler = _parametreIslemleri.GenelParametreOku(_baglantiModel.SirketKodu, _baglantiModel.SubeKodu).Result;
 
 
 					MsSQLDatabase db = new MsSQLDatabase();

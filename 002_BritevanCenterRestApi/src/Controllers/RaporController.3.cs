@@ -6,8 +6,6 @@ using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Description;
 using System.Text.RegularExpressions;
-using Britevan.Center.RestApi.Helpers;
-using MatriksData;
 using Britevan.Center.RestApi.Models.Kernel;
 using System.Web;
 using Britevan.Center.RestApi.Results;
@@ -15,7 +13,6 @@ using System.Net.NetworkInformation;
 using System.Data;
 using Britevan.Center.RestApi.Models.Rapor;
 using Newtonsoft.Json;
-using Britevan.Center.RestApi.Models.Firma;
 using Britevan.Center.RestApi.Models.Stok;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Cari;
@@ -39,7 +36,7 @@ namespace Britevan.Center.RestApi.Controllers
                 SecurityModel user; Helper.TokenKontrol(token, out errorMessage, out user);
                 if (user == null)
                 {
-                    return new ErrorDataResult<StandartRaporResponse>(status: true, message: errorMessage);
+                    return new ErrorDataResult<StandartRaporResponse>(true, errorMessage);
                 }
                 YetkiModel yetki = null;
 
@@ -52,7 +49,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 Hashtable t = new Hashtable();
 
-                Cryptography.Crypto crypto = new Cryptography.Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
+                Crypto crypto = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
                 var sql = crypto.DecryptString(req.EventId);
                 
 
@@ -179,7 +176,7 @@ namespace Britevan.Center.RestApi.Controllers
                 SecurityModel user; Helper.TokenKontrol(token, out errorMessage, out user);
                 if (user == null)
                 {
-                    return new ErrorDataResult<StandartRaporResponse>(status: true, message: errorMessage);
+                    return new ErrorDataResult<StandartRaporResponse>(true, errorMessage);
                 }
                 YetkiModel yetki = null;
 

@@ -1,10 +1,7 @@
-using Britevan.Center.RestApi.Models.Accounting;
-using Britevan.Center.RestApi.Models.Enums;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Models.Rapor;
 using Britevan.Center.RestApi.Results;
-using Britevan.Center.RestApi.Results.AreaApi;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

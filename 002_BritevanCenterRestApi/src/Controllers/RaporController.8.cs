@@ -1,5 +1,4 @@
 using Britevan.Center.RestApi.Models.Genel;
-using Britevan.Center.RestApi.Models.Hesap;
 using Britevan.Center.RestApi.Models.Kernel;
 using Britevan.Center.RestApi.Models.Rapor;
 using Britevan.Center.RestApi.Results;

@@ -384,15 +384,5 @@ namespace Britevan.Center.RestApi.Controllers
                 throw new ArgumentException("Geçersiz kolon adı.");
             }
         }
-
-        private static string InParametreleri(string column, string value, Hashtable parameters)
-        {
-            return string.Join(",", value.Split(',').Select((s1, i) =>
-            {
-                var name = string.Format("@{0}_{1}", column, i);
-                parameters[name] = s1;
-                return name;
-            }));
-        }
     }
 }
