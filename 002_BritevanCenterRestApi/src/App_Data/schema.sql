@@ -1912,3 +1912,15 @@ BEGIN
                        FOR XML PATH('')), 3, 4000))
 END
 GO
+-- A line's unit price after its six line discounts and the document's three general discounts,
+-- each taken on what the one before left (the order FaturaController.HesaplamalariYap uses).
+CREATE FUNCTION [dbo].[IskontoDusulmusFiyatHesapla] (@NetFiyat decimal(18, 6), @Iskonto1 decimal(18, 6), @Iskonto2 decimal(18, 6),
+    @Iskonto3 decimal(18, 6), @Iskonto4 decimal(18, 6), @Iskonto5 decimal(18, 6), @Iskonto6 decimal(18, 6),
+    @GenelIskonto1 decimal(18, 6), @GenelIskonto2 decimal(18, 6), @GenelIskonto3 decimal(18, 6))
+RETURNS decimal(18, 6)
+AS
+BEGIN
+    RETURN (CAST(@NetFiyat * (1 - @Iskonto1 / 100) * (1 - @Iskonto2 / 100) * (1 - @Iskonto3 / 100) * (1 - @Iskonto4 / 100)
+        * (1 - @Iskonto5 / 100) * (1 - @Iskonto6 / 100) * (1 - @GenelIskonto1 / 100) * (1 - @GenelIskonto2 / 100) * (1 - @GenelIskonto3 / 100) AS decimal(18, 6)))
+END
+GO
