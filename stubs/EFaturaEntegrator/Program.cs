@@ -9,6 +9,7 @@ using System.IO.Compression;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
+using Britevan.Stubs;
 
 var ayarlar = args.Select((a, i) => (a, i)).Where(x => x.a.StartsWith("--") && x.i + 1 < args.Length).ToDictionary(x => x.a[2..], x => args[x.i + 1]);
 int port = int.Parse(ayarlar.GetValueOrDefault("port", "8891"));
@@ -134,34 +135,8 @@ byte[]? Pdf(string uuid)
     string Bul(string ad) => ubl.Descendants().FirstOrDefault(e => e.Name.LocalName == ad)?.Value ?? "";
     string musteri = ubl.Descendants().First(e => e.Name.LocalName == "AccountingCustomerParty").Descendants().FirstOrDefault(e => e.Name.LocalName == "Name")?.Value ?? "";
     var satirlar = new[] { "e-Fatura " + Bul("ProfileID"), "Fatura No: " + Bul("ID"), "Tarih: " + Bul("IssueDate"), "ETTN: " + uuid, "Musteri: " + musteri, "Toplam: " + Bul("PayableAmount") + " TRY" };
-    var akis = new StringBuilder("BT /F1 12 Tf 50 780 Td 16 TL\n");
-    foreach (string satir in satirlar)
-        akis.Append('(').Append(Latin(satir).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") Tj T*\n");
-    akis.Append("ET\n");
-    var nesneler = new[]
-    {
-        "<< /Type /Catalog /Pages 2 0 R >>",
-        "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-        "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
-        $"<< /Length {akis.Length} >>\nstream\n{akis}endstream",
-    };
-    var pdf = new StringBuilder("%PDF-1.4\n");
-    var konumlar = new List<int>();
-    for (int i = 0; i < nesneler.Length; i++)
-    {
-        konumlar.Add(pdf.Length);
-        pdf.Append($"{i + 1} 0 obj\n{nesneler[i]}\nendobj\n");
-    }
-    int xref = pdf.Length;
-    pdf.Append($"xref\n0 {nesneler.Length + 1}\n0000000000 65535 f \n");
-    foreach (int konum in konumlar) pdf.Append($"{konum:D10} 00000 n \n");
-    pdf.Append($"trailer\n<< /Size {nesneler.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-    return Encoding.Latin1.GetBytes(pdf.ToString());
+    return DuzPdf.Yaz(satirlar.ToList());
 }
-
-// The standard font's alphabet has no Turkish letters: they are written without their marks.
-static string Latin(string metin) => new string(metin.Select(c => "çğıöşüÇĞİÖŞÜ".IndexOf(c) is int i && i >= 0 ? "cgiosuCGIOSU"[i] : c).ToArray());
 
 static byte[] Zip(string ad, byte[] pdf)
 {
