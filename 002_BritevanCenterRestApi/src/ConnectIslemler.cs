@@ -571,7 +571,8 @@ where (u.StokKodu = @StokKodu or v.VaryasyonKodu = @StokKodu)";
             Approved,
             Shipped,
             Return,
-            Ready
+            Ready,
+            SiparisAlindi = New
         }
     }
 }

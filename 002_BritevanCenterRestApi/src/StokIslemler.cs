@@ -6,6 +6,7 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
@@ -325,6 +326,42 @@ namespace Britevan.Center.RestApi
 
             }
             return sonuc;
+        }
+
+        /// <summary>
+        /// Balance of a stock code over its approved movements: inputs (G) less outputs (C), free goods included.
+        /// </summary>
+        public static async Task<decimal> StokBakiye(string stokKodu)
+        {
+            MsSQLDatabase sql = new MsSQLDatabase();
+            Hashtable ht = new Hashtable();
+            ht["@StokKodu"] = stokKodu;
+
+            string sqlKomut = @"SELECT 
+                                    ISNULL(SUM(CASE WHEN GCKod = 'G' THEN Miktar + MalFazlasi ELSE -(Miktar + MalFazlasi) END), 0) AS Bakiye
+                                 FROM StokHareket WITH(NOLOCK)
+                                 WHERE StokKodu = @StokKodu AND Onay = 1";
+
+            DataTable tblDT = await sql.GetDataTable(sqlKomut, ht);
+            return tblDT.Rows.Count > 0 ? Convert.ToDecimal(tblDT.Rows[0]["Bakiye"]) : 0;
+        }
+
+        /// <summary>
+        /// The sales VAT rate of a stock card; 0 when the code is unknown.
+        /// </summary>
+        public static async Task<decimal> StokSatisKdvBul(string stokKodu)
+        {
+            MsSQLDatabase sql = new MsSQLDatabase();
+            Hashtable ht = new Hashtable();
+            ht["@StokKodu"] = stokKodu;
+
+            string sqlKomut = @"SELECT 
+                                    SatisKdvOran
+                                 FROM StokKarti WITH(NOLOCK)
+                                 WHERE StokKodu = @StokKodu ";
+
+            DataTable tblDT = await sql.GetDataTable(sqlKomut, ht);
+            return tblDT.Rows.Count > 0 ? Convert.ToDecimal(tblDT.Rows[0]["SatisKdvOran"]) : 0;
         }
     }
 }

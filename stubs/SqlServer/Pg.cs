@@ -214,6 +214,7 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castcontext = 'e' AND ((castsource = 
         sb.Append(Fn("charindex(citext, citext, integer)", "integer", @"SELECT CASE WHEN $1 IS NULL OR $2 IS NULL THEN NULL WHEN COALESCE($3, 1) <= 1 THEN strpos($2, $1)
             ELSE (SELECT CASE WHEN p = 0 THEN 0 ELSE p + $3 - 1 END FROM (SELECT strpos(CAST(substr($2, $3) AS citext), $1) AS p) s) END"));
         sb.Append(Fn("isnumeric(text)", "integer", @"SELECT CASE WHEN $1 ~ '^\s*[+-]?([0-9]+\.?[0-9]*|\.[0-9]+)([eE][+-]?[0-9]+)?\s*$' THEN 1 ELSE 0 END"));
+        sb.Append(Fn("json_value(text, text)", "citext", "SELECT CAST(jsonb_path_query_first(CAST($1 AS jsonb), CAST($2 AS jsonpath)) #>> '{}' AS citext)"));
         sb.Append(Fn("datalength(text)", "integer", "SELECT 2 * length($1)"));
         sb.Append(Fn("datalength(bytea)", "integer", "SELECT length($1)"));
         // dates
@@ -353,7 +354,7 @@ public static class Log
     }
     public static void Info(string msg) => Write($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} INFO {msg}\n");
     public static void Stmt(string db, string tsql, string pg) { if (Trace) Write($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} SQL db={db}\n  T-SQL: {Indent(tsql)}\n  PG:    {Indent(pg)}\n"); }
-    /// <summary>A statement that failed; a duplicate key, which SQL Server refuses the same way, is logged as REFUSED.</summary>
+    /// <summary>A statement that failed; a duplicate key or an undeclared variable, which SQL Server refuses the same way, is logged as REFUSED.</summary>
     public static void Error(string db, string tsql, string pg, string error, string kind = "ERROR") =>
         Write($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {kind} db={db}\n  T-SQL: {Indent(tsql)}\n  PG:    {Indent(pg ?? "(not translated)")}\n  Error: {Indent(error)}\n");
     static string Indent(string s) => (s ?? "").Trim().Replace("\n", "\n         ");

@@ -122,7 +122,7 @@ public sealed class Session : IRewriteContext, IDisposable
                 var e = Map(ex, orig);
                 if (Cancelled) break;
                 failed++;
-                Log.Error(meta.Name + " " + who, orig, lastPg, $"{e.Number}: {e.Message}" + (ex is PostgresException pe ? $" [PG {pe.SqlState}: {pe.MessageText}]" : ex is SqlErr ? "" : $" [{ex.GetType().Name}]"), e.Number == 2627 ? "REFUSED" : "ERROR");
+                Log.Error(meta.Name + " " + who, orig, lastPg, $"{e.Number}: {e.Message}" + (ex is PostgresException pe ? $" [PG {pe.SqlState}: {pe.MessageText}]" : ex is SqlErr ? "" : $" [{ex.GetType().Name}]"), e.Number is 2627 or 137 ? "REFUSED" : "ERROR");
                 sink.Error(e);
                 if (!continueOnError) break;
             }

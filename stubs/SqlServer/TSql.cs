@@ -400,15 +400,18 @@ public sealed class Rewriter
         return o;
     }
 
-    /// <summary>SELECT x [AS [text()]] FROM .. [ORDER BY ..] FOR XML PATH('') -> SELECT string_agg(x, '' ORDER BY ..) FROM ..: the rows joined into one string.</summary>
+    /// <summary>SELECT x [AS [text()]] FROM .. [ORDER BY ..] FOR XML PATH('') -> SELECT string_agg(x, '' ORDER BY ..) FROM ..: the rows joined into one string (with spaces for AS 'data()').</summary>
     static List<Node> ForXmlPath(List<Node> seq)
     {
         int f = seq.FindIndex(n => n.Is("FOR")), from = seq.FindIndex(n => n.Is("FROM")), ord = seq.FindIndex(n => n.Is("ORDER"));
         if (f < 0 || f + 3 >= seq.Count || !seq[f + 1].Is("XML") || !seq[f + 2].Is("PATH") || !seq[0].Is("SELECT") || from < 0) return seq;
         var item = seq.GetRange(1, from - 1);
-        int a = item.FindLastIndex(n => n.Is("AS")); if (a > 0) item = item.GetRange(0, a);
+        int a = item.FindLastIndex(n => n.Is("AS"));
+        // a column named 'data()' gives its values separated by spaces
+        string sep = a > 0 && a + 1 < item.Count && item[a + 1].Kind == K.Str && item[a + 1].Text == "data()" ? "' '" : "''";
+        if (a > 0) item = item.GetRange(0, a);
         var order = ord > from ? seq.GetRange(ord, f - ord) : new List<Node>();
-        return L(seq[0], "string_agg(CAST(", item, "AS text), ''", order, ")", seq.GetRange(from, (ord > from ? ord : f) - from), seq.Skip(f + 4).ToList());
+        return L(seq[0], "string_agg(CAST(", item, "AS text), " + sep, order, ")", seq.GetRange(from, (ord > from ? ord : f) - from), seq.Skip(f + 4).ToList());
     }
 
     /// <summary>Contextual keywords: OFFSET .. ROWS FETCH NEXT .. ROWS ONLY.</summary>
@@ -600,6 +603,7 @@ public sealed class Rewriter
             case "USER_NAME": return L(Node.Raw("'dbo'", true));
             case "SUSER_SNAME": case "SUSER_NAME": return L(Node.Raw("'britevan'", true));
             case "HOST_NAME": return L(Node.Raw("'localhost'", true));
+            case "JSON_VALUE": return L("ss.json_value(CAST(", A(0), "AS text),", A(1), ")");
             case "ISNUMERIC": return L("ss.isnumeric(CAST(", A(0), "AS text))");
             case "REPLICATE": return L("repeat", Node.Grp(All()));
             case "SPACE": return L("repeat(' ',", A(0), ")");

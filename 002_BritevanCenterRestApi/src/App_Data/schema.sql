@@ -1899,6 +1899,320 @@ CREATE TABLE [dbo].[EmaarOracleDefaultMapping] (
     [SubeKodu] int NOT NULL
 )
 GO
+-- Connect: channel (marketplace, web shop, third-party API) settings, their orders and the B2C catalogue.
+CREATE TABLE [dbo].[ConnectApiAyarlari] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Tip] int NOT NULL DEFAULT 0,
+    [PlatformId] int NOT NULL,
+    [DukkanAdi] nvarchar(200) NULL,
+    [PlatformInfo] nvarchar(max) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [SirketKodu] int NOT NULL,
+    [SubeKodu] int NOT NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectSiparis] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisNo] nvarchar(100) NULL,
+    [SiparisTarihi] datetime NULL,
+    [MusteriIsim] nvarchar(200) NULL,
+    [MusteriEmail] nvarchar(200) NULL,
+    [VergiNumarasi] nvarchar(20) NULL,
+    [TcKimlikNo] nvarchar(20) NULL,
+    [ToplamIskonto] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Toplam] decimal(18, 4) NOT NULL DEFAULT 0,
+    [ParaBirimi] nvarchar(10) NULL,
+    [TeslimTarihi] datetime NULL,
+    [TicariFatura] bit NOT NULL DEFAULT 0,
+    [OdemeTipi] nvarchar(50) NULL,
+    [Durum] int NOT NULL DEFAULT 0,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL,
+    [SirketKodu] int NOT NULL,
+    [SubeKodu] int NOT NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectSiparisEk] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisId] bigint NOT NULL,
+    [Platform] int NOT NULL DEFAULT 0,
+    [PlatformApiId] int NOT NULL DEFAULT 0,
+    [PlatformSiparisNo] nvarchar(100) NULL,
+    [PlatformDurum] nvarchar(100) NULL,
+    [KargoTakipKodu] nvarchar(100) NULL,
+    [KargoTakipLinki] nvarchar(500) NULL,
+    [KargoGonderiKodu] nvarchar(100) NULL,
+    [KargoAdi] nvarchar(100) NULL,
+    [FaturaLinki] nvarchar(500) NULL,
+    [Hediye] bit NOT NULL DEFAULT 0,
+    [Aciklama] nvarchar(max) NULL,
+    [KargoApiId] int NULL,
+    [KargoStatus] nvarchar(10) NULL,
+    [Faturalandi] bit NOT NULL DEFAULT 0,
+    [FaturaNo] nvarchar(50) NULL,
+    [FaturaAciklama] nvarchar(max) NULL,
+    [KargoUcreti] decimal(18, 4) NOT NULL DEFAULT 0,
+    [KargoOdemeTipi] nvarchar(50) NULL,
+    [KargoUcretiSatici] decimal(18, 4) NOT NULL DEFAULT 0,
+    [KargoUcretiSaticiIndirim] decimal(18, 4) NOT NULL DEFAULT 0,
+    [KargoUcretiAliciIndirim] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [ErpBelgeNo] nvarchar(50) NULL,
+    [ErpHataMesaj] nvarchar(max) NULL,
+    [PaymentInfo] nvarchar(200) NULL,
+    [CouponCodes] nvarchar(200) NULL,
+    [AppTalimat] bit NOT NULL DEFAULT 0,
+    [CariKodu] nvarchar(35) NULL,
+    [OdemeTarihi] date NULL,
+    [Komisyon] decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ConnectSiparisKalemleri] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisId] bigint NOT NULL,
+    [ResimLink] nvarchar(500) NULL,
+    [UrunKodu] nvarchar(100) NULL,
+    [StokKodu] nvarchar(35) NULL,
+    [Barkod] nvarchar(100) NULL,
+    [UrunAdi] nvarchar(300) NULL,
+    [Miktar] int NOT NULL DEFAULT 0,
+    [IptalMiktar] int NOT NULL DEFAULT 0,
+    [Fiyat] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Tutar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Iskonto] decimal(18, 4) NOT NULL DEFAULT 0,
+    [ParaBirimi] nvarchar(10) NULL,
+    [Kdv] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Durum] int NOT NULL DEFAULT 0,
+    [PlatformSatirId] nvarchar(100) NULL,
+    [PlatformStatus] nvarchar(100) NULL,
+    [PaketNo] nvarchar(100) NULL,
+    [IptalTarihi] datetime NULL,
+    [IptalEden] nvarchar(100) NULL,
+    [IptalSebebi] nvarchar(500) NULL,
+    [KuponIndirimi] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Komisyon] decimal(18, 4) NOT NULL DEFAULT 0,
+    [IlanLinki] nvarchar(500) NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL,
+    [SirketKodu] int NULL,
+    [SubeKodu] int NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectSiparisTeslimatAdres] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisId] bigint NOT NULL,
+    [Adi] nvarchar(100) NULL,
+    [Soyadi] nvarchar(100) NULL,
+    [AdiSoyadi] nvarchar(200) NULL,
+    [Firma] nvarchar(200) NULL,
+    [Adres1] nvarchar(500) NULL,
+    [Adres2] nvarchar(500) NULL,
+    [TamAdres] nvarchar(1000) NULL,
+    [Mahalle] nvarchar(100) NULL,
+    [Ilce] nvarchar(100) NULL,
+    [Sehir] nvarchar(100) NULL,
+    [PostaKodu] nvarchar(20) NULL,
+    [UlkeKodu] nvarchar(10) NULL,
+    [Telefon] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectSiparisFaturaAdres] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisId] bigint NOT NULL,
+    [Adi] nvarchar(100) NULL,
+    [Soyadi] nvarchar(100) NULL,
+    [AdiSoyadi] nvarchar(200) NULL,
+    [Firma] nvarchar(200) NULL,
+    [Adres1] nvarchar(500) NULL,
+    [Adres2] nvarchar(500) NULL,
+    [TamAdres] nvarchar(1000) NULL,
+    [Mahalle] nvarchar(100) NULL,
+    [Ilce] nvarchar(100) NULL,
+    [Sehir] nvarchar(100) NULL,
+    [PostaKodu] nvarchar(20) NULL,
+    [UlkeKodu] nvarchar(10) NULL,
+    [Telefon] nvarchar(50) NULL,
+    [VergiDairesi] nvarchar(100) NULL,
+    [VergiNumarasi] nvarchar(20) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectPlasiyerEslestir] (
+    [PlatformApiId] int NOT NULL,
+    [PlasiyerKodu] nvarchar(35) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectProjeEslestir] (
+    [PlatformApiId] int NOT NULL,
+    [ProjeKodu] nvarchar(35) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectPlatformCariEslestir] (
+    [PlatformApiId] int NOT NULL,
+    [CariKodu] nvarchar(35) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectKargoCariEslestir] (
+    [PlatformApiId] int NOT NULL,
+    [CariKodu] nvarchar(35) NULL,
+    [StokKodu] nvarchar(35) NULL,
+    [HizmetBedeliNakit] nvarchar(35) NULL,
+    [HizmetBedeliKredi] nvarchar(35) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectSiparisKalemKodEslestir] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisStokKodu] nvarchar(100) NOT NULL,
+    [StokKodu] nvarchar(35) NOT NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectMarkalar] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [MarkaAdi] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectKategoriler] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [KategoriAdi] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectMarkaEslestir] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [MarkaId] int NOT NULL,
+    [Platform] int NOT NULL,
+    [PlatformMarkaId] nvarchar(100) NULL,
+    [PlatformMarkaAdi] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectKategoriEslestir] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [KategoriId] int NOT NULL,
+    [Platform] int NOT NULL,
+    [PlatformKategoriId] nvarchar(100) NULL,
+    [PlatformKategoriAdi] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunler] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UrunId] bigint NULL,
+    [StokKodu] nvarchar(35) NOT NULL,
+    [UrunAdi] nvarchar(300) NULL,
+    [KategoriId] int NULL,
+    [MarkaId] int NULL,
+    [Cinsiyet] nvarchar(50) NULL,
+    [ListeFiyati] decimal(18, 4) NULL,
+    [SatisFiyati] decimal(18, 4) NULL,
+    [Resim1] nvarchar(500) NULL,
+    [Resim5] nvarchar(500) NULL,
+    [Desi] decimal(18, 4) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [Secenekli] bit NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunVaryasyonlar] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UrunId] bigint NOT NULL,
+    [VaryasyonKodu] nvarchar(35) NOT NULL,
+    [VaryasyonAdi] nvarchar(300) NULL,
+    [SatisFiyati] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Resim1] nvarchar(500) NULL,
+    [Resim2] nvarchar(500) NULL,
+    [Resim3] nvarchar(500) NULL,
+    [Resim4] nvarchar(500) NULL,
+    [Resim5] nvarchar(500) NULL,
+    [Sira] int NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunResimler] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UrunId] bigint NOT NULL,
+    [Sira] int NOT NULL DEFAULT 0,
+    [Resim] nvarchar(500) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunEtiketler] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UrunId] bigint NOT NULL,
+    [Etiket] nvarchar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunAciklama] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UrunId] bigint NOT NULL,
+    [Aciklama] nvarchar(max) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunPlatform] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UrunId] bigint NOT NULL,
+    [Platform] int NOT NULL,
+    [Yayin] bit NOT NULL DEFAULT 0,
+    [ListeFiyati] decimal(18, 4) NOT NULL DEFAULT 0,
+    [SatisFiyati] decimal(18, 4) NOT NULL DEFAULT 0,
+    [DusulecekMiktar] int NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunAttributes] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UrunId] bigint NOT NULL,
+    [VaryasyonId] bigint NULL,
+    [Platform] int NOT NULL,
+    [KategoriId] int NOT NULL,
+    [NameId] nvarchar(100) NULL,
+    [Name] nvarchar(200) NULL,
+    [ValueId] nvarchar(100) NULL,
+    [Value] nvarchar(200) NULL,
+    [Required] bit NOT NULL DEFAULT 0,
+    [AllowCustom] bit NOT NULL DEFAULT 0,
+    [Sira] int NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ConnectUrunPlatformEslestir] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [PlatformId] int NOT NULL,
+    [UrunId] bigint NOT NULL,
+    [VaryasyonId] bigint NULL,
+    [PlatformStockCode] nvarchar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectVaryasyonPlatformFiyat] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [VaryasyonId] bigint NOT NULL,
+    [Platform] int NOT NULL,
+    [SatisFiyati] decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+-- Places: city, district, area and neighbourhood lists.
+CREATE TABLE [dbo].[Sehir] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UlkeKodu] nvarchar(10) NULL,
+    [Sehir] nvarchar(100) NULL,
+    [PlakaNo] int NULL,
+    [TelefonKodu] nvarchar(10) NULL
+)
+GO
+CREATE TABLE [dbo].[Ilce] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SehirId] int NOT NULL,
+    [Ilce] nvarchar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[Semt] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [IlceId] int NOT NULL,
+    [Semt] nvarchar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[MahalleKoy] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SemtId] int NOT NULL,
+    [MahalleKoy] nvarchar(200) NULL,
+    [PostaKodu] int NULL
+)
+GO
 -- The serial numbers of a document's lines, comma separated, for its printed form
 -- (FaturaController.FaturaUrunSerileri and the print designs).
 CREATE FUNCTION [dbo].[FuncSeriDizayn] (@FaturaNo nvarchar(15), @FaturaTip nvarchar(3))
@@ -1922,5 +2236,14 @@ AS
 BEGIN
     RETURN (CAST(@NetFiyat * (1 - @Iskonto1 / 100) * (1 - @Iskonto2 / 100) * (1 - @Iskonto3 / 100) * (1 - @Iskonto4 / 100)
         * (1 - @Iskonto5 / 100) * (1 - @Iskonto6 / 100) * (1 - @GenelIskonto1 / 100) * (1 - @GenelIskonto2 / 100) * (1 - @GenelIskonto3 / 100) AS decimal(18, 6)))
+END
+GO
+-- The sales channel of a web-shop setting (the order list's shop label for platform 105): the
+-- SalesChannelName member of its PlatformInfo JSON.
+CREATE FUNCTION [dbo].[GetSalesChannelName] (@PlatformInfo nvarchar(max))
+RETURNS nvarchar(200)
+AS
+BEGIN
+    RETURN (JSON_VALUE(@PlatformInfo, '$.SalesChannelName'))
 END
 GO

@@ -57,7 +57,7 @@ namespace Britevan.Center.RestApi.Controllers
                         Page = 1,
                         PageSize = 20,
                         Order = FilterModel.OrderBy.ASC,
-                        OrderColumn = "StokOrder, SatisFiyat1",
+                        OrderColumn = "UrunAdi, SatisFiyati",
                         Search = new List<SearchModel>()
                     };
                 }
@@ -69,7 +69,7 @@ namespace Britevan.Center.RestApi.Controllers
                 string multiOrder = "";
                 if (string.IsNullOrEmpty(filters.OrderColumn))
                 {
-                    filters.OrderColumn = "StokOrder, SatisFiyat1";
+                    filters.OrderColumn = "UrunAdi, SatisFiyati";
                 }
                 else
                 {

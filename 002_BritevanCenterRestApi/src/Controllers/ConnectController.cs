@@ -1,15 +1,8 @@
 using Britevan.Center.RestApi.Models.Connect;
-using Britevan.Center.RestApi.Models.EDonusum.Giden;
-using Britevan.Center.RestApi.Models.FinansalIslemler;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.StokIslemleri;
-using Britevan.Center.RestApi.Processes;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
-using Hangfire;
-using Hangfire.Server;
-using Microsoft.AspNet.Identity;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -23,7 +16,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Web.Http;
 using System.Web.Http.Description;
-using Aciklama = Britevan.Center.RestApi.Models.Genel.Aciklama;
 using Resources = Britevan.Center.RestApi.Resources;
 
 namespace Britevan.Center.RestApi.Controllers

@@ -213,7 +213,7 @@ namespace Britevan.Center.RestApi.Controllers
 	isnull(sum(cs.Toplam - ce.Komisyon - ce.KargoUcretiSatici - ck.KuponIndirimi), 0) as TahminiTutar
 from ConnectSiparis cs with(nolock)
 inner join ConnectSiparisEk ce with(nolock) on cs.Id = ce.SiparisId
-inner join ConnectSiparisKalemleri ck with(nolock) on cs.Id = ck.SiparisId
+inner join (select SiparisId, sum(KuponIndirimi) as KuponIndirimi from ConnectSiparisKalemleri with(nolock) group by SiparisId) ck on cs.Id = ck.SiparisId
 where ce.Faturalandi = @Faturalandi
 and ce.CariKodu = @CariKodu
 " + filter + odemeTarihiFilter + @"

@@ -29,10 +29,7 @@ namespace Britevan.Center.RestApi.Models.B2CModels
         public bool Secenekli { get; set; }
         public string Aciklama { get; set; }
         public int KdvOrani { get; set; }
-        /// <summary>
-        /// May be null when the model is built without variants, so check before iterating.
-        /// </summary>
-        public List<UrunAllSecenekDto> Secenekler { get; set; }
+        public List<UrunAllSecenekDto> Secenekler { get; set; } = new List<UrunAllSecenekDto>();
         public List<UrunAllPlatformDto> Platforms { get; set; }
         public string HandleUrl { get; set; }
         /// <summary>
