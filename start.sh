@@ -68,6 +68,8 @@ cert-sync --quiet --user "$keys/ca.pem"
 export https_proxy=http://127.0.0.1:8888 http_proxy=http://127.0.0.1:8888 no_proxy=127.0.0.1,localhost
 
 export MONO_IOMAP=all
+# Report prints (the XtraReport stand-in) to a printer CUPS doesn't have land in $BRITEVAN_SPOOL/<printer>/.
+export BRITEVAN_SPOOL=${BRITEVAN_SPOOL:-$run/spool}
 nohup fastcgi-mono-server4 /applications=/:"$app/" /socket=tcp:127.0.0.1:$fcgi_port \
   /logfile="$run/fastcgi.log" /loglevels=Standard >"$run/fastcgi.out" 2>&1 &
 echo $! >"$run/fastcgi.pid"

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 
 namespace Britevan.Center.RestApi
 {
@@ -602,6 +603,41 @@ namespace Britevan.Center.RestApi
             }
 
             return data;
+        }
+
+        /// <summary>
+        /// E-Fatura Mükellef kontrolü, sonuçları tek değer olarak.
+        /// </summary>
+        public static Task<(bool mukellef, string unvan, string alias, string type)> EFaturaMukellefKontrol(int sirketKodu, int subeKodu, string vergiNo)
+        {
+            EFaturaMukellefKontrol(sirketKodu, subeKodu, vergiNo, out bool mukellef, out string unvan, out string alias, out string type);
+            return Task.FromResult((mukellef, unvan, alias, type));
+        }
+
+        /// <summary>
+        /// E-İrsaliye Mükellef kontrolü, sonuçları tek değer olarak.
+        /// </summary>
+        public static Task<(bool mukellef, string unvan, string alias, string type)> EIrsaliyeMukellefKontrol(string vergiNo)
+        {
+            EIrsaliyeMukellefKontrol(vergiNo, out bool mukellef, out string unvan, out string alias, out string type);
+            return Task.FromResult((mukellef, unvan, alias, type));
+        }
+
+        /// <summary>
+        /// The next customer code of a prefix: the prefix and a number one above the highest in use, 15 characters long.
+        /// </summary>
+        public static async Task<string> SiradakiCariKod(string onEk)
+        {
+            MsSQLDatabase db = new MsSQLDatabase();
+            Hashtable ht = new Hashtable();
+            ht["@OnEk"] = onEk + "%";
+            DataTable dt = await db.GetDataTable("SELECT CariKodu FROM CariKarti WITH(NOLOCK) WHERE CariKodu LIKE @OnEk", ht);
+            long son = 0;
+            foreach (DataRow row in dt.Rows)
+            {
+                if (long.TryParse(Convert.ToString(row["CariKodu"]).Substring(onEk.Length), out long sayi) && sayi > son) son = sayi;
+            }
+            return onEk + (son + 1).ToString().PadLeft(15 - onEk.Length, '0');
         }
     }
 }

@@ -329,6 +329,37 @@ namespace Britevan.Center.RestApi
         }
 
         /// <summary>
+        /// The stock code a barcode belongs to (a card's Barkod1-3 or the Barkodlar table); "" when none.
+        /// </summary>
+        public static async Task<string> BarkodtanStokKoduBul(string barkod)
+        {
+            MsSQLDatabase sql = new MsSQLDatabase();
+            Hashtable ht = new Hashtable();
+            ht["@Barkod"] = barkod;
+
+            string sqlKomut = @"SELECT StokKodu FROM StokKarti WITH(NOLOCK) WHERE Barkod1 = @Barkod OR Barkod2 = @Barkod OR Barkod3 = @Barkod
+                                 UNION SELECT StokKodu FROM Barkodlar WITH(NOLOCK) WHERE Barkod = @Barkod";
+
+            DataTable tblDT = await sql.GetDataTable(sqlKomut, ht);
+            return tblDT.Rows.Count > 0 ? Convert.ToString(tblDT.Rows[0]["StokKodu"]) : "";
+        }
+
+        /// <summary>
+        /// The stock code of a serial number recorded in StokSeri; "" when the serial is unknown.
+        /// </summary>
+        public static async Task<string> SeridenStokKoduBul(string seriNo)
+        {
+            MsSQLDatabase sql = new MsSQLDatabase();
+            Hashtable ht = new Hashtable();
+            ht["@SeriNo"] = seriNo;
+
+            string sqlKomut = @"SELECT StokKodu FROM StokSeri WITH(NOLOCK) WHERE SeriNo = @SeriNo AND StokKodu IS NOT NULL";
+
+            DataTable tblDT = await sql.GetDataTable(sqlKomut, ht);
+            return tblDT.Rows.Count > 0 ? Convert.ToString(tblDT.Rows[0]["StokKodu"]) : "";
+        }
+
+        /// <summary>
         /// Balance of a stock code over its approved movements: inputs (G) less outputs (C), free goods included.
         /// </summary>
         public static async Task<decimal> StokBakiye(string stokKodu)

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress XtraReports (a report renderer no registry serves): the members the
 // program calls. The layout file is not interpreted; ExportToPdf draws the bound rows (every table
 // of the DataSet, a detail band's rows under their master row) as text lines of a plain PDF
-// (stubs/Pdf).
+// (stubs/Pdf). Print hands that PDF to the named CUPS printer (lp), or, when no such printer is
+// installed, writes it to a spool folder named after the printer (under BRITEVAN_SPOOL).
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -49,6 +50,21 @@ namespace DevExpress.XtraReports.UI
             }
             byte[] pdf = DuzPdf.Yaz(satirlar);
             stream.Write(pdf, 0, pdf.Length);
+        }
+
+        public void Print(string printerName)
+        {
+            string klasor = Path.Combine(System.Environment.GetEnvironmentVariable("BRITEVAN_SPOOL") ?? Path.Combine(Path.GetTempPath(), "britevan-spool"),
+                string.IsNullOrEmpty(printerName) ? "varsayilan" : printerName);
+            Directory.CreateDirectory(klasor);
+            string dosya = Path.Combine(klasor, System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + "-" + System.Guid.NewGuid().ToString("N").Substring(0, 6) + ".pdf");
+            using (var stream = File.Create(dosya)) ExportToPdf(stream);
+            if (!string.IsNullOrEmpty(printerName) && System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().Contains(printerName))
+            {
+                using (var lp = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("lp", $"-d \"{printerName}\" \"{dosya}\"") { UseShellExecute = false }))
+                    lp.WaitForExit();
+                File.Delete(dosya);
+            }
         }
     }
 }

@@ -118,6 +118,7 @@ CREATE TABLE [dbo].[Siparis] (
     [Tarih] datetime NULL,
     [SirketKodu] int NULL,
     [SubeKodu] int NULL,
+    [Donem] int NULL,
     [BrutTutar] decimal(18, 4) NULL DEFAULT 0,
     [SatirIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
     [MalFazlasiIskontoTutar] decimal(18, 4) NULL DEFAULT 0,
@@ -851,6 +852,8 @@ CREATE TABLE [dbo].[CariKarti] (
     [Acik3] nvarchar(250) NULL,
     [KayitTarihi] datetime NULL,
     [KayitYapan] nvarchar(250) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(250) NULL,
     [Email] nvarchar(250) NULL,
     [PlasiyerKodu] nvarchar(250) NULL,
     [Web] nvarchar(250) NULL,
@@ -1457,7 +1460,10 @@ CREATE TABLE [dbo].[StokHareket] (
     [VadeGunu] int NULL DEFAULT 0,
     [TevkifatKodu] nvarchar(250) NULL,
     [TevkifatOrani] decimal(18, 4) NULL DEFAULT 0,
-    [TevkifatTutari] decimal(18, 4) NULL DEFAULT 0
+    [TevkifatTutari] decimal(18, 4) NULL DEFAULT 0,
+    [Donem] int NULL,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [ErpId] int NULL
 )
 GO
 CREATE TABLE [dbo].[Barkodlar] (
@@ -1773,7 +1779,8 @@ CREATE TABLE [dbo].[Fatura] (
     [GidenSubeKodu] int NULL,
     [FiyatKodu] nvarchar(250) NULL,
     [ToplamPuan] int NULL DEFAULT 0,
-    [Islem] bit NOT NULL DEFAULT 0
+    [Islem] bit NOT NULL DEFAULT 0,
+    [Donem] int NULL
 )
 GO
 CREATE TABLE [dbo].[FaturaEk] (
@@ -2183,6 +2190,177 @@ CREATE TABLE [dbo].[ConnectVaryasyonPlatformFiyat] (
     [VaryasyonId] bigint NOT NULL,
     [Platform] int NOT NULL,
     [SatisFiyati] decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ConnectPlatformMuhasebeKodEslestir] (
+    [PlatformApiId] int NOT NULL,
+    [MuhasebeHesapKodu] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectDepoEslestir] (
+    [PlatformApiId] int NOT NULL,
+    [DepoKodu] int NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[ConnectTahsilatEslestir] (
+    [PlatformApiId] int NOT NULL,
+    [SozlesmeKodu] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectFaturaSerileri] (
+    [PlatformApiId] int NOT NULL,
+    [EFaturaSeri] nvarchar(10) NULL,
+    [EArsivSeri] nvarchar(10) NULL,
+    [EIrsaliyeSeri] nvarchar(10) NULL,
+    [DatSeri] nvarchar(10) NULL,
+    [NormalSeri] nvarchar(10) NULL
+)
+GO
+-- Where each description field of an invoice made from a channel order takes its text from.
+CREATE TABLE [dbo].[ConnectFaturaAciklamalari] (
+    [FaturaAciklama] nvarchar(200) NULL,
+    [Aciklama1] nvarchar(200) NULL,
+    [Aciklama2] nvarchar(200) NULL,
+    [Aciklama3] nvarchar(200) NULL,
+    [Aciklama4] nvarchar(200) NULL,
+    [Aciklama5] nvarchar(200) NULL,
+    [Aciklama6] nvarchar(200) NULL,
+    [Aciklama7] nvarchar(200) NULL,
+    [Aciklama8] nvarchar(200) NULL,
+    [Aciklama9] nvarchar(200) NULL,
+    [Aciklama10] nvarchar(200) NULL,
+    [Aciklama11] nvarchar(200) NULL,
+    [Aciklama12] nvarchar(200) NULL,
+    [Aciklama13] nvarchar(200) NULL,
+    [Aciklama14] nvarchar(200) NULL,
+    [Aciklama15] nvarchar(200) NULL,
+    [Aciklama16] nvarchar(200) NULL
+)
+GO
+CREATE TABLE [dbo].[ConnectSettings] (
+    [SettingKey] nvarchar(100) NOT NULL,
+    [SettingValue] nvarchar(200) NULL
+)
+GO
+-- Depo: picking lists, packages of orders and their serials.
+CREATE TABLE [dbo].[SiparisToplama] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Donem] int NULL,
+    [BelgeNo] nvarchar(50) NULL,
+    [Tarih] datetime NULL,
+    [PlasiyerKodu] nvarchar(35) NULL,
+    [ProjeKodu] nvarchar(35) NULL,
+    [Durum] int NOT NULL DEFAULT 0,
+    [Aciklama] nvarchar(500) NULL,
+    [SirketKodu] int NOT NULL,
+    [SubeKodu] int NOT NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[SiparisToplamaHareket] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [SiparisToplamaId] bigint NOT NULL,
+    [SiparisId] bigint NOT NULL,
+    [SiparisTipi] nvarchar(1) NULL,
+    [SiparisNo] nvarchar(100) NULL,
+    [StokKodu] nvarchar(35) NULL,
+    [Aciklama] nvarchar(300) NULL,
+    [DepoKodu] int NOT NULL DEFAULT 0,
+    [PlasiyerKodu] nvarchar(35) NULL,
+    [SiparisMiktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [ToplananMiktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [ToplamaTarihi] datetime NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[SiparisToplamaHareketSeri] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [ToplamaHareketId] bigint NOT NULL,
+    [SeriNo] nvarchar(200) NULL,
+    [StokKodu] nvarchar(35) NULL,
+    [Tarih] datetime NULL,
+    [Aciklama1] nvarchar(200) NULL,
+    [Aciklama2] nvarchar(200) NULL,
+    [Aciklama3] nvarchar(200) NULL,
+    [Miktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [GCKod] nvarchar(1) NULL,
+    [SonKullanmaTarihi] datetime NULL,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [DepoKodu] int NOT NULL DEFAULT 0,
+    [SirketKodu] int NULL,
+    [SubeKodu] int NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[SiparisPaket] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Donem] int NULL,
+    [Tarih] datetime NULL,
+    [SiparisTipi] nvarchar(1) NULL,
+    [SiparisId] bigint NOT NULL,
+    [PaketStokKodu] nvarchar(35) NULL,
+    [Aciklama] nvarchar(300) NULL,
+    [PlasiyerKodu] nvarchar(35) NULL,
+    [ProjeKodu] nvarchar(35) NULL,
+    [SirketKodu] int NULL,
+    [SubeKodu] int NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[SiparisPaketIcerik] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [PaketId] bigint NOT NULL,
+    [StokKodu] nvarchar(35) NULL,
+    [Miktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [Aciklama] nvarchar(300) NULL,
+    [SirketKodu] int NULL,
+    [SubeKodu] int NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL,
+    [DuzeltmeTarihi] datetime NULL,
+    [DuzeltmeYapan] nvarchar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[SiparisPaketIcerikSeri] (
+    [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [PaketIcerikId] bigint NOT NULL,
+    [SeriNo] nvarchar(200) NULL,
+    [StokKodu] nvarchar(35) NULL,
+    [Tarih] datetime NULL,
+    [Aciklama1] nvarchar(200) NULL,
+    [Aciklama2] nvarchar(200) NULL,
+    [Aciklama3] nvarchar(200) NULL,
+    [Miktar] decimal(18, 4) NOT NULL DEFAULT 0,
+    [GCKod] nvarchar(1) NULL,
+    [SonKullanmaTarihi] datetime NULL,
+    [Aktarildi] bit NOT NULL DEFAULT 0,
+    [DepoKodu] int NOT NULL DEFAULT 0,
+    [SirketKodu] int NULL,
+    [SubeKodu] int NULL,
+    [KayitTarihi] datetime NULL,
+    [KayitYapan] nvarchar(50) NULL
+)
+GO
+-- Print designs (layouts) per document type and branch.
+CREATE TABLE [dbo].[Dizayn] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [DizaynAdi] nvarchar(100) NULL,
+    [DizaynTipi] nvarchar(100) NULL,
+    [Aciklama] nvarchar(300) NULL,
+    [Dizayn] nvarchar(max) NULL,
+    [DizaynYolu] nvarchar(500) NULL,
+    [YaziciAdi] nvarchar(200) NULL,
+    [BaskiOnizleme] bit NOT NULL DEFAULT 0,
+    [EntegratorDizayn] bit NOT NULL DEFAULT 0,
+    [KopyaSayisi] smallint NOT NULL DEFAULT 1,
+    [SirketKodu] int NOT NULL,
+    [SubeKodu] int NOT NULL
 )
 GO
 -- Places: city, district, area and neighbourhood lists.

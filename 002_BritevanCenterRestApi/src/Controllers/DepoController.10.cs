@@ -50,7 +50,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 /*token kontrol*/
                 string error = "";
-                TokenResponseModel t = await Models.Helper.TokenKontrol(token);
+                TokenResponseModel t = await Helper.TokenKontrol(token);
                 error = t.error;
                 SecurityModel security = t.security;
                 if (security == null)

@@ -522,18 +522,5 @@ FETCH NEXT
         {
             return !string.IsNullOrEmpty(kolon) && Regex.IsMatch(kolon, @"^\w+$");
         }
-
-        private static string InParametreleriEkle(Hashtable parameters, string kolon, string deger)
-        {
-            var degerler = deger.Split(',');
-            var isimler = new List<string>();
-            for (int i = 0; i < degerler.Length; i++)
-            {
-                var isim = $"@{kolon}_in{i}";
-                parameters[isim] = degerler[i];
-                isimler.Add(isim);
-            }
-            return string.Join(",", isimler);
-        }
     }
 }

@@ -1,17 +1,11 @@
-using DevExpress.Data.ParameterMarshaling;
-using DevExpress.Printing.Core;
 using DevExpress.XtraReports.UI;
 using DocumentFormat.OpenXml.Spreadsheet;
 using DocumentFormat.OpenXml.Wordprocessing;
-using Britevan.Center.Application.Services;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Localization.Resources;
 using Microsoft.Win32;
 using MimeKit;
 using Newtonsoft.Json;
-using RawPrint;
-using RestSharp;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,7 +27,7 @@ namespace Britevan.Center.RestApi.Controllers
         [HttpGet]
         [Route("api/depo/{token}/toplama/kargo-etiket-bas/{toplamaId}")]
         [ResponseType(typeof(List<FilePrintModel>))]
-        public async Task<Results.IDataResult<List<FilePrintModel>>> KargoEtiketleriniBas(string token, long toplamaId, string printerName = "", int dizaynNo = 0)
+        public async Task<IDataResult<List<FilePrintModel>>> KargoEtiketleriniBas(string token, long toplamaId, string printerName = "", int dizaynNo = 0)
         {
             try
             {

@@ -27,7 +27,7 @@ namespace Britevan.Center.RestApi.Controllers
                 var security = t.security;
 
                 if (security == null)
-                    return new ErrorResult(error: true, description: error);
+                    return new ErrorResult(true, error);
 
                 #region Kullanıcı Yetki Ayarı
 
@@ -78,7 +78,7 @@ namespace Britevan.Center.RestApi.Controllers
                     var aciklama8 = await ConnectHelper.GetAciklamaByPlatformFatura(ConnectEnums.FaturaAciklamaEnum.Aciklama8, siparisId, internetSiteKodu, internetKargoKodu);
                     var aciklama9 = await ConnectHelper.GetAciklamaByPlatformFatura(ConnectEnums.FaturaAciklamaEnum.Aciklama9, siparisId, internetSiteKodu, internetKargoKodu);
                     var aciklama10 = await ConnectHelper.GetAciklamaByPlatformFatura(ConnectEnums.FaturaAciklamaEnum.Aciklama10, siparisId, internetSiteKodu, internetKargoKodu);
-                    var depoKodu = await ConnectHelper.GetDepoKoduByPlatform(order.Data.SiparisEk.PlatformApiId);
+                    short depoKodu = (short)await ConnectHelper.GetDepoKoduByPlatform(order.Data.SiparisEk.PlatformApiId);
                     var tahsilatKodu = await ConnectHelper.GetTahsilatKoduByPlatform(order.Data.SiparisEk.PlatformApiId);
                     var kargoStokKodu = await ConnectHelper.GetStokKoduByKargo(order.Data.SiparisEk.PlatformApiId);
                     var kargoHizmetNakitStokKodu = await ConnectHelper.GetStokKoduByKargoHizmetNakit(order.Data.SiparisEk.PlatformApiId);
@@ -338,7 +338,7 @@ namespace Britevan.Center.RestApi.Controllers
                     fatura.OdemeTarihi = fatura.Tarih;
                     fatura.TeslimTarihi = fatura.Tarih;
                     fatura.FiyatTarihi = fatura.Tarih;
-                    fatura.FaturaKalemAdedi = order.Data.SiparisKalems.Count;
+                    fatura.FaturaKalemAdedi = (short)order.Data.SiparisKalems.Count;
                     fatura.KdvDahilMi = true;
                     fatura.KasaKodu = _satisParametre.NakitSatisKasaKodu;
                     fatura.CariKodu = cariKarti.CariKodu;

@@ -1,9 +1,7 @@
-using Britevan.Center.RestApi.Models.Cariler;
 using Britevan.Center.RestApi.Models.Connect;
 using Britevan.Center.RestApi.Models.Depo;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.StokKalem;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
 using System;
@@ -37,7 +35,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 if (security == null)
                 {
-                    return new ErrorResult(error: true, errorText: errorText);
+                    return new ErrorResult(true, errorText);
                 }
 
                 //Yetki Kontrol
@@ -69,7 +67,7 @@ namespace Britevan.Center.RestApi.Controllers
         }
 
         [HttpGet]
-        [Route("api/depo/{token}/siparis/{siparisId}")]
+        [Route("api/depo/{token}/siparis/{orderId}")]
         public async Task<IDataResult<ConnectSiparisDto>> GetOrder(string token, long orderId)
         {
             string errorText = "";
@@ -78,7 +76,7 @@ namespace Britevan.Center.RestApi.Controllers
             var security = tokenResponse.security;
             if (security == null)
             {
-                return new ErrorDataResult<ConnectSiparisDto>(error: true, errorText: errorText);
+                return new ErrorDataResult<ConnectSiparisDto>(true, errorText);
             }
 
             //Yetki Kontrol
@@ -236,7 +234,7 @@ namespace Britevan.Center.RestApi.Controllers
                 var security = tokenResponse.security;
                 if (security == null)
                 {
-                    return new ErrorDataResult<List<DatDetay>>(error: true, errorText: errorText);
+                    return new ErrorDataResult<List<DatDetay>>(true, errorText);
                 }
 
                 //Yetki Kontrol

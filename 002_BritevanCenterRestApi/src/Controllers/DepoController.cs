@@ -1,25 +1,14 @@
 using DocumentFormat.OpenXml;
-using Britevan.Center.RestApi.Helpers;
-using Britevan.Center.RestApi.Helpers.Constants;
-using Britevan.Center.RestApi.InterFaces;
 using Britevan.Center.RestApi.Models.Ayarlar;
 using Britevan.Center.RestApi.Models.Cari;
 using Britevan.Center.RestApi.Models.Connect;
 using Britevan.Center.RestApi.Models.Depo;
-using Britevan.Center.RestApi.Models.Firma;
 using Britevan.Center.RestApi.Models.Genel;
 using Britevan.Center.RestApi.Models.Kernel;
-using Britevan.Center.RestApi.Models.ReferansTablolar;
-using Britevan.Center.RestApi.Models.Sube;
 using Britevan.Center.RestApi.Results;
-using Hangfire;
-using Hangfire.SqlServer;
-using Microsoft.AspNet.Identity.EntityFramework;
 using Microsoft.IdentityModel.Tokens;
-using Microsoft.Owin;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Spire.Xls;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,9 +20,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.Http;
 using System.Web.Http.Description;
-using ZXing;
-using static Britevan.Center.RestApi.Models.Firma.FirmaScripts;
-using static Britevan.Center.RestApi.Routes.Kernel.KernelRouting;
 
 namespace Britevan.Center.RestApi.Controllers
 {
@@ -57,7 +43,7 @@ namespace Britevan.Center.RestApi.Controllers
                 var security = t.security;
                 if (security == null)
                 {
-                    return new ErrorDataResult<List<SiparisToplamaHareketModel>>(isYetkiError: true, message: error);
+                    return new ErrorDataResult<List<SiparisToplamaHareketModel>>(true, error);
                 }
                 // Admins skip the permission lookup. Other users are refused only when their
                 // "Toplama Listesi" permission record exists and has ReadIslem set to false.
@@ -68,7 +54,7 @@ namespace Britevan.Center.RestApi.Controllers
                     {
                         if(yetki.ReadIslem == false)
                         {
-                            return new ErrorDataResult<List<SiparisToplamaHareketModel>>(message: Resources.Resource.YetkisizIslem + ":\n"+ Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok);
+                            return new ErrorDataResult<List<SiparisToplamaHareketModel>>(Resources.Resource.YetkisizIslem + ":\n"+ Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok);
                         }
                     }
                 }
@@ -96,7 +82,7 @@ namespace Britevan.Center.RestApi.Controllers
                 // parameters.
                 if (!System.Text.RegularExpressions.Regex.IsMatch(filters.OrderColumn, @"\A\w+\z"))
                 {
-                    return new ErrorDataResult<List<SiparisToplamaHareketModel>>(message: "Geçersiz sıralama kolonu");
+                    return new ErrorDataResult<List<SiparisToplamaHareketModel>>("Geçersiz sıralama kolonu");
                 }
 
                 string filter = "";
@@ -112,7 +98,7 @@ namespace Britevan.Center.RestApi.Controllers
                     // word-character check. A null column fails the check and rejects the request.
                     if (!System.Text.RegularExpressions.Regex.IsMatch(search.Column ?? "", @"\A\w+\z"))
                     {
-                        return new ErrorDataResult<List<SiparisToplamaHareketModel>>(message: "Geçersiz kolon adı");
+                        return new ErrorDataResult<List<SiparisToplamaHareketModel>>("Geçersiz kolon adı");
                     }
 
                     switch (search.Operator)
@@ -298,7 +284,7 @@ GROUP BY
             }
             catch (Exception ex)
             {
-                return new ErrorDataResult<List<SiparisToplamaHareketModel>>(message: ex.Message);
+                return new ErrorDataResult<List<SiparisToplamaHareketModel>>(ex.Message);
             }
         }
 
@@ -315,7 +301,7 @@ GROUP BY
                 var security = t.security;
                 if (security == null)
                 {
-                    return new ErrorDataResult<List<SiparisToplamaDetayModel>>(isYetkiError: true, message: error);
+                    return new ErrorDataResult<List<SiparisToplamaDetayModel>>(true, error);
                 }
                 if (!security.Admin)
                 {
@@ -324,7 +310,7 @@ GROUP BY
                     {
                         if (yetki.ReadIslem == false)
                         {
-                            return new ErrorDataResult<List<SiparisToplamaDetayModel>>(message: Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.KullaniciDepoSiparisToplamaDetayGoruntulemeYetkisiYok);
+                            return new ErrorDataResult<List<SiparisToplamaDetayModel>>(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.KullaniciDepoSiparisToplamaDetayGoruntulemeYetkisiYok);
                         }
                     }
                 }
@@ -348,7 +334,7 @@ GROUP BY
                 }
                 if (!System.Text.RegularExpressions.Regex.IsMatch(filters.OrderColumn, @"\A\w+\z"))
                 {
-                    return new ErrorDataResult<List<SiparisToplamaDetayModel>>(message: "Geçersiz sıralama kolonu");
+                    return new ErrorDataResult<List<SiparisToplamaDetayModel>>("Geçersiz sıralama kolonu");
                 }
 
                 string filter = "";
@@ -361,7 +347,7 @@ GROUP BY
                 {
                     if (!System.Text.RegularExpressions.Regex.IsMatch(search.Column ?? "", @"\A\w+\z"))
                     {
-                        return new ErrorDataResult<List<SiparisToplamaDetayModel>>(message: "Geçersiz kolon adı");
+                        return new ErrorDataResult<List<SiparisToplamaDetayModel>>("Geçersiz kolon adı");
                     }
 
                     switch (search.Operator)
@@ -585,7 +571,7 @@ group by sts.SeriNo,
             }
             catch (Exception ex)
             {
-                return new ErrorDataResult<List<SiparisToplamaDetayModel>>(message: ex.Message);
+                return new ErrorDataResult<List<SiparisToplamaDetayModel>>(ex.Message);
             }
         }
     }

@@ -260,6 +260,8 @@ namespace Britevan.Center.RestApi.Models.Cari
         /// </summary>
         public bool DovizliCari { get; set; }
 
+        public int DovizTipi { get; set; }
+
 
         /// <summary>
         /// CARD_POSTAL_CODE=Posta Kodu

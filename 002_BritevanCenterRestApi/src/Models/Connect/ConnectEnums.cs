@@ -180,7 +180,9 @@ namespace Britevan.Center.RestApi.Models.Connect
             EArsiv = 1, // e arşivdeki kullanılacak seri
             EIrsaliye = 2, // e irsaliye için kullanılacak seri
             Dat = 3,
-            Normal = 4
+            Normal = 4,
+            SatisIrsaliyesi = 5,
+            DepolarArasiTransfer = 6
         }
 
         /// <summary>

@@ -14,5 +14,6 @@ namespace Britevan.Center.RestApi.Models.Stok
         [StringLength(50, ErrorMessage = "Grup Açıklama max. 50 karakter olmalıdır.")]
         public string GrupAciklama { get; set; }
         public bool Aktif { get; set; }
+        public int Durum { get; set; }
     }
 }
