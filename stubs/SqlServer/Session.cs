@@ -316,8 +316,27 @@ public sealed class Session : IRewriteContext, IDisposable
         }
         catch (Exception e) when (e is OverflowException || e is InvalidCastException)
         {
+            if (r.GetDataTypeName(i) == "numeric") return Numeric(r.GetStream(i));
             try { return r.GetFieldValue<double>(i); } catch { return r.GetFieldValue<string>(i); }
         }
+    }
+
+    /// <summary>A numeric with more digits than System.Decimal holds (PostgreSQL keeps every digit of a product or
+    /// quotient), from its binary form, rounded to the digits that fit, as SQL Server's decimal(38) would cut it.</summary>
+    static decimal Numeric(System.IO.Stream s)
+    {
+        var b = new byte[s.Length]; s.ReadExactly(b);
+        int U(int o) => (b[o] << 8) | b[o + 1];
+        int ndigits = U(0), weight = (short)U(2), sign = U(4);
+        var n = System.Numerics.BigInteger.Zero;
+        for (int k = 0; k < ndigits; k++) n = n * 10000 + U(8 + 2 * k);
+        int exp = 4 * (weight - ndigits + 1);
+        if (exp > 0) { n *= System.Numerics.BigInteger.Pow(10, exp); exp = 0; }
+        var max = (System.Numerics.BigInteger.One << 96) - 1;
+        while (-exp > 28 || n > max) { n = (n + 5) / 10; exp++; }
+        var bytes = n.ToByteArray(); var w = new int[3];
+        for (int k = 0; k < bytes.Length && k < 12; k++) w[k / 4] |= bytes[k] << (8 * (k % 4));
+        return new decimal(w[0], w[1], w[2], sign == 0x4000, (byte)-exp);
     }
 
     /// <summary>Result column names and SQL Server types. Names: alias / written column name from the select list,

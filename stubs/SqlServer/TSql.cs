@@ -752,12 +752,14 @@ public sealed class Rewriter
     }
 
     /// <summary>CREATE FUNCTION name (@p type, ..) RETURNS type AS BEGIN RETURN (expr) END: a scalar
-    /// function whose body is one expression becomes a PostgreSQL SQL function ($n for @p).</summary>
+    /// function whose body is one expression becomes a PostgreSQL SQL function ($n for @p); so does an
+    /// inline table function (RETURNS TABLE AS RETURN (SELECT ..)).</summary>
     string CreateFunction(List<Node> st)
     {
         int g = st.FindIndex(2, x => x.Kind == K.Group), ret = st.FindIndex(g, x => x.Is("RETURN")), end = st.FindLastIndex(x => x.Is("END"));
         int retType = st.FindIndex(g, x => x.Is("RETURNS")), asIdx = st.FindIndex(retType, x => x.Is("AS"));
-        if (g < 0 || ret < 0 || end < ret || retType < 0 || asIdx < 0) throw new SqlErr(102, "Incorrect syntax near 'FUNCTION': only a body of one RETURN expression is supported.", 15);
+        bool table = retType >= 0 && retType + 1 < st.Count && st[retType + 1].Is("TABLE");
+        if (g < 0 || ret < 0 || (!table && end < ret) || retType < 0 || asIdx < 0) throw new SqlErr(102, "Incorrect syntax near 'FUNCTION': only a body of one RETURN expression is supported.", 15);
         var name = Chains(st.GetRange(2, g - 2))[0];
         var pars = TSql.Args(st[g].Kids);
         var numbers = pars.Select((p, i) => (p[0].Text, i + 1)).ToDictionary(x => x.Text, x => x.Item2, StringComparer.OrdinalIgnoreCase);
@@ -765,6 +767,18 @@ public sealed class Rewriter
             : n.Kind == K.Group ? Node.Grp(Bind(n.Kids)) : n).ToList();
         string Type(List<Node> t) { var (b, a) = ParseType(t); return PgType(b, a); }
         string args = string.Join(", ", pars.Select(p => Type(p.Skip(1).ToList())));
+        if (table)
+        {
+            // RETURNS TABLE AS RETURN (SELECT ..): the rows' type is a view of the query with NULL parameters.
+            var body = st.Skip(ret + 1).ToList();
+            if (body.Count == 1 && body[0].Kind == K.Group) body = body[0].Kids;
+            var types = pars.Select(p => Type(p.Skip(1).ToList())).ToList();
+            List<Node> Nulls(List<Node> seq) => seq.Select(n => n.Kind == K.Var && numbers.TryGetValue(n.Text, out int k) ? Node.Raw($"CAST(NULL AS {types[k - 1]})", true)
+                : n.Kind == K.Group ? Node.Grp(Nulls(n.Kids)) : n).ToList();
+            string view = "ss." + TSql.Q("tvf_" + name.Parts[^1].ToLowerInvariant());
+            return $"CREATE OR REPLACE VIEW {view} AS SELECT * FROM {Emit(new List<Node> { Node.Grp(Nulls(body)) })} AS tvf; "
+                + $"CREATE OR REPLACE FUNCTION {TSql.Q(name.Parts[^1])}({args}) RETURNS SETOF {view} LANGUAGE sql AS $fn$ SELECT * FROM {Emit(new List<Node> { Node.Grp(Bind(body)) })} AS tvf $fn$";
+        }
         return $"CREATE OR REPLACE FUNCTION {TSql.Q(name.Parts[^1])}({args}) RETURNS {Type(st.GetRange(retType + 1, asIdx - retType - 1))} LANGUAGE sql AS $fn$ SELECT {Emit(Bind(st.GetRange(ret + 1, end - ret - 1)))} $fn$";
     }
 

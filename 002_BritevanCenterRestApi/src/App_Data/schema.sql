@@ -976,7 +976,8 @@ CREATE TABLE [dbo].[KasaHareket] (
     [DuzeltmeTarihi] datetime NULL,
     [DuzeltmeYapan] nvarchar(100) NULL,
     [SirketKodu] int NULL DEFAULT 0,
-    [SubeKodu] int NULL DEFAULT 0
+    [SubeKodu] int NULL DEFAULT 0,
+    [Donem] int NULL
 )
 GO
 CREATE TABLE [dbo].[CariHareket] (
@@ -988,6 +989,7 @@ CREATE TABLE [dbo].[CariHareket] (
     [Aciklama] nvarchar(250) NULL,
     [Borc] decimal(18, 4) NULL DEFAULT 0,
     [Alacak] decimal(18, 4) NULL DEFAULT 0,
+    [Bakiye] decimal(18, 4) NULL DEFAULT 0,
     [HareketTuru] nvarchar(1) NULL,
     [PlasiyerKodu] nvarchar(100) NULL,
     [ProjeKodu] nvarchar(100) NULL,
@@ -2424,4 +2426,56 @@ AS
 BEGIN
     RETURN (JSON_VALUE(@PlatformInfo, '$.SalesChannelName'))
 END
+GO
+-- User reports: the T-SQL of each report (RaporQuery), who sees it, and the branches and users it is hidden from.
+CREATE TABLE [dbo].[KullaniciRaporlari] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [RaporAdi] nvarchar(200) NULL,
+    [Aktif] bit NOT NULL DEFAULT 1,
+    [RaporQuery] nvarchar(max) NULL,
+    [PivotForm] bit NOT NULL DEFAULT 0,
+    [SirketKodu] int NOT NULL DEFAULT -1,
+    [SubeKodu] int NOT NULL DEFAULT -1,
+    [KullaniciKodu] nvarchar(50) NOT NULL DEFAULT '-1'
+)
+GO
+CREATE TABLE [dbo].[SubeRaporHaricTutulacak] (
+    [RaporId] int NOT NULL,
+    [SirketKodu] int NOT NULL,
+    [SubeKodu] int NOT NULL
+)
+GO
+CREATE TABLE [dbo].[RaporKullaniciHaricTutulacak] (
+    [RaporId] int NOT NULL,
+    [KullaniciAdi] nvarchar(50) NOT NULL
+)
+GO
+-- Aging of a customer's credits (Alacak): each credit movement and what of it is still open once the
+-- customer's debits (Borc) have closed the oldest credits first.
+CREATE FUNCTION [dbo].[tblFuncAlacakYaslandirma] (@CariKodu nvarchar(100))
+RETURNS TABLE
+AS
+RETURN (
+    SELECT TARIH, BELGE_NO, VADE_TARIHI, ACIKLAMA, BELGE_TUTAR,
+        CASE WHEN KUMULATIF - BELGE_TUTAR >= KAPANAN THEN BELGE_TUTAR ELSE KUMULATIF - KAPANAN END AS TUTAR
+    FROM (SELECT h.Tarih AS TARIH, h.BelgeNo AS BELGE_NO, ISNULL(h.VadeTarihi, h.Tarih) AS VADE_TARIHI, h.Aciklama AS ACIKLAMA, h.Alacak AS BELGE_TUTAR,
+              SUM(h.Alacak) OVER (ORDER BY h.Tarih, h.Id) AS KUMULATIF,
+              (SELECT ISNULL(SUM(b.Borc), 0) FROM CariHareket b WHERE b.CariKodu = @CariKodu) AS KAPANAN
+          FROM CariHareket h WHERE h.CariKodu = @CariKodu AND h.Alacak > 0) AS A
+    WHERE KUMULATIF > KAPANAN
+)
+GO
+-- Aging of a customer's debits (Borc), the mirror of tblFuncAlacakYaslandirma.
+CREATE FUNCTION [dbo].[tblFuncBorcYaslandirma] (@CariKodu nvarchar(100))
+RETURNS TABLE
+AS
+RETURN (
+    SELECT TARIH, BELGE_NO, VADE_TARIHI, ACIKLAMA, BELGE_TUTAR,
+        CASE WHEN KUMULATIF - BELGE_TUTAR >= KAPANAN THEN BELGE_TUTAR ELSE KUMULATIF - KAPANAN END AS TUTAR
+    FROM (SELECT h.Tarih AS TARIH, h.BelgeNo AS BELGE_NO, ISNULL(h.VadeTarihi, h.Tarih) AS VADE_TARIHI, h.Aciklama AS ACIKLAMA, h.Borc AS BELGE_TUTAR,
+              SUM(h.Borc) OVER (ORDER BY h.Tarih, h.Id) AS KUMULATIF,
+              (SELECT ISNULL(SUM(a.Alacak), 0) FROM CariHareket a WHERE a.CariKodu = @CariKodu) AS KAPANAN
+          FROM CariHareket h WHERE h.CariKodu = @CariKodu AND h.Borc > 0) AS B
+    WHERE KUMULATIF > KAPANAN
+)
 GO

@@ -281,7 +281,7 @@ namespace Britevan.Center.RestApi.Controllers
                 // ignored.
                 if (!string.IsNullOrEmpty(r1) && !string.IsNullOrEmpty(r2))
                 {
-                    whereString += "AND C.CariKodu BETWEEN @RaporCariKodu1 AND @RaporCariKodu2";
+                    whereString += "AND C.CariKodu BETWEEN @RaporCariKodu1 AND @RaporCariKodu2 ";
                     ht["@RaporCariKodu1"] = r1;
                     ht["@RaporCariKodu2"] = r2;
                 }
@@ -442,7 +442,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 // The EventId queries for the filter fields are encrypted with this key before
                 // they are returned to the client.
-                Crypto crypto = new Crypto("EVENT_ID_KEY_PLACEHOLDER");
+                Crypto crypto = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
 
                 string persistData = "";
                 string persistData2 = "";
@@ -515,8 +515,8 @@ namespace Britevan.Center.RestApi.Controllers
                     }
                     queryPart = queryPart1;
                     // Reassigned after queryPart has taken the plain SELECT, so queryPart1 now
-                    // holds the CTEs plus the paged wrapper. The footer sums further down use
-                    // queryPart without the CTEs. Keep this order of the two assignments.
+                    // holds the CTEs plus the paged wrapper. The footer sums further down put
+                    // those CTEs before queryPart. Keep this order of the two assignments.
                     queryPart1 = $@"WITH cteBorcAlacak AS (
                                 	SELECT 
                                 		 C.CariKodu,
@@ -582,7 +582,7 @@ namespace Britevan.Center.RestApi.Controllers
                             // Each numeric column's footer is a total over all filtered rows, not
                             // just the current page: no OFFSET/FETCH is used. One extra query runs
                             // per numeric column.
-                            string footerSql = $"select isnull(sum({column.ColumnName}), 0) from ({queryPart}) AS SRP1 WHERE 1 = 1 {where}";
+                            string footerSql = $"{queryPart1.Substring(0, queryPart1.LastIndexOf(") select totalCount") + 1)} select isnull(sum([{column.ColumnName}]), 0) from ({queryPart}) AS SRP1 WHERE 1 = 1 {where}";
                             DataTable dti = db.GetDataTable(footerSql, ht);
                             if (dti.Rows.Count > 0)
                             {

@@ -494,7 +494,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 // Each EventId carries a lookup query in encrypted form for the client's value
                 // picker.
-                var cryptoUtil = new Crypto("<event-id-crypto-key>");
+                var cryptoUtil = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
                 string columns = "";
                 string data = "";
                 PageInfoDto pageInfo = null;

@@ -415,7 +415,7 @@ namespace Britevan.Center.RestApi.Controllers
                                             }
                                             if (spParams["Tip"].ToLower() == "rehber")
                                             {
-                                                Crypto cr = new Crypto("pridetecRehberEventId");
+                                                Crypto cr = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
                                                 // Rehber parameters are offered as text fields.
                                                 // Their lookup query travels to the client only in
                                                 // encrypted form, in EventId.
