@@ -214,6 +214,10 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castcontext = 'e' AND ((castsource = 
         sb.Append(Fn("charindex(citext, citext, integer)", "integer", @"SELECT CASE WHEN $1 IS NULL OR $2 IS NULL THEN NULL WHEN COALESCE($3, 1) <= 1 THEN strpos($2, $1)
             ELSE (SELECT CASE WHEN p = 0 THEN 0 ELSE p + $3 - 1 END FROM (SELECT strpos(CAST(substr($2, $3) AS citext), $1) AS p) s) END"));
         sb.Append(Fn("isnumeric(text)", "integer", @"SELECT CASE WHEN $1 ~ '^\s*[+-]?([0-9]+\.?[0-9]*|\.[0-9]+)([eE][+-]?[0-9]+)?\s*$' THEN 1 ELSE 0 END"));
+        // PATINDEX: the position of a LIKE pattern (% _ [..]), 0 when it doesn't match
+        sb.Append(Fn("like_re(text)", "text", @"SELECT replace(replace(regexp_replace($1, '([.^$*+?(){}|\\])', '\\\1', 'g'), '%', '.*'), '_', '.')"));
+        sb.Append(Fn("patindex(text, text)", "integer", @"SELECT COALESCE((SELECT length(m[1]) + 1 FROM regexp_match($2, (CASE WHEN left($1, 1) = '%' THEN '^(.*?)' ELSE '^()' END)
+            || ss.like_re(regexp_replace($1, '^%|%$', '', 'g')) || (CASE WHEN right($1, 1) = '%' THEN '' ELSE '$' END), 'i') m), 0)"));
         sb.Append(Fn("json_value(text, text)", "citext", "SELECT CAST(jsonb_path_query_first(CAST($1 AS jsonb), CAST($2 AS jsonpath)) #>> '{}' AS citext)"));
         sb.Append(Fn("datalength(text)", "integer", "SELECT 2 * length($1)"));
         sb.Append(Fn("datalength(bytea)", "integer", "SELECT length($1)"));

@@ -603,6 +603,7 @@ public sealed class Rewriter
             case "USER_NAME": return L(Node.Raw("'dbo'", true));
             case "SUSER_SNAME": case "SUSER_NAME": return L(Node.Raw("'britevan'", true));
             case "HOST_NAME": return L(Node.Raw("'localhost'", true));
+            case "PATINDEX": return L("ss.patindex(CAST(", A(0), "AS text), CAST(", A(1), "AS text))");
             case "JSON_VALUE": return L("ss.json_value(CAST(", A(0), "AS text),", A(1), ")");
             case "ISNUMERIC": return L("ss.isnumeric(CAST(", A(0), "AS text))");
             case "REPLICATE": return L("repeat", Node.Grp(All()));
