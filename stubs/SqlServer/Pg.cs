@@ -122,6 +122,8 @@ DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.
         var sb = new StringBuilder(@"
 CREATE EXTENSION IF NOT EXISTS citext;
 CREATE SCHEMA IF NOT EXISTS ss;
+-- stored procedures as written (CREATE PROCEDURE), run by the stand-in when called
+CREATE TABLE IF NOT EXISTS ss.procs (name text PRIMARY KEY, params text, body text);
 -- bit columns are boolean: let 1/0 be stored into them (and bools into int columns)
 UPDATE pg_cast SET castcontext = 'a' WHERE castcontext = 'e' AND ((castsource = 'integer'::regtype AND casttarget = 'boolean'::regtype) OR (castsource = 'boolean'::regtype AND casttarget = 'integer'::regtype));
 ");

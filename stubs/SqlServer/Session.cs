@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Npgsql;
 
@@ -105,6 +107,8 @@ public sealed class Session : IRewriteContext, IDisposable
     /// when continueOnError (schema scripts). Returns the number of failed statements.</summary>
     public int Execute(string sql, Dictionary<string, Node> parameters, ISink sink, bool continueOnError = false)
     {
+        var proc = ProcRe.Match(sql);
+        if (proc.Success) return CreateProcedure(sql, proc, sink);
         prms = parameters ?? new Dictionary<string, Node>(StringComparer.OrdinalIgnoreCase);
         vars.Clear(); varTypes.Clear(); scopeIdentity = null;
         List<List<Node>> stmts;
@@ -128,6 +132,59 @@ public sealed class Session : IRewriteContext, IDisposable
             }
         }
         return failed;
+    }
+
+    // ---------------- stored procedures ----------------
+    static readonly Regex ProcRe = new(@"^\s*(?:--[^\n]*\n\s*)*CREATE\s+PROC(?:EDURE)?\s+(?<name>[^\s(]+)\s*(?<params>.*?)\s+AS\s+(?:BEGIN\b(?<body>.*)\bEND\s*;?\s*$|(?<body>.*)$)",
+        RegexOptions.Singleline | RegexOptions.IgnoreCase);
+    static string ProcName(string name) => name.Split('.')[^1].Trim('[', ']').ToLowerInvariant();
+
+    /// <summary>CREATE PROCEDURE: its parameters and body are kept as written (ss.procs) and run as a batch when called.</summary>
+    int CreateProcedure(string sql, Match m, ISink sink)
+    {
+        try
+        {
+            using var cmd = new NpgsqlCommand("INSERT INTO ss.procs (name, params, body) VALUES ($1, $2, $3) ON CONFLICT (name) DO UPDATE SET params = EXCLUDED.params, body = EXCLUDED.body", pg, tx);
+            cmd.Parameters.AddWithValue(ProcName(m.Groups["name"].Value)); cmd.Parameters.AddWithValue(m.Groups["params"].Value); cmd.Parameters.AddWithValue(m.Groups["body"].Value);
+            cmd.ExecuteNonQuery();
+            sink.Done(0, 0, false); return 0;
+        }
+        catch (Exception ex) { var e = Map(ex, sql); Log.Error(meta.Name + " " + who, sql, null, $"{e.Number}: {e.Message}"); sink.Error(e); return 1; }
+    }
+
+    /// <summary>EXEC of a stored procedure (RPC): the arguments become the body's parameters, OUTPUT parameters are
+    /// declared before the body and their values returned.</summary>
+    public List<(string name, string value)> ExecProc(string name, List<(string name, object value, string kind)> args, ISink sink)
+    {
+        string pars, body;
+        using (var cmd = new NpgsqlCommand("SELECT params, body FROM ss.procs WHERE name = $1", pg, tx))
+        {
+            cmd.Parameters.AddWithValue(ProcName(name));
+            using var r = cmd.ExecuteReader();
+            if (!r.Read()) throw new SqlErr(2812, $"Could not find stored procedure '{name}'.");
+            pars = r.GetString(0); body = r.GetString(1);
+        }
+        var prm = new Dictionary<string, Node>(StringComparer.OrdinalIgnoreCase);
+        var outs = new List<string>(); var declare = new StringBuilder();
+        int depth = 0, start = 0;
+        var decls = new List<string>();
+        for (int i = 0; i <= pars.Length; i++)
+        {
+            if (i == pars.Length || (pars[i] == ',' && depth == 0)) { if (pars[start..i].Trim().Length > 0) decls.Add(pars[start..i].Trim()); start = i + 1; }
+            else if (pars[i] == '(') depth++; else if (pars[i] == ')') depth--;
+        }
+        foreach (var d in decls)
+        {
+            var pm = Regex.Match(d, @"^(?<n>@\w+)\s+(?:AS\s+)?(?<t>.+?)(?:\s*=\s*(?<def>.+?))?(?<out>\s+OUT(?:PUT)?)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            string n = pm.Groups["n"].Value;
+            if (pm.Groups["out"].Success) { outs.Add(n); declare.Append($"DECLARE {n} {pm.Groups["t"].Value};\n"); continue; }
+            var a = args.FirstOrDefault(x => string.Equals(x.name, n, StringComparison.OrdinalIgnoreCase));
+            if (a.name != null) prm[n] = Params.Literal(a.value, a.kind);
+            else if (pm.Groups["def"].Success) prm[n] = Node.Raw(pm.Groups["def"].Value, true);
+            else throw new SqlErr(201, $"Procedure or function '{name}' expects parameter '{n}', which was not supplied.");
+        }
+        Execute(declare + body, prm, sink);
+        return outs.Select(o => (o, vars.TryGetValue(o, out var v) && v.Kind == K.Str ? v.Text : null)).ToList();
     }
 
     /// <summary>Runs one GO batch of a schema script; failed statements are logged and skipped.</summary>

@@ -45,6 +45,9 @@ public sealed class TokenWriter : ISink
     });
     public void DoneToken(byte token, ushort status, ushort cmd, long rows) { w.Write(token); w.Write(status); w.Write(cmd); w.Write(rows); }
     public void ReturnStatus(int v) { w.Write((byte)0x79); w.Write(v); }
+    readonly List<(string name, string value)> outputs = new();
+    /// <summary>An OUTPUT parameter of a procedure (nvarchar), sent after the return status.</summary>
+    public void ReturnValue(string name, string value) => outputs.Add((name, value));
 
     // ISink
     public void Error(SqlErr e) { Failed = true; Message(true, e.Number, e.State, e.Class, e.Message); }
@@ -58,7 +61,20 @@ public sealed class TokenWriter : ISink
     public void Final()
     {
         ushort st = (ushort)(Failed ? 0x02 : 0);
-        if (Rpc) { ReturnStatus(Failed ? -6 : 0); DoneToken(0xFE, st, 0, 0); } else DoneToken(0xFD, st, 0, 0);
+        if (Rpc)
+        {
+            ReturnStatus(Failed ? -6 : 0);
+            for (int i = 0; i < outputs.Count; i++)
+            {
+                w.Write((byte)0xAC); w.Write((ushort)i); BVarChar(outputs[i].name); w.Write((byte)1); w.Write(0u); w.Write((ushort)0x0009);
+                w.Write((byte)0xE7); w.Write((ushort)8000); w.Write(Collation);
+                if (outputs[i].value == null) w.Write((ushort)0xFFFF);
+                else { var v = Encoding.Unicode.GetBytes(outputs[i].value); w.Write((ushort)v.Length); w.Write(v); }
+            }
+            outputs.Clear();
+            DoneToken(0xFE, st, 0, 0);
+        }
+        else DoneToken(0xFD, st, 0, 0);
     }
 
     public void Result(List<Col> cols, List<object[]> rows)
@@ -539,8 +555,9 @@ public sealed class TdsConnection
             while (s.Position < s.Length)
             {
                 int b = s.ReadByte(); if (b == 0x80 || b == 0xFF || b == 0xFE) break;
-                string name = Encoding.Unicode.GetString(r.ReadBytes(b * 2)); r.ReadByte(); // status flags
-                var (v, kind) = Params.Read(r); ps.Add((name, v, kind));
+                string name = Encoding.Unicode.GetString(r.ReadBytes(b * 2)); int flags = r.ReadByte();
+                var (v, kind) = Params.Read(r);
+                if ((flags & 0x02) == 0) ps.Add((name, v, kind)); // 0x02: "use the default", a parameter left unsupplied
             }
             string p = proc.ToLowerInvariant(); int dot = p.LastIndexOf('.'); if (dot >= 0) p = p[(dot + 1)..];
             if (p == "sp_executesql")
@@ -551,7 +568,10 @@ public sealed class TdsConnection
                 foreach (var x in ps.Skip(2)) { string n = string.IsNullOrEmpty(x.name) ? "@P" + (++i) : x.name.StartsWith("@") ? x.name : "@" + x.name; prm[n] = Params.Literal(x.value, x.kind); }
                 sess.Execute(Convert.ToString(ps[0].value) ?? "", prm, t);
             }
-            else throw new SqlErr(2812, $"Could not find stored procedure '{proc}'.");
+            else
+            {
+                foreach (var (name, value) in sess.ExecProc(proc, ps, t)) t.ReturnValue(name, value);
+            }
             t.Final();
         }
     }

@@ -122,6 +122,21 @@ namespace Britevan.Tests
         }
 
         [Fact]
+        public void ReportPdf_DrawsTheDocumentAndItsLinesThatTheProcedureReturns_WithTheLayoutItNames()
+        {
+            var d = Hazirla();
+            string yol = $"api/rapor/{Api.Token()}/RaporPDF?RaporId=7&SirketKodu=1&SubeKodu=1&PlasiyerKodu=-&CariKodu={d.Cari}&StokKodu=-&DepoKodu=0&BaslamaTarihi=2026-12-01&BitisTarihi=2026-12-31&BelgeTip=1&BelgeNo={d.Satis}";
+            var cevap = JObject.Parse(Api.Http.GetStringAsync(yol).Result);
+            Assert.True((bool)cevap["status"], cevap.ToString());
+            string pdf = System.Text.Encoding.ASCII.GetString(Convert.FromBase64String((string)cevap["printFile"]));
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Contains("(Rapor7)", pdf);
+            Assert.Contains($"    {d.Satis} | {d.Stok} | Rapor Kalemi | 3.0000 | 10.0000", pdf);
+            // Every parameter is passed on as it is; one left out is one the procedure doesn't get.
+            Assert.False((bool)JObject.Parse(Api.Http.GetStringAsync(yol.Replace("&BelgeNo=", "&Yok=")).Result)["status"]);
+        }
+
+        [Fact]
         public void CustomerAndStockReports_CarryTheOpeningBalanceAndARunningBalance()
         {
             var d = Hazirla();

@@ -2479,3 +2479,21 @@ RETURN (
     WHERE KUMULATIF > KAPANAN
 )
 GO
+-- The printed form of a document (api/rapor/{token}/RaporPDF): the document (Data1), its lines (Data2), the
+-- column that joins them (Data3), and the layout file, named after the report.
+CREATE PROCEDURE [dbo].[RaporPDF]
+    @RaporId nvarchar(50), @SirketKodu nvarchar(10), @SubeKodu nvarchar(10), @PlasiyerKodu nvarchar(35), @CariKodu nvarchar(35),
+    @StokKodu nvarchar(35), @DepoKodu nvarchar(10), @BaslamaTarihi nvarchar(30), @BitisTarihi nvarchar(30), @BelgeTip nvarchar(3),
+    @BelgeNo nvarchar(50), @DizaynDosyaAdi nvarchar(255) OUTPUT
+AS
+BEGIN
+    SET @DizaynDosyaAdi = 'Rapor' + @RaporId + '.repx'
+    SELECT F.FaturaNo, F.Tarih, F.CariKodu, C.CariIsim, F.GenelToplam
+    FROM Fatura F LEFT JOIN CariKarti C ON C.CariKodu = F.CariKodu
+    WHERE F.FaturaTip = @BelgeTip AND F.FaturaNo = @BelgeNo AND F.SirketKodu = @SirketKodu AND F.SubeKodu = @SubeKodu
+    SELECT H.FisNo AS FaturaNo, H.StokKodu, S.StokAdi, H.Miktar, H.NetFiyat
+    FROM StokHareket H LEFT JOIN StokKarti S ON S.StokKodu = H.StokKodu
+    WHERE H.FaturaTip = @BelgeTip AND H.FisNo = @BelgeNo AND H.SirketKodu = @SirketKodu AND H.SubeKodu = @SubeKodu
+    SELECT FaturaNo FROM Fatura WHERE 1 = 0
+END
+GO
