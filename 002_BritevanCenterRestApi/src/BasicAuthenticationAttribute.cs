@@ -8,6 +8,7 @@
   using System.Web.Http.Filters;
   using System.Web.Http.Results;
   using System.Web.Mvc;
+  using ActionFilterAttribute = System.Web.Mvc.ActionFilterAttribute;
 
   public class BasicAuthenticationAttribute : ActionFilterAttribute
   {
@@ -63,7 +64,7 @@
 
       protected void HandleUnauthorizedRequest(ActionExecutingContext filterContext)
       {
-        filterContext.Result = new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden, "Access is Denied");
+        filterContext.Result = new HttpStatusCodeResult((int)System.Net.HttpStatusCode.Forbidden, "Access is Denied");
         filterContext.HttpContext.Response.Write("Access is Denied");
     }
 }
