@@ -1,9 +1,9 @@
-using Britevan.Center.RestApi.BillingPaymentService;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using System.Data.Entity.Spatial;
+using Britevan.Center.RestApi.Models.GlobalModels;
+using Britevan.Center.RestApi.Models.WebModels;
 
 namespace Britevan.Center.RestApi.Models.B2CModels
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using Britevan.Center.RestApi.Models.WebModels;
 
 namespace Britevan.Center.RestApi.Models.B2CModels;
 

@@ -3,6 +3,7 @@ namespace Britevan.Center.RestApi.Models.B2CModels;
 #nullable disable
 
 using System.Collections.Generic;
+using Britevan.Center.RestApi.Models.WebModels;
 
 public partial class Platforms
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Britevan.Center.RestApi.Models.B2CModels;
 
 namespace Britevan.Center.RestApi.Models.GlobalModels
 {

@@ -1,3 +1,5 @@
+using Britevan.Center.RestApi.Models.B2CModels;
+
 namespace Britevan.Center.RestApi.Models.WebModels
 {
     /// <summary>

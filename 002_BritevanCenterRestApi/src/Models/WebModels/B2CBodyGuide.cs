@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Britevan.Center.RestApi.Models.B2CModels;
 
 namespace Britevan.Center.RestApi.Models.WebModels
 {
