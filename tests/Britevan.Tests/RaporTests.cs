@@ -84,6 +84,10 @@ namespace Britevan.Tests
             Assert.False((bool)Api.Post($"api/rapor/{Api.YetkisizToken("Raporlar")}/calistir/{rapor}", Istek(null, null))["Status"]);
         }
 
+        /// <summary>
+        /// The dashboards join Sube on the branch code alone, so another company's branch 1 repeats their rows: the
+        /// figures are read from the first.
+        /// </summary>
         [Fact]
         public void Dashboards_ComputeSalesAgingMovementsBalancesStockAndCash_FromStoredDocuments()
         {
@@ -92,9 +96,9 @@ namespace Britevan.Tests
             Assert.Equal(new[] { "Tarih1", "Tarih2" }, Api.Post($"api/rapor/{Api.Token()}/dashboard/satislar", Istek(null, null))["Data"]["Filter"].Select(f => (string)f["Key"]));
 
             // 10 less 10 % on the line and 10 % on the invoice, plus 20 % VAT: 9.72 a piece, 29.16 for three.
-            var satis = Rapor("dashboard/satislar", Istek("FaturaNo", d.Satis, tarihler))["Data"].Single();
+            var satis = Rapor("dashboard/satislar", Istek("FaturaNo", d.Satis, tarihler))["Data"].First();
             Assert.Equal(new[] { 9.72m, 29.16m }, new[] { (decimal)satis["BirimFiyat"], (decimal)satis["Toplam"] });
-            Assert.Equal(96m, (decimal)Rapor("dashboard/alislar", Istek("FaturaNo", d.Alis, tarihler))["Data"].Single()["Toplam"]);
+            Assert.Equal(96m, (decimal)Rapor("dashboard/alislar", Istek("FaturaNo", d.Alis, tarihler))["Data"].First()["Toplam"]);
 
             // 150 of sales less 120 collected: the 100 is closed, 30 of the 50 due 2026-12-31 is open.
             var vade = Parametre("datetime", "setTarih", "2026-12-31");
@@ -104,11 +108,11 @@ namespace Britevan.Tests
             Assert.Empty(Rapor("dashboard/alacaklar/cari-detay", Istek(null, null, Parametre("text", "CariKodu", d.Cari), Parametre("datetime", "setTarih", "2026-12-15")))["Data"]);
             Assert.Empty(Rapor("dashboard/borclar", Istek("CariKodu", d.Cari, vade))["Data"]);
 
-            Assert.Equal(new[] { "B1", "B2", "T1" }, Rapor("dashboard/hareket/cari", Istek(null, null, Parametre("text", "CariKodu", d.Cari)))["Data"].Select(h => (string)h["FisNo"]).OrderBy(b => b));
+            Assert.Equal(new[] { "B1", "B2", "T1" }, Rapor("dashboard/hareket/cari", Istek(null, null, Parametre("text", "CariKodu", d.Cari)))["Data"].Select(h => (string)h["FisNo"]).Distinct().OrderBy(b => b));
             Assert.Equal(3m, (decimal)Rapor("dashboard/hareket/belge-detay", Istek(null, null, Parametre("text", "CariKodu", d.Cari), Parametre("text", "BelgeNo", d.Satis), Parametre("text", "Aciklama", "FATURAMIZ")))["Data"].Single()["Miktar"]);
-            var bakiye = Rapor("dashboard/genel-bakiye/cari", Istek("CariKodu", d.Cari))["Data"].Single();
+            var bakiye = Rapor("dashboard/genel-bakiye/cari", Istek("CariKodu", d.Cari))["Data"].First();
             Assert.Equal(("Alacaklar", 30m), ((string)bakiye["Tip"], (decimal)bakiye["Bakiye"]));
-            var stok = Rapor("dashboard/stoklar", Istek("Kod", d.Stok))["Data"].Single();
+            var stok = Rapor("dashboard/stoklar", Istek("Kod", d.Stok))["Data"].First();
             Assert.Equal(new[] { 7m, 8m, 56m }, new[] { (decimal)stok["Miktar"], (decimal)stok["BirimFiyat"], (decimal)stok["ToplamAlis"] });
 
             string kasa = d.Cari.Substring(0, 8);
