@@ -792,8 +792,15 @@ public sealed class Rewriter
         if (i < el.Count && el[i].Is("PRECISION")) typeToks.Add(el[i++]);
         if (i < el.Count && el[i].Kind == K.Group) typeToks.Add(el[i++]);
         var sb = new StringBuilder(TSql.Q(col));
-        if (typeToks[0].Is("AS")) // computed column
-            return sb + " text GENERATED ALWAYS AS (" + Emit(new List<Node> { typeToks.Count > 1 ? typeToks[1] : el[2] }) + ") STORED";
+        if (typeToks[0].Is("AS")) // computed column: of the type of its outer CAST(.. AS type), else text
+        {
+            var expr = typeToks.Count > 1 ? typeToks[1] : el[2]; var k = expr.Kids;
+            int asAt = k is { Count: 2 } && k[0].Is("CAST") && k[1].Kind == K.Group ? k[1].Kids.FindLastIndex(x => x.Is("AS")) : -1;
+            if (asAt < 1) return sb + " text GENERATED ALWAYS AS (" + Emit(new List<Node> { expr }) + ") STORED";
+            var (cb, ca) = ParseType(k[1].Kids.Skip(asAt + 1).ToList());
+            r.Comments.Add((r.Table, TSql.Lower(col), col, SqlTypeText(cb, ca)));
+            return sb + " " + PgType(cb, ca) + " GENERATED ALWAYS AS (" + Emit(new List<Node> { expr }) + ") STORED";
+        }
         var (b, args) = ParseType(typeToks);
         sb.Append(' ').Append(PgType(b, args));
         r.Comments.Add((r.Table, TSql.Lower(col), col, SqlTypeText(b, args)));

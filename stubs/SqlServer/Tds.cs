@@ -121,6 +121,8 @@ public sealed class WireType
                 {
                     int p = A(0, 18), s = A(1, 0);
                     foreach (var r in rows) if (r[col] is decimal d) s = Math.Max(s, (decimal.GetBits(d)[3] >> 16) & 0xFF);
+                    // one scale for all rows, under which each row's digits still fit the 28 that SqlClient reads into a decimal
+                    foreach (var r in rows) if (r[col] is decimal d) s = Math.Min(s, Math.Max(0, 28 - decimal.Truncate(Math.Abs(d)).ToString(CultureInfo.InvariantCulture).TrimStart('0').Length));
                     p = Math.Max(p, Math.Min(38, s + 1)); if (p > 38) p = 38;
                     return new WireType { Tds = 0x6A, Prec = (byte)p, Scale = (byte)s, Len = p <= 9 ? 5 : p <= 19 ? 9 : p <= 28 ? 13 : 17 };
                 }

@@ -108,12 +108,19 @@ namespace Britevan.Tests
             Assert.Empty(Rapor("dashboard/alacaklar/cari-detay", Istek(null, null, Parametre("text", "CariKodu", d.Cari), Parametre("datetime", "setTarih", "2026-12-15")))["Data"]);
             Assert.Empty(Rapor("dashboard/borclar", Istek("CariKodu", d.Cari, vade))["Data"]);
 
-            Assert.Equal(new[] { "B1", "B2", "T1" }, Rapor("dashboard/hareket/cari", Istek(null, null, Parametre("text", "CariKodu", d.Cari)))["Data"].Select(h => (string)h["FisNo"]).Distinct().OrderBy(b => b));
+            var hareketler = Rapor("dashboard/hareket/cari", Istek(null, null, Parametre("text", "CariKodu", d.Cari)))["Data"];
+            Assert.Equal(new[] { "B1", "B2", "T1" }, hareketler.Select(h => (string)h["FisNo"]).Distinct().OrderBy(b => b));
+            Assert.Equal(-120m, (decimal)hareketler.First(h => (string)h["FisNo"] == "T1")["Bakiye"]);
             Assert.Equal(3m, (decimal)Rapor("dashboard/hareket/belge-detay", Istek(null, null, Parametre("text", "CariKodu", d.Cari), Parametre("text", "BelgeNo", d.Satis), Parametre("text", "Aciklama", "FATURAMIZ")))["Data"].Single()["Miktar"]);
             var bakiye = Rapor("dashboard/genel-bakiye/cari", Istek("CariKodu", d.Cari))["Data"].First();
             Assert.Equal(("Alacaklar", 30m), ((string)bakiye["Tip"], (decimal)bakiye["Bakiye"]));
             var stok = Rapor("dashboard/stoklar", Istek("Kod", d.Stok))["Data"].First();
             Assert.Equal(new[] { 7m, 8m, 56m }, new[] { (decimal)stok["Miktar"], (decimal)stok["BirimFiyat"], (decimal)stok["ToplamAlis"] });
+            // A second item bought 3 at 40: every row's VAT-included total comes back in one column.
+            Api.Scalar("INSERT INTO StokKarti (StokKodu, StokAdi, Tipi) VALUES (@p0, 'Rapor Kalemi 2', 'S')", d.Stok + "2");
+            Api.Scalar("INSERT INTO StokHareket (Tarih, FisNo, StokKodu, CariKod, Miktar, MalFazlasi, GCKod, Tip, FaturaTip, NetFiyat, Iskonto1, Kdv, Onay, SirketKodu, SubeKodu, DepoKodu) VALUES ('2026-12-04', @p0, @p1, @p2, 3, 0, 'G', 'J', '2', 40, 0, 20, 1, 1, 1, 1)", d.Alis, d.Stok + "2", d.Cari);
+            var stoklar = Rapor("dashboard/stoklar", new { Filter = new { Page = 1, PageSize = 50, Search = new[] { new { Column = "Kod", Operator = "In", Value = d.Stok + "," + d.Stok + "2" } } } })["Data"];
+            Assert.Equal(new[] { 67.2m, 144m }, stoklar.GroupBy(s => (string)s["Kod"]).OrderBy(g => g.Key).Select(g => (decimal)g.First()["ToplamAlisKdvli"]));
 
             string kasa = d.Cari.Substring(0, 8);
             Api.Scalar("INSERT INTO Kasa (KasaKodu, KasaAdi, DovizTipi, SirketKodu, SubeKodu) VALUES (@p0, 'Rapor Kasası', 0, 1, 1)", kasa);
@@ -150,6 +157,9 @@ namespace Britevan.Tests
             var satir = borcAlacak["Data"].Single();
             Assert.Equal(new[] { 100m, 50m, 120m, 30m }, new[] { (decimal)satir["DevirBakiye < 15.11.2026"], (decimal)satir["Borc"], (decimal)satir["Alacak"], (decimal)satir["BorcBakiye"] });
             Assert.Equal(120m, (decimal)borcAlacak["Columns"].Single(c => (string)c["Name"] == "Alacak")["Footer"]);
+            // The customer group lookup that the report's filters offer reads its own table.
+            var grup = Api.Post($"api/rapor/{Api.Token()}/cari-raporlar/cari-borc-alacak-raporu", Istek(null, null))["Data"]["Filter"].Single(f => (string)f["Key"] == "GrupKodu");
+            Assert.Equal(new[] { "GrupKodu", "GrupAciklama" }, Rapor("rehber", new { EventId = (string)grup["EventId"] })["Columns"].Select(c => (string)c["name"]));
 
             var hareket = Rapor("cari-raporlar/cari-hareket-raporu", Istek(null, null, aralik))["Data"];
             Assert.Equal(new[] { "DEVİR", "FATURAMIZ", "TAHSİLAT" }, hareket.Select(h => (string)h["Aciklama"]));

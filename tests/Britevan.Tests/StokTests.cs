@@ -60,6 +60,7 @@ namespace Britevan.Tests
         {
             string grup = Api.Benzersiz("G").Substring(0, 8), haric = Api.Benzersiz("H").Substring(0, 8);
             Assert.True((bool)Api.Post($"api/stok/{token}/{kod}/kaydet", new { GrupKodu = grup, GrupAciklama = "Kırtasiye", Aktif = true })["Status"]);
+            Assert.False((bool)Api.Post($"api/stok/{token}/{kod}/kaydet", new { GrupKodu = grup, GrupAciklama = "İkinci kez", Aktif = true })["Status"]);
             Assert.True((bool)Api.Post($"api/stok/{token}/{kod}/kaydet", new { GrupKodu = haric, GrupAciklama = "Gıda", Aktif = true, HaricTutulacakSubes = new[] { new { SirketKodu = 1, SubeKodu = 1 } } })["Status"]);
             Assert.True((bool)Api.Put($"api/stok/{token}/{kod}/duzelt", new { GrupKodu = grup, GrupAciklama = "Kırtasiye ürünleri", Aktif = true })["Status"]);
 
@@ -103,7 +104,6 @@ namespace Britevan.Tests
         public void Images_AreStoredUnderUploads_ListedWithTheirAddress_AndTheirRowDeleted()
         {
             Api.Post($"api/stok/{token}/kaydet", Kart(stok, "Kalemlik", 30));
-            Api.Scalar("DELETE FROM OzelParametreler WHERE GrupKodu = 'RESIMSITEPATH'; INSERT INTO OzelParametreler (GrupKodu, Anahtar, Deger) VALUES ('RESIMSITEPATH', 'http://127.0.0.1:8080/uploads', '')");
             var form = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1, 2, 3 }), "on", "on.png" }, { new ByteArrayContent(new byte[] { 4, 5 }), "arka", "arka.png" } };
             Assert.Contains("\"Status\":true", Api.Http.PostAsync($"api/stok/{token}/resim/kaydet?stokKodu={stok}", form).Result.Content.ReadAsStringAsync().Result);
 
@@ -111,7 +111,8 @@ namespace Britevan.Tests
             var on = resimler.Single(r => (string)r["ResimAdi"] == "on.png");
             Assert.True((bool)on["Varsayilan"]);
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes((string)on["ResimYolu"]));
-            Assert.EndsWith($"/uploads/{stok}/on.png", (string)on["SitePath"]);
+            Assert.Equal($"http://127.0.0.1:8080/uploads/{stok}/on.png", (string)on["SitePath"]);
+            Assert.Equal(new byte[] { 1, 2, 3 }, Api.Http.GetByteArrayAsync((string)on["SitePath"]).Result);
 
             Assert.True((bool)Api.Delete($"api/stok/{token}/resim/sil?id={on["Id"]}")["Status"]);
             Assert.Equal("arka.png", (string)Api.Get($"api/stok/{token}/resim/oku?stokKodu={stok}")["Data"].Single()["ResimAdi"]);
@@ -172,6 +173,7 @@ namespace Britevan.Tests
             string cari = Api.Benzersiz("C");
             Api.Scalar("INSERT INTO CariKarti (CariKodu, CariIsim) VALUES (@p0, 'Bayi')", cari);
             Assert.True((bool)Api.Post($"api/stok/{token}/cari-eslestir/kaydet", new { StokKodu = stok, CariKodu = cari, Fiyat = 9, Limit = 100, Aktif = true })["Status"]);
+            Assert.False((bool)Api.Post($"api/stok/{token}/cari-eslestir/kaydet", new { StokKodu = stok, CariKodu = cari, Fiyat = 7, Limit = 10, Aktif = true })["Status"]);
             Assert.True((bool)Api.Put($"api/stok/{token}/cari-eslestir/duzelt", new { StokKodu = stok, CariKodu = cari, Fiyat = 8, Limit = 40, Aktif = true })["Status"]);
             long satis = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (StokKodu, GcKod, Miktar, Onay, Tarih, CariKod) VALUES (@p0, 'C', 4, 1, '2026-12-05', @p1); SELECT SCOPE_IDENTITY()", stok, cari));
             Api.Scalar("INSERT INTO StokSeri (SeriNo, GCKod, Miktar, StokHareketId, StokKodu) VALUES ('x', 'C', 4, @p0, @p1)", satis, stok);

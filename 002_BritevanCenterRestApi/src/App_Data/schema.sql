@@ -867,6 +867,48 @@ CREATE TABLE [dbo].[CariKarti] (
     [PostaKodu] nvarchar(250) NULL
 )
 GO
+CREATE TABLE [dbo].[CariGrupKodu] (
+    [GrupKodu] nvarchar(250) NOT NULL PRIMARY KEY,
+    [GrupAciklama] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[CariRaporKod1] (
+    [GrupKodu] nvarchar(250) NOT NULL PRIMARY KEY,
+    [GrupAciklama] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[CariRaporKod2] (
+    [GrupKodu] nvarchar(250) NOT NULL PRIMARY KEY,
+    [GrupAciklama] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[CariRaporKod3] (
+    [GrupKodu] nvarchar(250) NOT NULL PRIMARY KEY,
+    [GrupAciklama] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[CariRaporKod4] (
+    [GrupKodu] nvarchar(250) NOT NULL PRIMARY KEY,
+    [GrupAciklama] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[CariRaporKod5] (
+    [GrupKodu] nvarchar(250) NOT NULL PRIMARY KEY,
+    [GrupAciklama] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
 CREATE TABLE [dbo].[Plasiyer] (
     [PlasiyerKodu] nvarchar(20) NOT NULL PRIMARY KEY,
     [PlasiyerAciklama] nvarchar(200) NULL
@@ -989,7 +1031,7 @@ CREATE TABLE [dbo].[CariHareket] (
     [Aciklama] nvarchar(250) NULL,
     [Borc] decimal(18, 4) NULL DEFAULT 0,
     [Alacak] decimal(18, 4) NULL DEFAULT 0,
-    [Bakiye] decimal(18, 4) NULL DEFAULT 0,
+    [Bakiye] AS (CAST([Borc] - [Alacak] AS decimal(19, 4))),
     [HareketTuru] nvarchar(1) NULL,
     [PlasiyerKodu] nvarchar(100) NULL,
     [ProjeKodu] nvarchar(100) NULL,
@@ -1494,7 +1536,7 @@ CREATE TABLE [dbo].[StokDepo] (
 )
 GO
 CREATE TABLE [dbo].[StokGrupKodu] (
-    [GrupKodu] nvarchar(200) NULL,
+    [GrupKodu] nvarchar(200) NOT NULL PRIMARY KEY,
     [GrupAciklama] nvarchar(200) NULL,
     [Aktif] bit NOT NULL DEFAULT 1,
     [KayitTarihi] datetime NULL,
@@ -1507,7 +1549,7 @@ CREATE TABLE [dbo].[StokGrupKodu] (
 )
 GO
 CREATE TABLE [dbo].[StokRaporKod1] (
-    [GrupKodu] nvarchar(200) NULL,
+    [GrupKodu] nvarchar(200) NOT NULL PRIMARY KEY,
     [GrupAciklama] nvarchar(200) NULL,
     [Aktif] bit NOT NULL DEFAULT 1,
     [KayitTarihi] datetime NULL,
@@ -1520,7 +1562,7 @@ CREATE TABLE [dbo].[StokRaporKod1] (
 )
 GO
 CREATE TABLE [dbo].[StokRaporKod2] (
-    [GrupKodu] nvarchar(200) NULL,
+    [GrupKodu] nvarchar(200) NOT NULL PRIMARY KEY,
     [GrupAciklama] nvarchar(200) NULL,
     [Aktif] bit NOT NULL DEFAULT 1,
     [KayitTarihi] datetime NULL,
@@ -1533,7 +1575,7 @@ CREATE TABLE [dbo].[StokRaporKod2] (
 )
 GO
 CREATE TABLE [dbo].[StokRaporKod3] (
-    [GrupKodu] nvarchar(200) NULL,
+    [GrupKodu] nvarchar(200) NOT NULL PRIMARY KEY,
     [GrupAciklama] nvarchar(200) NULL,
     [Aktif] bit NOT NULL DEFAULT 1,
     [KayitTarihi] datetime NULL,
@@ -1546,7 +1588,7 @@ CREATE TABLE [dbo].[StokRaporKod3] (
 )
 GO
 CREATE TABLE [dbo].[StokRaporKod4] (
-    [GrupKodu] nvarchar(200) NULL,
+    [GrupKodu] nvarchar(200) NOT NULL PRIMARY KEY,
     [GrupAciklama] nvarchar(200) NULL,
     [Aktif] bit NOT NULL DEFAULT 1,
     [KayitTarihi] datetime NULL,
@@ -1559,7 +1601,7 @@ CREATE TABLE [dbo].[StokRaporKod4] (
 )
 GO
 CREATE TABLE [dbo].[StokRaporKod5] (
-    [GrupKodu] nvarchar(200) NULL,
+    [GrupKodu] nvarchar(200) NOT NULL PRIMARY KEY,
     [GrupAciklama] nvarchar(200) NULL,
     [Aktif] bit NOT NULL DEFAULT 1,
     [KayitTarihi] datetime NULL,
@@ -1685,12 +1727,13 @@ CREATE TABLE [dbo].[StokSeri] (
 )
 GO
 CREATE TABLE [dbo].[StokCariEslestir] (
-    [StokKodu] nvarchar(200) NULL,
-    [CariKodu] nvarchar(200) NULL,
+    [StokKodu] nvarchar(200) NOT NULL,
+    [CariKodu] nvarchar(200) NOT NULL,
     [Fiyat] decimal(18, 4) NOT NULL DEFAULT 0,
     [Limit] int NOT NULL DEFAULT 0,
     [Aktif] bit NOT NULL DEFAULT 1,
-    [Donem] int NULL DEFAULT 0
+    [Donem] int NULL DEFAULT 0,
+    PRIMARY KEY ([StokKodu], [CariKodu])
 )
 GO
 CREATE TABLE [dbo].[Recete] (

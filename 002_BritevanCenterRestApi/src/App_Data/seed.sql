@@ -65,3 +65,6 @@ GO
 INSERT INTO [dbo].[SatisParametreleri] ([SirketKodu], [SubeKodu]) VALUES (1, 1)
 GO
 INSERT INTO [dbo].[EFaturaParametreleri] ([SirketKodu], [SubeKodu]) VALUES (1, 1)
+GO
+-- The address stock images are served from (the program's own uploads folder); change it where the program runs elsewhere.
+INSERT INTO [dbo].[OzelParametreler] ([GrupKodu], [Anahtar], [Deger]) VALUES (N'RESIMSITEPATH', N'http://127.0.0.1:8080/uploads', N'')
