@@ -48,8 +48,9 @@ namespace Britevan.Tests
             string seri = "N" + new Random().Next(10, 99);
             foreach (string tip in new[] { "SatisFaturasi", "MusteriSiparisi" })
             {
-                Assert.True((bool)Api.Post($"api/fatura/{token}/kaydet", Belge(tip, No(seri, 7)))["Status"]);
-                Assert.Equal(No(seri, 8), (string)Api.Get($"api/fatura/yeni-numara?faturaTipi={tip}&seri={seri}")["Data"]);
+                Assert.Equal(No(seri, 1), (string)Api.Get($"api/fatura/yeni-numara?faturaTipi={tip}&seri={seri}")["Data"]);
+                Assert.True((bool)Api.Post($"api/fatura/{token}/kaydet", Belge(tip, No(seri, 1)))["Status"]);
+                Assert.Equal(No(seri, 2), (string)Api.Get($"api/fatura/yeni-numara?faturaTipi={tip}&seri={seri}")["Data"]);
             }
             Assert.Equal(seri + DateTime.Now.Year + "00000001", (string)Api.Get($"api/fatura/yeni-numara-efatura?faturaTipi=SatisFaturasi&seri={seri}")["Data"]);
         }

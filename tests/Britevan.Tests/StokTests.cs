@@ -26,6 +26,8 @@ namespace Britevan.Tests
             Assert.True((bool)Api.Post($"api/stok/{token}/kaydet", Kart(stok, "Kurşun kalem", 10))["Status"]);
             Assert.False((bool)Api.Post($"api/stok/{token}/kaydet", Kart(stok, "Başka", 1))["Status"]);
             Api.Post($"api/stok/{token}/kaydet", Kart(stok + "2", "Defter", 25));
+            // Excluded for branch 2 only: still listed and read in branch 1.
+            Api.Scalar("INSERT INTO SubeStokHaricTutulacak (StokKodu, SirketKodu, SubeKodu) VALUES (@p0, 1, 2)", stok);
 
             var liste = Api.Post($"api/stok/{token}/liste", new { PageSize = 1, OrderColumn = "StokAdi", Order = "ASC", Search = new[] { new { Column = "StokKodu", Operator = "StartWith", Value = stok } } });
             Assert.Equal(2, (int)liste["PageInfo"]["TotalCount"]);
@@ -78,6 +80,7 @@ namespace Britevan.Tests
             string canli = Api.Benzersiz("F"), eski = Api.Benzersiz("F");
             Api.Scalar("INSERT INTO FiyatListesiTanim (Kodu, Aktif, ListeTipi, BaslangicTarihi, BitisTarihi, SirketKodu, SubeKodu) VALUES (@p0, 1, 'S', '2020-01-01', '2099-12-31', 1, 1), (@p1, 1, 'S', '2020-01-01', '2021-01-01', 1, 1)", canli, eski);
             Api.Scalar("INSERT INTO FiyatListesi (FiyatKodu, StokKodu, DovizTipi, Fiyat1) VALUES (@p0, @p2, '0', 4.5), (@p1, @p2, '0', 3)", canli, eski, stok);
+            Api.Scalar("INSERT INTO SubeFiyatHaricTutulacak (FiyatKodu, SirketKodu, SubeKodu) VALUES (@p0, 1, 2)", canli);
 
             Assert.Equal(4.5m, (decimal)Api.Post($"api/stok/{token}/fiyat/ozel?listeTipi=Satis&fiyatKodu={canli}", new { })["Data"].Single()["Fiyat1"]);
             Assert.Empty(Api.Post($"api/stok/{token}/fiyat/ozel?listeTipi=Alis&fiyatKodu={canli}", new { })["Data"]);
@@ -88,16 +91,23 @@ namespace Britevan.Tests
         public void ExcelExport_HoldsTheListedCards()
         {
             Api.Post($"api/stok/{token}/kaydet", Kart(stok, "Cetvel", 7));
-            var istek = new { exportList = 0, filters = new { Search = new[] { new { Column = "StokKodu", Operator = "Equals", Value = stok } } } };
-            var cevap = Api.Http.PostAsync($"api/stok/{token}/export/excel", new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(istek), System.Text.Encoding.UTF8, "application/json")).Result;
-            Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", cevap.Content.Headers.ContentType.MediaType);
-            using (var zip = new ZipArchive(new MemoryStream(cevap.Content.ReadAsByteArrayAsync().Result)))
+            string Sayfa(object[] kolonlar)
             {
-                string sayfa = new StreamReader(zip.Entries.First(e => e.FullName.StartsWith("xl/worksheets/")).Open()).ReadToEnd();
-                Assert.Contains(">StokKodu<", sayfa);
-                Assert.Contains(">" + stok + "<", sayfa);
-                Assert.Contains(">Cetvel<", sayfa);
+                var istek = new { exportList = 0, filters = new { Search = new[] { new { Column = "StokKodu", Operator = "Equals", Value = stok } } }, columns = kolonlar };
+                var cevap = Api.Http.PostAsync($"api/stok/{token}/export/excel", new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(istek), System.Text.Encoding.UTF8, "application/json")).Result;
+                Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", cevap.Content.Headers.ContentType.MediaType);
+                using (var zip = new ZipArchive(new MemoryStream(cevap.Content.ReadAsByteArrayAsync().Result)))
+                    return new StreamReader(zip.Entries.First(e => e.FullName.StartsWith("xl/worksheets/")).Open()).ReadToEnd();
             }
+            string sayfa = Sayfa(null);
+            Assert.Contains(">StokKodu<", sayfa);
+            Assert.Contains(">" + stok + "<", sayfa);
+            Assert.Contains(">Cetvel<", sayfa);
+
+            // Columns asked in another order than the model's: each row's cells follow them, as the header does.
+            sayfa = Sayfa(new object[] { new { FieldName = "StokAdi", Caption = "Ad" }, new { FieldName = "StokKodu", Caption = "Kod" } });
+            Assert.True(sayfa.IndexOf(">Ad<") < sayfa.IndexOf(">Kod<"));
+            Assert.True(sayfa.IndexOf(">Cetvel<") < sayfa.IndexOf(">" + stok + "<"));
         }
 
         [Fact]
@@ -122,7 +132,7 @@ namespace Britevan.Tests
         public void Counts_TakeTheNextCode_AndACodeIsUsedOnce()
         {
             string seri = "S" + new Random().Next(100, 1000);
-            Assert.Equal(seri.PadLeft(15, '0'), (string)Api.Get($"api/stok/{token}/sayim/yeni-sayim-kodu?seri={seri}")["Data"]);
+            Assert.Equal(seri + "00000000001", (string)Api.Get($"api/stok/{token}/sayim/yeni-sayim-kodu?seri={seri}")["Data"]);
             string kod = seri + "00000000005";
             var satirlar = new[] { new { SayimKodu = kod, StokKodu = stok, DepoKodu = 1, Miktar = 5, Tarih = "2026-12-14" }, new { SayimKodu = kod, StokKodu = stok + "2", DepoKodu = 1, Miktar = 3, Tarih = "2026-12-14" } };
             Assert.True((bool)Api.Post($"api/stok/{token}/sayim/kaydet", satirlar)["Status"]);
@@ -141,8 +151,8 @@ namespace Britevan.Tests
             string fis = Api.Benzersiz("LOT");
             long lot = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (StokKodu, GcKod, Miktar, Onay, Tarih, FisNo) VALUES (@p0, 'G', 3, 1, '2026-12-01', @p1); SELECT SCOPE_IDENTITY()", stok, fis));
             long satis = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (StokKodu, GcKod, Miktar, Onay, Tarih, CariKod) VALUES (@p0, 'C', 1, 1, '2026-12-05', @p1); SELECT SCOPE_IDENTITY()", stok, cari));
-            foreach (string kod in new[] { "A1", "A2", "A3" })
-                Api.Scalar("INSERT INTO StokSeri (SeriNo, GCKod, Miktar, StokHareketId, Tarih, StokKodu, SonKullanmaTarihi) VALUES (@p0, 'G', 1, @p1, '2026-12-01', @p2, '2099-01-01')", crypto.EncryptString(stok + kod), lot, stok);
+            foreach (var (kod, skt) in new[] { ("A1", "2099-01-01"), ("A2", "2099-01-01"), ("A3", "2020-01-01") })
+                Api.Scalar("INSERT INTO StokSeri (SeriNo, GCKod, Miktar, StokHareketId, Tarih, StokKodu, SonKullanmaTarihi) VALUES (@p0, 'G', 1, @p1, '2026-12-01', @p2, @p3)", crypto.EncryptString(stok + kod), lot, stok, skt);
             Api.Scalar("INSERT INTO StokSeri (SeriNo, GCKod, Miktar, StokHareketId, Tarih, StokKodu) VALUES (@p0, 'C', 1, @p1, '2026-12-05', @p2)", crypto.EncryptString(stok + "A1"), satis, stok);
 
             var ara = new { Search = new[] { new { Column = "ProductCode", Operator = "Equals", Value = stok } } };
@@ -159,8 +169,9 @@ namespace Britevan.Tests
             Api.Get($"api/stok/{token}/seri/batch/{lot}/false");
             Assert.Equal("Enabled", (string)Api.Post($"api/stok/{token}/seri/batch", ara)["Data"].Single()["Status"]);
 
-            var kodlar = Api.Post($"api/stok/{token}/seri/check-codes", new[] { stok + "A1", stok + "A2", "YOK" })["Data"];
-            Assert.Equal(new[] { true, true, false }, kodlar.Select(k => (bool)k["Found"]));
+            var kodlar = Api.Post($"api/stok/{token}/seri/check-codes", new[] { stok + "A1", stok + "A2", "YOK", stok + "A3" })["Data"];
+            Assert.Equal(new[] { true, true, false, true }, kodlar.Select(k => (bool)k["Found"]));
+            Assert.Equal(new[] { false, false, false, true }, kodlar.Select(k => (bool)k["Expired"]));
             Assert.Equal("Mağaza", (string)kodlar[0]["MerchantName"]);
             Assert.Equal(new DateTime(2026, 12, 5), (DateTime)kodlar[0]["PullDate"]);
             Assert.Equal(JTokenType.Null, kodlar[1]["PullDate"].Type);
@@ -177,10 +188,13 @@ namespace Britevan.Tests
             Assert.True((bool)Api.Put($"api/stok/{token}/cari-eslestir/duzelt", new { StokKodu = stok, CariKodu = cari, Fiyat = 8, Limit = 40, Aktif = true })["Status"]);
             long satis = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (StokKodu, GcKod, Miktar, Onay, Tarih, CariKod) VALUES (@p0, 'C', 4, 1, '2026-12-05', @p1); SELECT SCOPE_IDENTITY()", stok, cari));
             Api.Scalar("INSERT INTO StokSeri (SeriNo, GCKod, Miktar, StokHareketId, StokKodu) VALUES ('x', 'C', 4, @p0, @p1)", satis, stok);
+            Api.Post($"api/stok/{token}/kaydet", Kart(stok + "G", "Başka kupon", 20));
+            long baska = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (StokKodu, GcKod, Miktar, Onay, Tarih, CariKod) VALUES (@p0, 'C', 2, 1, '2026-12-05', @p1); SELECT SCOPE_IDENTITY()", stok + "G", cari));
+            Api.Scalar("INSERT INTO StokSeri (SeriNo, GCKod, Miktar, StokHareketId, StokKodu) VALUES (@p0, 'C', 2, @p1, @p2)", Api.Benzersiz("y"), baska, stok + "G");
 
             var eslesme = Api.Post($"api/stok/{token}/cari-eslestir/liste?stokKodu={stok}", new { })["Data"].Single();
             Assert.Equal((8m, 40), ((decimal)eslesme["Fiyat"], (int)eslesme["Limit"]));
-            Assert.Equal(40 - (int)eslesme["Alinan"], (int)eslesme["Kalan"]);
+            Assert.Equal((4, 36), ((int)eslesme["Alinan"], (int)eslesme["Kalan"]));
             var davet = Api.Post($"api/stok/{token}/cari-eslestir/invited/liste?cariKodu={cari}", new { })["Data"].Single();
             Assert.Equal((stok, "Kupon", 8m, 40), ((string)davet["ProductCode"], (string)davet["ProductName"], (decimal)davet["Price"], (int)davet["Limit"]));
             Assert.Equal((int)eslesme["Alinan"], (int)davet["Redeemed"]);
@@ -197,7 +211,7 @@ namespace Britevan.Tests
 
             var bilesenler = Api.Post($"api/stok/{token}/recete/oku?mamulKodu={mamul}", new { })["Data"];
             Assert.Equal(new[] { ("Un", "KG"), ("Şeker", "GR") }, bilesenler.Select(b => ((string)b["HammaddeAdi"], (string)b["OlcuBirim"])));
-            var baslik = Api.Post($"api/stok/{token}/recete/liste", new { PageSize = 100 })["Data"].Single(r => (string)r["StokKodu"] == mamul);
+            var baslik = Api.Post($"api/stok/{token}/recete/liste", new { PageSize = 100, Search = new[] { new { Column = "StokKodu", Operator = "Equals", Value = mamul } } })["Data"].Single();
 
             int seker_id = (int)bilesenler.Last()["Id"];
             var duzelt = new { Id = (int)baslik["Id"], StokKodu = mamul, MamulMu = true, FormulToplami = 3, Bilesens = new object[] { new { Id = (int)bilesenler.First()["Id"], HammaddeKodu = un, Miktar = 2m, OlcuBirim = "0" }, new { Id = seker_id, HammaddeKodu = seker, Miktar = 0.5m, OlcuBirim = "1" }, new { Id = 0, HammaddeKodu = seker, Miktar = 0.5m, OlcuBirim = "0" } } };

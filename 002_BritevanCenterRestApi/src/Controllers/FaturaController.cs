@@ -315,10 +315,6 @@ namespace Britevan.Center.RestApi.Controllers
                     sonNumara++;
                     yeniNumara = string.Format("{0}{1}", seri, Convert.ToString(sonNumara).PadLeft(15 - serilen, '0'));
                 }
-                else if (seri.Length > 1)
-                {
-                    yeniNumara = seri.PadLeft(15, '0');
-                }
 
                 // This guarantees at least 15 characters. Longer results are left as they are.
                 if (yeniNumara.Length < 15)

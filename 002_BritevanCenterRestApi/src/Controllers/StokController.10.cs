@@ -313,10 +313,6 @@ namespace Britevan.Center.RestApi.Controllers
 
                     yeniSayimKodu = string.Format("{0}{1}", seri, Convert.ToString(value).PadLeft(15 - seriSize, '0'));
                 }
-                else if (seri.Length > 1)
-                {
-                    yeniSayimKodu = seri.PadLeft(15, '0');
-                }
 
                 if (yeniSayimKodu.Length < 15)
                     yeniSayimKodu = yeniSayimKodu.PadLeft(15, '0');

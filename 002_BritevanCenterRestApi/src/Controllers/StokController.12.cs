@@ -249,14 +249,13 @@ namespace Britevan.Center.RestApi.Controllers
                         foreach (var item in data)
                         {
                             Row dataRow = new Row();
-                            foreach (var prop in PropList)
+                            foreach (var prop in model.columns.Select(s => PropList.FirstOrDefault(p => p.Name.ToLower() == s.FieldName.ToLower())))
                             {
                                 // Field names are matched to property names ignoring case, so
                                 // "stokkodu" and "StokKodu" select the same property. A requested
                                 // FieldName that matches no property produces no data cell. Cells
-                                // are appended in PropList order, the order reflection returns,
-                                // not in the order of model.columns.
-                                if (model.columns.Select(s => s.FieldName.ToLower()).Contains(prop.Name.ToLower()))
+                                // are appended in the order of model.columns, as the header row.
+                                if (prop != null)
                                 {
                                     // Every value is written as text. Convert.ToString turns a
                                     // null property value into an empty string, and numbers and

@@ -53,7 +53,7 @@ namespace Britevan.Center.RestApi.Controllers
 	,(select top 1 Tarih from StokSeri with(nolock) where StokSeri.SeriNo = seri.SeriNo and GCKod = 'C') as PullDate
 	,seri.StokKodu
 	,sk.StokAdi
-	,case when seri.SonKullanmaTarihi is null or GETDATE() > seri.SonKullanmaTarihi then 0	else 1 end Expired
+	,case when seri.SonKullanmaTarihi is null or GETDATE() <= seri.SonKullanmaTarihi then 0	else 1 end Expired
 	,seri.SonKullanmaTarihi as ExpiredDate
 	,(
 		select top 1 ckM.CariIsim 
@@ -429,7 +429,7 @@ select
 			 ) as Redeemed 
 		from StokHareket with(nolock)
 		inner join StokKarti with(nolock) on StokHareket.StokKodu = StokKarti.StokKodu
-		where StokHareket.GCKod = 'C' AND StokHareket.CariKod = ck.CariKodu ) as ee
+		where StokHareket.GCKod = 'C' AND StokHareket.StokKodu = sce.StokKodu AND StokHareket.CariKod = ck.CariKodu ) as ee
 	 ),0) as Alinan 
 from StokCariEslestir sce with(nolock)
 inner join CariKarti ck with(nolock) on sce.CariKodu = ck.CariKodu

@@ -351,11 +351,9 @@ FETCH NEXT @Take ROWS ONLY;";
                     }
                 }
 
-                // There is no derived table here, so filter and sort names are resolved against
-                // the joined tables; an unqualified name found in both Recete and StokKarti, such
-                // as StokKodu, is ambiguous and must be written as Recete.StokKodu, which the
-                // column check allows.
-                string sqlCommand = @"SELECT Recete.Id
+                // Filter and sort names are resolved against the derived table Recete, which holds
+                // the listed columns once, so StokKodu and Recete.StokKodu name the same column.
+                string sqlCommand = @"SELECT totalCount = COUNT(*) OVER(), * FROM (SELECT Recete.Id
 ,Recete.StokKodu
 ,StokKarti.StokAdi
 ,Recete.MamulMu
@@ -363,10 +361,9 @@ FETCH NEXT @Take ROWS ONLY;";
 ,Recete.OtoRecete
 ,Recete.FormulToplami
 ,Recete.OlcuBirim
-,totalCount = COUNT(*) OVER()
 FROM [dbo].[Recete] with(nolock)
 inner join StokKarti with(nolock) on Recete.StokKodu = StokKarti.StokKodu
-WHERE 1 = 1 " + searchSql + @"
+) AS Recete WHERE 1 = 1 " + searchSql + @"
 order by " + orderSql + @"
 OFFSET     @Skip ROWS    
 FETCH NEXT @Take ROWS ONLY;";

@@ -21,7 +21,7 @@ namespace Britevan.Center.RestApi.Controllers {
                 // Each fragment starts with " AND", so callers append it after an existing WHERE
                 // clause.
                 sqlHaricTutulacakFilter = $@" AND (StokKarti.StokKodu NOT IN 
-                                                (SELECT StokKodu FROM [dbo].[SubeStokHaricTutulacak] WITH(NOLOCK) WHERE 1=1 {sqlSubeFilter})
+                                                (SELECT StokKodu FROM [dbo].[SubeStokHaricTutulacak] WITH(NOLOCK) WHERE 1=1 {sqlSubeFilter.Replace("StokKarti.", "SubeStokHaricTutulacak.")})
                                            )";
             }
 
@@ -70,7 +70,7 @@ namespace Britevan.Center.RestApi.Controllers {
             if (!string.IsNullOrEmpty(sqlSubeFilter)) {
                 // The price list's Kodu is compared with FiyatKodu in the exclusion table.
                 sqlHaricTutulacakFilter = $@" AND (FiyatListesiTanim.Kodu NOT IN 
-                                                (SELECT FiyatKodu FROM [dbo].[SubeFiyatHaricTutulacak] WITH(NOLOCK) WHERE 1=1 {sqlSubeFilter})
+                                                (SELECT FiyatKodu FROM [dbo].[SubeFiyatHaricTutulacak] WITH(NOLOCK) WHERE 1=1 {sqlSubeFilter.Replace("FiyatListesiTanim.", "SubeFiyatHaricTutulacak.")})
                                            )";
             }
 
