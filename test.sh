@@ -11,6 +11,7 @@ FRESH_DB=true "$root/start.sh" || { "$root/stop.sh"; exit 1; }
 mkdir -p .run/eventlog
 export MONO_EVENTLOG_TYPE=local:$root/.run/eventlog
 export BRITEVAN_MAIL=$root/.run/mail
+export BRITEVAN_EFATURA=$root/.run/efatura
 export BRITEVAN_SPOOL=$root/.run/spool
 runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net48/xunit.console.exe | tail -1)
 mono "$runner" tests/Britevan.Tests/bin/Debug/net48/Britevan.Tests.dll -noshadow -parallel none | tee .run/tests.log

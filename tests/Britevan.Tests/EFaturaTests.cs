@@ -64,7 +64,7 @@ namespace Britevan.Tests
             var kayit = Api.Post($"api/fatura/{token}/kaydet", new
             {
                 Id = 0, FaturaTip = "SatisFaturasi", FaturaNo = "", CariKodu = cari, Cari = new { CariKodu = cari, VergiNumarasi = vkn }, Tarih = "2026-12-14", Tipi = "Acik", BrutTutar = 0, eFaturaOlusturulsun = true,
-                FaturaKalem = new[] { new { Id = 0, StokKodu = stok, Miktar = 3m, NetFiyat = 12.5m, Kdv = 20m, DepoKodu = 1 } },
+                FaturaKalem = new[] { new { Id = 0, StokKodu = stok, Miktar = 3m, NetFiyat = 12.5m, Kdv = 20m, Iskonto1 = 10m, DepoKodu = 1 } },
                 FaturaTahsilat = new object[0], FaturaEk = new { }
             });
             Assert.True((bool)kayit["Status"], kayit.ToString());
@@ -92,7 +92,13 @@ namespace Britevan.Tests
             string metin = Encoding.ASCII.GetString(dosya);
             Assert.StartsWith("%PDF", metin);
             Assert.Contains("Fatura No: " + no, metin);
-            Assert.Contains("Toplam: 45.00 TRY", metin);
+            Assert.Contains("Toplam: 40.50 TRY", metin);
+
+            // The stored document: e-archive for a customer who is no e-invoice taxpayer; 3 × 12.50 less 10 % is the line's amount and the document's.
+            var ubl = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(Environment.GetEnvironmentVariable("BRITEVAN_EFATURA") ?? ".run/efatura", uuid + ".xml"));
+            System.Xml.Linq.XNamespace cbc = "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2";
+            Assert.Equal(mukellef ? "TEMELFATURA" : "EARSIVFATURA", (string)ubl.Descendants(cbc + "ProfileID").Single());
+            Assert.Equal(new[] { "33.75", "33.75" }, ubl.Descendants(cbc + "LineExtensionAmount").Select(e => e.Value));
         }
 
         [Theory]

@@ -89,6 +89,16 @@ namespace Britevan.Tests
 
             Assert.True((bool)Api.Post($"api/fatura/{token}/kaydet", Belge("SatisFaturasi", acik))["Status"]);
             Assert.Equal(122.85m, Convert.ToDecimal(Api.Scalar("SELECT Borc FROM CariHareket WHERE CariKodu = @p0 AND BelgeNo = @p1 AND HareketTuru = 'B'", cari, acik)));
+
+            // A line sent with VAT 0 is stored at the card's rate (18 %): the totals and the debt carry it.
+            string sifir = No("V", new Random().Next(1000, 1000000));
+            Api.Post($"api/stok/{token}/kaydet", new { StokKodu = stok + "V", StokAdi = "Silgi", OlcuBirim1 = "AD", SatisKdvOran = 18 });
+            var belge = Belge("SatisFaturasi", sifir);
+            belge["FaturaKalem"] = JArray.FromObject(new[] { new { Id = 0, StokKodu = stok + "V", Miktar = 10m, NetFiyat = 10m, Kdv = 0m, DepoKodu = 1 } });
+            belge["GenelIskonto1Oran"] = 0;
+            Assert.True((bool)Api.Post($"api/fatura/{token}/kaydet", belge)["Status"]);
+            Assert.Equal((18m, 118m), ((decimal)Oku("SatisFaturasi", sifir)["Data"]["FaturaKalem"].Single()["Kdv"], (decimal)Oku("SatisFaturasi", sifir)["Data"]["GenelToplam"]));
+            Assert.Equal(118m, Convert.ToDecimal(Api.Scalar("SELECT Borc FROM CariHareket WHERE CariKodu = @p0 AND BelgeNo = @p1 AND HareketTuru = 'B'", cari, sifir)));
         }
 
         [Fact]
@@ -149,6 +159,12 @@ namespace Britevan.Tests
             Assert.Equal(0, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM StokHareket WHERE FisNo = @p0", no)));
             Assert.Equal(0, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM KasaHareket WHERE KasaKodu = @p0", kasa)));
             Assert.Equal(0, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM Tahsilat WHERE Tutar = 97.2 AND KasaKodu = @p0", kasa)));
+
+            // A transfer between depots of this branch takes its incoming rows with it.
+            string transfer = No("D", new Random().Next(1000, 1000000));
+            Assert.True((bool)Api.Post($"api/fatura/{token}/kaydet", Belge("DepolarArasiTransfer", transfer))["Status"]);
+            Assert.True((bool)Api.Send(System.Net.Http.HttpMethod.Delete, $"api/fatura/{token}/sil", Oku("DepolarArasiTransfer", transfer)["Data"])["Status"]);
+            Assert.Equal(0, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM StokHareket WHERE FisNo = @p0", transfer)));
         }
 
         [Fact]

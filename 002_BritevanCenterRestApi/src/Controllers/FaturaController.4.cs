@@ -148,7 +148,7 @@ namespace Britevan.Center.RestApi.Controllers
                         data["@FisNo"] = fatura.FaturaNo;
                         data["@CariKod"] = fatura.CariKodu;
                         data["@FaturaTip"] = 9;
-                        data["@SubeKodu"] = fatura.GidenSubeKodu;
+                        data["@SubeKodu"] = fatura.SubelerArasiTransfer ? fatura.GidenSubeKodu : sistemBilgi.SubeKodu;
                         var query = "select Id from StokHareket WITH(NOLOCK) where FaturaTip = @FaturaTip and FisNo = @FisNo AND CariKod = @CariKod AND SubeKodu = @SubeKodu";
 
                         var dt = db.GetDataTable(query, data);
@@ -184,7 +184,7 @@ namespace Britevan.Center.RestApi.Controllers
                         data["@FisNo"] = fatura.FaturaNo;
                         data["@CariKod"] = fatura.CariKodu;
                         data["@FaturaTip"] = 9;
-                        data["@SubeKodu"] = fatura.GidenSubeKodu;
+                        data["@SubeKodu"] = fatura.SubelerArasiTransfer ? fatura.GidenSubeKodu : sistemBilgi.SubeKodu;
                         deleteList.Add(new DeleteList
                         {
                             TableName = "StokHareket",

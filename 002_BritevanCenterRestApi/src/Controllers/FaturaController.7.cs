@@ -29,24 +29,22 @@ namespace Britevan.Center.RestApi.Controllers
         /// Iskonto1..6 one after the other, then the general discounts 1..3 on what is left. VAT is
         /// taken on each line's net after all discounts, the withholding (TevkifatOrani, a share of
         /// the VAT) on that VAT; GenelToplam = net + VAT - withholding. With KdvDahilMi the line
-        /// prices hold VAT and are taken without it. Amounts are rounded to TutarOndalik places.
+        /// prices hold VAT and are taken without it. Amounts are rounded to TutarOndalik places. A line
+        /// sent with VAT 0 first takes the stock card's rate, as FaturaKaydet stores it.
         /// </summary>
         [NonAction]
         public FaturaModel HesaplamalariYap(GenelParametreler genelParametreler, FaturaModel fatura)
         {
             int ondalik = genelParametreler != null && genelParametreler.TutarOndalik > 0 ? genelParametreler.TutarOndalik : 2;
             decimal Yuvarla(decimal tutar) => Math.Round(tutar, ondalik, MidpointRounding.AwayFromZero);
-            decimal Oran(decimal yuzde) => 1 - yuzde / 100;
 
             decimal brut = 0, malFazlasi = 0, satirIskonto = 0, satirNet = 0;
             var satirlar = new List<(FaturaKalemModel Kalem, decimal Net)>();
             foreach (var kalem in fatura.FaturaKalem ?? new List<FaturaKalemModel>())
             {
-                decimal birimFiyat = fatura.KdvDahilMi ? kalem.NetFiyat / (1 + kalem.Kdv / 100) : kalem.NetFiyat;
-                decimal tutar = kalem.Miktar * birimFiyat;
-                decimal malFazlasiTutar = kalem.MalFazlasi * birimFiyat;
-                decimal net = (tutar - malFazlasiTutar) * Oran(kalem.Iskonto1) * Oran(kalem.Iskonto2) * Oran(kalem.Iskonto3)
-                    * Oran(kalem.Iskonto4) * Oran(kalem.Iskonto5) * Oran(kalem.Iskonto6);
+                if (kalem.Kdv == 0)
+                    kalem.Kdv = StokKartiKdvOrani(fatura.FaturaTip, kalem.StokKodu);
+                var (tutar, malFazlasiTutar, net) = SatirTutarlari(fatura.KdvDahilMi, kalem);
                 brut += tutar;
                 malFazlasi += malFazlasiTutar;
                 satirIskonto += tutar - malFazlasiTutar - net;
@@ -79,6 +77,32 @@ namespace Britevan.Center.RestApi.Controllers
             fatura.GenelToplam = Yuvarla(satirNet * genelOran + kdv - tevkifat);
             fatura.ToplamPuan = satirlar.Sum(s => s.Kalem.Puan);
             return fatura;
+        }
+
+        private static decimal Oran(decimal yuzde) => 1 - yuzde / 100;
+
+        /// <summary>
+        /// A line's amount (quantity × unit price without VAT), its free goods and its net after the free
+        /// goods and the line discounts.
+        /// </summary>
+        private static (decimal Tutar, decimal MalFazlasi, decimal Net) SatirTutarlari(bool kdvDahilMi, FaturaKalemModel kalem)
+        {
+            decimal birimFiyat = kdvDahilMi ? kalem.NetFiyat / (1 + kalem.Kdv / 100) : kalem.NetFiyat;
+            decimal tutar = kalem.Miktar * birimFiyat;
+            decimal malFazlasiTutar = kalem.MalFazlasi * birimFiyat;
+            return (tutar, malFazlasiTutar, (tutar - malFazlasiTutar) * Oran(kalem.Iskonto1) * Oran(kalem.Iskonto2) * Oran(kalem.Iskonto3)
+                * Oran(kalem.Iskonto4) * Oran(kalem.Iskonto5) * Oran(kalem.Iskonto6));
+        }
+
+        /// <summary>
+        /// The stock card's VAT rate for a document kind: the purchase rate for purchases and supplier
+        /// orders, the sales rate otherwise; 0 for an unknown card.
+        /// </summary>
+        private static decimal StokKartiKdvOrani(FaturaTip tip, string stokKodu)
+        {
+            bool alis = tip == FaturaTip.AlisFaturasi || tip == FaturaTip.AlisIrsaliyesi || tip == FaturaTip.SaticiSiparisi;
+            DataTable dt = new MsSQLDatabase().GetDataTable("SELECT SatisKdvOran, AlisKdvOran FROM StokKarti WITH(NOLOCK) WHERE StokKodu = @StokKodu", new Hashtable { ["@StokKodu"] = stokKodu });
+            return dt.Rows.Count > 0 ? Convert.ToDecimal(dt.Rows[0][alis ? "AlisKdvOran" : "SatisKdvOran"]) : 0;
         }
 
         /// <summary>
@@ -143,7 +167,7 @@ namespace Britevan.Center.RestApi.Controllers
                 bool eArsiv = model.Seneryo == EFaturaSeneryo.EARSIVFATURA || !mukellef;
                 string uuid = Guid.NewGuid().ToString();
                 string belgeNo = string.IsNullOrEmpty(fatura.GibFaturaNo) ? fatura.FaturaNo : fatura.GibFaturaNo;
-                byte[] ubl = Encoding.UTF8.GetBytes(UblFatura(fatura, sube, model.Seneryo, belgeNo, uuid).ToString());
+                byte[] ubl = Encoding.UTF8.GetBytes(UblFatura(fatura, sube, eArsiv ? EFaturaSeneryo.EARSIVFATURA : model.Seneryo, belgeNo, uuid).ToString());
 
                 int durum;
                 string aciklama;
@@ -203,6 +227,9 @@ namespace Britevan.Center.RestApi.Controllers
                     new XElement(cac + "PostalAddress", new XElement(cbc + "StreetName", adres), new XElement(cbc + "CitySubdivisionName", ilce), new XElement(cbc + "CityName", il))));
             var cari = fatura.Cari;
             decimal net = fatura.GenelToplam - fatura.Kdv + fatura.TevkifatTutar;
+            // Each line's amount after its free goods and discounts; the general discounts are the document's allowance.
+            var satirlar = (fatura.FaturaKalem ?? new List<FaturaKalemModel>()).Select(k => (Kalem: k, Tutar: Math.Round(SatirTutarlari(fatura.KdvDahilMi, k).Net, 2, MidpointRounding.AwayFromZero))).ToList();
+            decimal satirToplam = satirlar.Sum(s => s.Tutar);
             return new XDocument(new XElement(ns + "Invoice",
                 new XAttribute(XNamespace.Xmlns + "cac", cac), new XAttribute(XNamespace.Xmlns + "cbc", cbc),
                 new XElement(cbc + "UBLVersionID", "2.1"),
@@ -217,15 +244,15 @@ namespace Britevan.Center.RestApi.Controllers
                 Taraf("AccountingSupplierParty", sube?.VergiNumarasi, sube?.SubeAdi, sube?.Adres, sube?.Ilce, sube?.Il),
                 Taraf("AccountingCustomerParty", string.IsNullOrEmpty(cari?.VergiNumarasi) ? cari?.TcKimlikNo : cari.VergiNumarasi, cari?.CariIsim ?? fatura.CariKodu, cari?.CariAdres, cari?.CariIlce, cari?.CariIl),
                 new XElement(cac + "TaxTotal", Para("TaxAmount", fatura.Kdv)),
-                new XElement(cac + "LegalMonetaryTotal", Para("LineExtensionAmount", fatura.BrutTutar), Para("TaxExclusiveAmount", net),
-                    Para("TaxInclusiveAmount", net + fatura.Kdv), Para("AllowanceTotalAmount", fatura.BrutTutar - net), Para("PayableAmount", fatura.GenelToplam)),
-                (fatura.FaturaKalem ?? new List<FaturaKalemModel>()).Select((kalem, i) => new XElement(cac + "InvoiceLine",
+                new XElement(cac + "LegalMonetaryTotal", Para("LineExtensionAmount", satirToplam), Para("TaxExclusiveAmount", net),
+                    Para("TaxInclusiveAmount", net + fatura.Kdv), Para("AllowanceTotalAmount", satirToplam - net), Para("PayableAmount", fatura.GenelToplam)),
+                satirlar.Select((satir, i) => new XElement(cac + "InvoiceLine",
                     new XElement(cbc + "ID", i + 1),
-                    new XElement(cbc + "InvoicedQuantity", kalem.Miktar),
-                    Para("LineExtensionAmount", kalem.Miktar * kalem.NetFiyat),
-                    new XElement(cac + "TaxTotal", new XElement(cac + "TaxSubtotal", new XElement(cbc + "Percent", kalem.Kdv))),
-                    new XElement(cac + "Item", new XElement(cbc + "Name", string.IsNullOrEmpty(kalem.StokAdi) ? kalem.StokKodu : kalem.StokAdi)),
-                    new XElement(cac + "Price", Para("PriceAmount", kalem.NetFiyat))))));
+                    new XElement(cbc + "InvoicedQuantity", satir.Kalem.Miktar),
+                    Para("LineExtensionAmount", satir.Tutar),
+                    new XElement(cac + "TaxTotal", new XElement(cac + "TaxSubtotal", new XElement(cbc + "Percent", satir.Kalem.Kdv))),
+                    new XElement(cac + "Item", new XElement(cbc + "Name", string.IsNullOrEmpty(satir.Kalem.StokAdi) ? satir.Kalem.StokKodu : satir.Kalem.StokAdi)),
+                    new XElement(cac + "Price", Para("PriceAmount", satir.Kalem.NetFiyat))))));
         }
     }
 }
