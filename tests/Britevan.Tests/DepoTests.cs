@@ -56,15 +56,19 @@ namespace Britevan.Tests
             string url = $"api/depo/{token}/toplama";
 
             Assert.Equal("Beklemede", (string)Api.Post($"{url}/liste", Ara("Id", d.Toplama))["Data"].Single()["Durum"]);
-            var giris = Api.Post($"{url}/{d.Toplama}/giris", new { StokKodu = d.Barkod1, ToplananMiktar = 2, Seris = new[] { new { SeriNo = d.Kod1 + "-S1", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S2", Miktar = 1 } } });
+            var giris = Api.Post($"{url}/{d.Toplama}/giris", new { StokKodu = d.Barkod1, ToplananMiktar = 3, Seris = new[] { new { SeriNo = d.Kod1 + "-S1", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S2", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S3", Miktar = 1 } } });
             Assert.True((bool)giris["Status"], giris.ToString());
+            // The serials follow the quantities: two on order 1's line, the third on order 2's.
+            string seriler = "SELECT COUNT(*) FROM SiparisToplamaHareketSeri S JOIN SiparisToplamaHareket H ON H.Id = S.ToplamaHareketId WHERE H.SiparisId = @p0";
+            Assert.Equal((2, 1), (Convert.ToInt32(Api.Scalar(seriler, d.Siparis1)), Convert.ToInt32(Api.Scalar(seriler, d.Siparis2))));
+            Assert.Equal(d.Kod1 + "-S3", (string)Api.Scalar(seriler.Replace("COUNT(*)", "S.SeriNo"), d.Siparis2));
             Assert.False((bool)Api.Post($"{url}/{d.Toplama}/giris", new { StokKodu = d.Kod2, ToplananMiktar = 2, Seris = new object[0] })["Status"]);
             Assert.False((bool)Api.Post($"{url}/{d.Toplama}/giris", new { StokKodu = "YOK", ToplananMiktar = 1, Seris = new object[0] })["Status"]);
 
             var detay = Api.Post($"{url}/detay/{d.Toplama}", TumSayfa)["Data"];
             var kalem = detay.Single(k => (string)k["Urun"] == d.Kod1);
-            Assert.Equal(new[] { 3m, 2m, 1m }, new[] { (decimal)kalem["ToplamMiktar"], (decimal)kalem["ToplananMiktar"], (decimal)kalem["KalanMiktar"] });
-            Assert.Equal(new[] { d.Kod1 + "-S1", d.Kod1 + "-S2" }, Api.Post($"{url}/seri?SiparisToplamaId={d.Toplama}", TumSayfa)["Data"].Select(s => (string)s["SeriNo"]).OrderBy(s => s));
+            Assert.Equal(new[] { 3m, 3m, 0m }, new[] { (decimal)kalem["ToplamMiktar"], (decimal)kalem["ToplananMiktar"], (decimal)kalem["KalanMiktar"] });
+            Assert.Equal(new[] { d.Kod1 + "-S1", d.Kod1 + "-S2", d.Kod1 + "-S3" }, Api.Post($"{url}/seri?SiparisToplamaId={d.Toplama}", TumSayfa)["Data"].Select(s => (string)s["SeriNo"]).OrderBy(s => s));
             Assert.Single(Api.Post($"{url}/grup/{d.Toplama}", TumSayfa)["Data"]);
 
             Assert.False((bool)Api.Post($"{url}/bitir/{d.Toplama}", new { })["Status"]);
@@ -81,6 +85,12 @@ namespace Britevan.Tests
             var d = Hazirla(token, false);
             string yazici = Api.Benzersiz("Etiket");
             int dizayn = Convert.ToInt32(Api.Scalar("INSERT INTO Dizayn (DizaynAdi, DizaynTipi, DizaynYolu, YaziciAdi, SirketKodu, SubeKodu) VALUES ('Etiket', 'Kargo Etiketi', 'C:\\Dizayn\\KargoEtiketi.repx', @p0, 1, 1); SELECT SCOPE_IDENTITY()", yazici));
+            int ikinci = Convert.ToInt32(Api.Scalar("INSERT INTO Dizayn (DizaynAdi, DizaynTipi, DizaynYolu, YaziciAdi, SirketKodu, SubeKodu) VALUES ('Büyük etiket', 'Kargo Etiketi', 'C:\\Dizayn\\Buyuk.repx', @p0, 1, 1); SELECT SCOPE_IDENTITY()", yazici));
+
+            // Without a choice among several layouts, the layouts come back to choose from.
+            var secenekler = Api.Get($"api/depo/{token}/toplama/kargo-etiket-bas/{d.Toplama}")["Data"];
+            Assert.Contains(secenekler, s => (int)s["DizaynId"] == dizayn && (string)s["DizaynAdi"] == "Etiket");
+            Assert.Contains(secenekler, s => (int)s["DizaynId"] == ikinci && (string)s["DizaynAdi"] == "Büyük etiket");
 
             var bas = Api.Get($"api/depo/{token}/toplama/kargo-etiket-bas/{d.Toplama}?dizaynNo={dizayn}");
             Assert.True((bool)bas["Status"], bas.ToString());
@@ -141,8 +151,11 @@ namespace Britevan.Tests
         public void MarketplaceOrder_IsReadInstructedAndInvoicedOnceThroughFaturaKaydet()
         {
             string token = Api.Token();
-            var d = Hazirla(token, false);
+            var d = Hazirla(token, true);
             string url = $"api/depo/{token}/siparis";
+            Api.Post($"api/depo/{token}/toplama/{d.Toplama}/giris", new { StokKodu = d.Kod1, ToplananMiktar = 3, Seris = new[] { new { SeriNo = d.Kod1 + "-S1", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S2", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S3", Miktar = 1 } } });
+            Api.Scalar("UPDATE ConnectSiparisKalemleri SET IptalMiktar = 1, Durum = 3 WHERE SiparisId = @p0", d.Siparis2);
+            Assert.Equal(1, (int)Api.Get($"{url}/{d.Siparis2}")["Data"]["SiparisKalems"].Single()["IptalMiktar"]);
 
             var siparis = Api.Get($"{url}/{d.Siparis1}")["Data"];
             Assert.Equal(2, siparis["SiparisKalems"].Count());
@@ -155,6 +168,7 @@ namespace Britevan.Tests
             Assert.Equal(150m, Convert.ToDecimal(Api.Scalar("SELECT GenelToplam FROM Fatura WHERE FaturaNo = @p0 AND FaturaTip = '1'", faturaNo)));
             Assert.Equal("AYŞE YILMAZ", (string)Api.Scalar("SELECT C.CariIsim FROM Fatura F JOIN CariKarti C ON C.CariKodu = F.CariKodu WHERE F.FaturaNo = @p0", faturaNo));
             Assert.Equal(3m, Convert.ToDecimal(Api.Scalar("SELECT SUM(Miktar) FROM StokHareket WHERE FisNo = @p0 AND FaturaTip = '1'", faturaNo)));
+            Assert.Equal(2, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM StokSeri S JOIN StokHareket H ON H.Id = S.StokHareketId WHERE H.FisNo = @p0 AND H.FaturaTip = '1'", faturaNo)));
             Assert.False((bool)Api.Get($"{url}/fatura-olustur-bas/{d.Siparis1}")["Status"]);
 
             Assert.False((bool)Api.Get($"api/depo/{Api.YetkisizToken("Toplama Listesi")}/siparis/fatura-olustur-bas/{d.Siparis2}")["Status"]);
@@ -168,7 +182,7 @@ namespace Britevan.Tests
             Api.Scalar("INSERT INTO StokKarti (StokKodu, StokAdi) VALUES (@p0, 'Transfer')", kod);
             long[] Transfer(string fisNo)
             {
-                long gelen = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (Tarih, FisNo, StokKodu, Miktar, GCKod, Tip, FaturaTip, GidenDepo, Onay, Red, Donem, SirketKodu, SubeKodu) VALUES ('2026-12-05', @p0, @p1, 4, 'G', 'B', '9', 2, 0, 0, 2026, 1, 1); SELECT SCOPE_IDENTITY()", fisNo, kod));
+                long gelen = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (Tarih, FisNo, StokKodu, Miktar, NetFiyat, GCKod, Tip, FaturaTip, GidenDepo, Onay, Red, Donem, SirketKodu, SubeKodu) VALUES ('2026-12-05', @p0, @p1, 2.5, 12.75, 'G', 'B', '9', 2, 0, 0, 2026, 1, 1); SELECT SCOPE_IDENTITY()", fisNo, kod));
                 long giden = Convert.ToInt64(Api.Scalar("INSERT INTO StokHareket (Tarih, FisNo, StokKodu, Miktar, GCKod, Tip, FaturaTip, GidenDepo, Onay, Red, Donem, SirketKodu, SubeKodu) VALUES ('2026-12-05', @p0, @p1, 4, 'C', 'B', '8', 2, 0, 0, 2026, 1, 1); SELECT SCOPE_IDENTITY()", fisNo, kod));
                 return new[] { gelen, giden };
             }
@@ -179,6 +193,8 @@ namespace Britevan.Tests
             long[] Liste(string durum) => Api.Post($"{url}/detay?durum={durum}", Ara("StokKodu", kod))["Data"].Select(s => (long)s["Id"]).OrderBy(i => i).ToArray();
 
             Assert.Equal(new[] { onay[0], red[0], sil[0] }, Liste("BeklemedekiTransferler"));
+            var satir = Api.Post($"{url}/detay?durum=BeklemedekiTransferler", Ara("StokKodu", kod))["Data"].First();
+            Assert.Equal((2.5m, 12.75m), ((decimal)satir["Miktar"], (decimal)satir["NetFiyat"]));
             Assert.True((bool)Api.Post($"{url}/islem?id={onay[0]}&datIslem=Onay", new { FisNo = kod + "1", StokKodu = kod })["Status"]);
             Assert.True((bool)Api.Post($"{url}/islem?id={red[0]}&datIslem=Red", new { FisNo = kod + "2", StokKodu = kod })["Status"]);
             Assert.True((bool)Api.Post($"{url}/islem?id={sil[0]}&datIslem=Sil", new { FisNo = kod + "3", StokKodu = kod })["Status"]);

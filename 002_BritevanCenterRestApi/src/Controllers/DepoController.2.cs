@@ -535,6 +535,7 @@ FETCH NEXT
 
                     if (fark > 0)
                     {
+                        decimal kalanPay = fark;
                         foreach (var seri in req.Seris)
                         {
                             // Serials with no quantity left are skipped. This includes serials
@@ -545,8 +546,9 @@ FETCH NEXT
                             data["@Aciklama1"] = seri.Aciklama1;
                             data["@Aciklama2"] = seri.Aciklama2;
                             data["@Aciklama3"] = seri.Aciklama3;
-                            // One serial row never holds more than this line's share.
-                            data["@Miktar"] = seri.Miktar > fark ? fark : seri.Miktar;
+                            // One serial row never holds more than what is left of this line's share.
+                            decimal seriMiktar = seri.Miktar > kalanPay ? kalanPay : seri.Miktar;
+                            data["@Miktar"] = seriMiktar;
                             data["@SonKullanmaTarihi"] = seri.SonKullanmaTarihi;
                             data["@DepoKodu"] = depoKodu;
                             data["@GCKod"] = "G";
@@ -562,13 +564,14 @@ FETCH NEXT
                                 TableName = "SiparisToplamaHareketSeri",
                                 Data = data,
                             });
-                            // The serial's remaining quantity carries over to the next line. For
-                            // example, serial 12 on a line with share 10 stores 10, keeps 2 and
-                            // stops. The next line then starts with that 2. A serial smaller than
-                            // the share ends at or below 0, and the loop moves on to the next
-                            // serial.
-                            seri.Miktar = seri.Miktar - fark;
-                            if (seri.Miktar > 0)
+                            // The serial's remaining quantity carries over to the next line, and
+                            // the line's share shrinks by what was stored. For example, serial 12
+                            // on a line with share 10 stores 10, keeps 2 and stops. The next line
+                            // then starts with that 2. Serials of 1 on a line with share 2 store
+                            // the first two here and leave the third to the next line.
+                            seri.Miktar = seri.Miktar - seriMiktar;
+                            kalanPay = kalanPay - seriMiktar;
+                            if (kalanPay <= 0)
                             {
                                 break;
                             }

@@ -71,12 +71,11 @@ namespace Britevan.Center.RestApi.Controllers
                         {
                             if (dizaynDtos.Count > 1)
                             {
-                                dt = await db.GetDataTable(query);
-                                var ds = dt.AsEnumerable().Select(r => new FilePrintModel
+                                var ds = dizaynDtos.Select(r => new FilePrintModel
                                 {
-                                    DizaynId = Convert.ToInt32(r["Id"]),
-                                    DizaynAdi = Convert.ToString(r["DizaynAdi"]),
-                                    Aciklama = Convert.ToString(r["Aciklama"])
+                                    DizaynId = r.Id,
+                                    DizaynAdi = r.DizaynAdi,
+                                    Aciklama = r.Aciklama
                                 }).ToList();
 
                                 return new Results.SuccessDataResult<List<FilePrintModel>>(ds);

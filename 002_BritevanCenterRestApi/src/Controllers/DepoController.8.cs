@@ -1,7 +1,9 @@
 using Britevan.Center.RestApi.Models.Connect;
 using Britevan.Center.RestApi.Results;
 using Britevan.Center.RestApi.Results.Interface;
+using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Http;
@@ -422,6 +424,9 @@ namespace Britevan.Center.RestApi.Controllers
                         fatKalem.TeslimTarihi = fatura.Tarih;
                         fatKalem.Onay = true;
                         fatKalem.Kdv = await StokIslemler.StokSatisKdvBul(stokKod);
+                        // The serials picked for this order line go with the invoice line.
+                        var seriler = await new MsSQLDatabase().GetDataTable("SELECT sths.SeriNo, sths.Miktar, sths.SonKullanmaTarihi FROM SiparisToplamaHareketSeri sths WITH(NOLOCK) INNER JOIN SiparisToplamaHareket sth WITH(NOLOCK) ON sth.Id = sths.ToplamaHareketId WHERE sth.SiparisId = @SiparisId AND sth.StokKodu = @StokKodu", new Hashtable { ["@SiparisId"] = siparisId, ["@StokKodu"] = stokKod });
+                        fatKalem.KalemSeri = seriler.AsEnumerable().Select(r => new FaturaKalemSeriModel { SeriNo = Convert.ToString(r["SeriNo"]), StokKodu = stokKod, Miktar = Convert.ToDecimal(r["Miktar"]), SonKullanmaTarihi = r["SonKullanmaTarihi"] as DateTime? }).ToList();
                         if (fatura.SubelerArasiTransfer)
                         {
                             fatKalem.GidenDepo = Convert.ToInt32(fatura.CariKodu);
