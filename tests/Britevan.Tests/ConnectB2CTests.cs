@@ -90,6 +90,10 @@ namespace Britevan.Tests
             var odemeler = Api.Post($"{url}/merchant-payments?cariKodu={cari}&faturalandi=false&odemeTarihiBos=false", TumSayfa)["Data"];
             Assert.Equal(new DateTime(2026, 12, 20), (DateTime)odemeler.Single()["OdemeTarihi"]);
             Assert.Equal(120m, (decimal)odemeler.Single()["TahminiTutar"]);
+            // A search on the payment date adds the customer's own undated orders (80 - 8), not another customer's.
+            SiparisleriKaydet(token);
+            var gunun = Api.Post($"{url}/merchant-payments?cariKodu={cari}&faturalandi=false&odemeTarihiBos=false", new { Page = 1, PageSize = 50, Search = new[] { new { Column = "OdemeTarihi", Operator = "Equals", Value = "2026-12-20" } } })["Data"];
+            Assert.Equal(new[] { 72m, 120m }, gunun.Select(o => (decimal)o["TahminiTutar"]).OrderBy(t => t));
 
             var tarihli = Api.Post($"{url}/order-list?cariKodu={cari}&faturalandi=false&odemeTarihi=2026-12-20", TumSayfa)["Data"].Single();
             Assert.Equal(cari + "-1", (string)tarihli["SiparisNo"]);
@@ -118,11 +122,19 @@ namespace Britevan.Tests
             Assert.Equal(new[] { cari + "-1", cari + "-2" }, liste["Data"].Select(s => (string)s["SiparisNo"]));
             long id = (long)liste["Data"].First()["Id"];
 
+            Api.Scalar("UPDATE ConnectSiparisKalemleri SET IptalMiktar = 1, Durum = 3 WHERE SiparisId = @p0 AND StokKodu = 'S1'", id);
             var detay = Api.Get($"{url}/detay?orderId={id}")["Data"];
             Assert.Equal(2, detay["SiparisKalems"].Count());
+            Assert.Equal(1, (int)detay["SiparisKalems"].Single(k => (string)k["StokKodu"] == "S1")["IptalMiktar"]);
             Assert.Equal("Moda Cad. 1", (string)detay["TeslimatAdresi"]["TamAdres"]);
             Assert.Equal("1234567890", (string)detay["FaturaAdresi"]["VergiNumarasi"]);
             Assert.Equal(new DateTime(2026, 12, 20), (DateTime)detay["SiparisEk"]["OdemeTarihi"]);
+
+            // The customer-address route gives the order's addresses as the detail does; an unknown order none.
+            var adres = Api.Get($"firma/x/musteri-adres/{id}?token={token}")["Data"];
+            Assert.True((bool)adres["status"]);
+            Assert.Equal(("Moda Cad. 1", "1234567890"), ((string)adres["data"]["TeslimatAdresi"]["TamAdres"], (string)adres["data"]["FaturaAdresi"]["VergiNumarasi"]));
+            Assert.False((bool)Api.Get($"firma/x/musteri-adres/-1?token={token}")["Status"]);
 
             var durum = Api.Post($"{url}/durum/degistir?status=Shipped", new[] { id, -1L });
             Assert.True((bool)durum["Status"]);
@@ -146,6 +158,7 @@ namespace Britevan.Tests
             Api.Scalar("INSERT INTO ConnectUrunEtiketler (UrunId, Etiket) VALUES (@p0, 'yaz'), (@p0, 'pamuk'); INSERT INTO ConnectUrunResimler (UrunId, Sira, Resim) VALUES (@p0, 2, 'b.png'), (@p0, 1, 'a.png'); INSERT INTO ConnectUrunAciklama (UrunId, Aciklama) VALUES (@p0, 'Pamuklu')", urun);
             int dukkan = Convert.ToInt32(Api.Scalar("INSERT INTO ConnectApiAyarlari (Tip, PlatformId, DukkanAdi, Aktif, SirketKodu, SubeKodu) VALUES (0, 4, @p0, 1, 1, 1); SELECT SCOPE_IDENTITY()", kod));
             Api.Scalar("INSERT INTO ConnectUrunPlatform (UrunId, Platform, Yayin, ListeFiyati, SatisFiyati) VALUES (@p0, @p1, 1, 200, 149)", urun, dukkan);
+            Api.Scalar("INSERT INTO ConnectUrunAttributes (UrunId, VaryasyonId, Platform, KategoriId, Name, Value) SELECT UrunId, Id, 1, 0, 'Renk', VaryasyonAdi FROM ConnectUrunVaryasyonlar WHERE UrunId = @p0", urun);
 
             var liste = Api.Post($"api/b2c/{token}/urun/liste", new { Page = 1, PageSize = 1, Search = new[] { new { Column = "UrunKodu", Operator = "StartWith", Value = kod } } });
             var satir = liste["Data"].Single();
@@ -160,13 +173,15 @@ namespace Britevan.Tests
             Assert.Equal("Pamuklu", (string)detay["Aciklama"]);
             Assert.Equal(new[] { 7, 0 }, detay["Secenekler"].Select(s => (int)s["Bakiye"]));
             Assert.Equal(10, (int)detay["Secenekler"].First()["KdvOrani"]);
+            Assert.Equal(new[] { "Kırmızı", "Mavi" }, detay["Secenekler"].Select(s => (string)s["PlatformAttributes"].Single()["Value"]));
+            Assert.Equal(new[] { kod, kod + "-K", kod + "-M" }, new[] { (string)detay["Barkod"] }.Concat(detay["Secenekler"].Select(s => (string)s["Barkod"])));
             Assert.Equal(149m, (decimal)detay["Platforms"].Single()["SatisFiyati"]);
 
             Assert.False((bool)Api.Get($"api/b2c/{Api.YetkisizToken("Stok Kart")}/urun/detay?urunId={urun}")["Status"]);
         }
 
         [Fact]
-        public void Places_AreListedByTheirParent_AndTheCustomerAddressRouteAnswersEmpty()
+        public void Places_AreListedByTheirParent()
         {
             string token = Api.Token();
             string sehir = Api.Benzersiz("Şehir");
@@ -181,10 +196,6 @@ namespace Britevan.Tests
             Assert.Equal("Moda", (string)Api.Post($"api/b2c/{token}/semt/liste", Ara("IlceId", ilceId))["Data"].Single()["Semt"]);
             Assert.Equal(34710, (int)Api.Post($"api/b2c/{token}/mahalle-koy/liste", Ara("SemtId", semtId))["Data"].Single()["PostaKodu"]);
             Assert.False((bool)Api.Post($"api/b2c/{Api.YetkisizToken("Stok kodları")}/sehir/liste", Ara("Sehir", sehir))["Status"]);
-
-            var adres = Api.Get($"firma/x/musteri-adres/1?token={token}");
-            Assert.True((bool)adres["Status"]);
-            Assert.Equal(JTokenType.Null, adres["Data"]["data"].Type);
         }
     }
 }

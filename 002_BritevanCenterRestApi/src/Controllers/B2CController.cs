@@ -426,13 +426,10 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                 var kdvOraniTask = StokIslemler.StokSatisKdvBul(Convert.ToString(dtUrun.Rows[0]["StokKodu"]));
                 var acikSiparisTask = ConnectIslemler.GetAcikSiparisBakiye(Convert.ToString(dtUrun.Rows[0]["StokKodu"]));
 
-                var platformAttributesTask = ConnectIslemler.GetPlatformAttributes(
-                    Convert.ToInt64(dtUrun.Rows[0]["UrunId"]),
-                    dtSecenek.Rows.Count > 0 ? Convert.ToInt64(dtSecenek.Rows[0]["Id"]) : default(long?),
-                    Convert.ToInt32(dtUrun.Rows[0]["KategoriId"]));
-
                 // When no barcode is found, the stock code is used as the barcode.
-                string barkod = await barkodTask ?? Convert.ToString(dtUrun.Rows[0]["StokKodu"]);
+                string barkod = await barkodTask;
+                if (string.IsNullOrEmpty(barkod))
+                    barkod = Convert.ToString(dtUrun.Rows[0]["StokKodu"]);
                 decimal stokBakiye = await stokBakiyeTask;
                 int acikSiparis = await acikSiparisTask;
 
@@ -472,6 +469,7 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                     var varyasyonBakiyeTask = StokIslemler.StokBakiye(Convert.ToString(row["VaryasyonKodu"]));
                     var varyasyonAcikSiparisTask = ConnectIslemler.GetAcikSiparisBakiye(Convert.ToString(row["VaryasyonKodu"]));
                     var varyasyonKdvTask = StokIslemler.StokSatisKdvBul(Convert.ToString(row["VaryasyonKodu"]));
+                    string varyasyonBarkod = await varyasyonBarkodTask;
                     secenekler.Add(new UrunAllSecenekDto
                     {
                         Sira = Convert.ToInt32(row["Sira"]) == 0 ? Convert.ToInt32(row["RowNumber"]) : Convert.ToInt32(row["Sira"]),
@@ -486,9 +484,9 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                         Resim4 = Convert.ToString(row["Resim4"]),
                         Resim5 = Convert.ToString(row["Resim5"]),
                         KdvOrani = Convert.ToInt32(await varyasyonKdvTask),
-                        Barkod = await varyasyonBarkodTask ?? Convert.ToString(row["VaryasyonKodu"]),
+                        Barkod = string.IsNullOrEmpty(varyasyonBarkod) ? Convert.ToString(row["VaryasyonKodu"]) : varyasyonBarkod,
                         Bakiye = Convert.ToInt32(await varyasyonBakiyeTask - Convert.ToInt32(await varyasyonAcikSiparisTask)),
-                        PlatformAttributes = await platformAttributesTask
+                        PlatformAttributes = await ConnectIslemler.GetPlatformAttributes(Convert.ToInt64(dtUrun.Rows[0]["UrunId"]), Convert.ToInt64(row["Id"]), Convert.ToInt32(dtUrun.Rows[0]["KategoriId"]))
                     });
                 }
 
@@ -892,46 +890,8 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                                             KargoUcretiSaticiIndirim = Convert.ToDecimal(d["KargoUcretiSaticiIndirim"]),
                                             OdemeTarihi = string.IsNullOrEmpty(Convert.ToString(d["OdemeTarihi"])) ? default(DateTime?) : Convert.ToDateTime(d["OdemeTarihi"]),
                                         },
-                                        FaturaAdresi = (from i in dtInvoice.AsEnumerable()
-                                                        select new SiparisFaturaAdresDto
-                                                        {
-                                                            Id = long.Parse(Convert.ToString(i["Id"])),
-                                                            Adi = Convert.ToString(i["Adi"]),
-                                                            AdiSoyadi = Convert.ToString(i["AdiSoyadi"]),
-                                                            Adres1 = Convert.ToString(i["Adres1"]),
-                                                            Adres2 = Convert.ToString(i["Adres2"]),
-                                                            Firma = Convert.ToString(i["Firma"]),
-                                                            Ilce = Convert.ToString(i["Ilce"]),
-                                                            Mahalle = Convert.ToString(i["Mahalle"]),
-                                                            PostaKodu = Convert.ToString(i["PostaKodu"]),
-                                                            Sehir = Convert.ToString(i["Sehir"]),
-                                                            SiparisId = long.Parse(Convert.ToString(i["SiparisId"])),
-                                                            Soyadi = Convert.ToString(i["Soyadi"]),
-                                                            TamAdres = Convert.ToString(i["TamAdres"]),
-                                                            Telefon = Convert.ToString(i["Telefon"]),
-                                                            UlkeKodu = Convert.ToString(i["UlkeKodu"]),
-                                                            VergiDairesi = Convert.ToString(i["VergiDairesi"]),
-                                                            VergiNumarasi = Convert.ToString(i["VergiNumarasi"]),
-                                                        }).FirstOrDefault(),
-                                        TeslimatAdresi = (from s in dtShipment.AsEnumerable()
-                                                          select new SiparisTeslimatAdresDto
-                                                          {
-                                                              Id = long.Parse(Convert.ToString(s["Id"])),
-                                                              Adi = Convert.ToString(s["Adi"]),
-                                                              AdiSoyadi = Convert.ToString(s["AdiSoyadi"]),
-                                                              Adres1 = Convert.ToString(s["Adres1"]),
-                                                              Adres2 = Convert.ToString(s["Adres2"]),
-                                                              Firma = Convert.ToString(s["Firma"]),
-                                                              Ilce = Convert.ToString(s["Ilce"]),
-                                                              Mahalle = Convert.ToString(s["Mahalle"]),
-                                                              PostaKodu = Convert.ToString(s["PostaKodu"]),
-                                                              Sehir = Convert.ToString(s["Sehir"]),
-                                                              SiparisId = long.Parse(Convert.ToString(s["SiparisId"])),
-                                                              Soyadi = Convert.ToString(s["Soyadi"]),
-                                                              TamAdres = Convert.ToString(s["TamAdres"]),
-                                                              Telefon = Convert.ToString(s["Telefon"]),
-                                                              UlkeKodu = Convert.ToString(s["UlkeKodu"]),
-                                                          }).FirstOrDefault(),
+                                        FaturaAdresi = FaturaAdresiOku(dtInvoice),
+                                        TeslimatAdresi = TeslimatAdresiOku(dtShipment),
                                         SiparisKalems = (from l in dtLine.AsEnumerable()
                                                          select new SiparisKalemleriDto
                                                          {
@@ -941,7 +901,7 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                                                              Durum = Convert.ToInt32(l["Durum"]),
                                                              Fiyat = Convert.ToDecimal(l["Fiyat"]),
                                                              IptalEden = Convert.ToString(l["IptalEden"]),
-                                                             IptalMiktar = Convert.ToInt32(l["Durum"]),
+                                                             IptalMiktar = Convert.ToInt32(l["IptalMiktar"]),
                                                              IptalSebebi = Convert.ToString(l["IptalSebebi"]),
                                                              IptalTarihi = string.IsNullOrEmpty(Convert.ToString(l["IptalTarihi"])) ? default(DateTime?) : Convert.ToDateTime(l["IptalTarihi"]),
                                                              Iskonto = Convert.ToDecimal(l["Iskonto"]),
@@ -973,6 +933,60 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
             {
                 return new ErrorDataResult<SiparisDetay>(ex);
             }
+        }
+
+        /// <summary>
+        /// An order's first billing address row, as the order detail gives it.
+        /// </summary>
+        private static SiparisFaturaAdresDto FaturaAdresiOku(DataTable dtInvoice)
+        {
+            return (from i in dtInvoice.AsEnumerable()
+                    select new SiparisFaturaAdresDto
+                    {
+                        Id = long.Parse(Convert.ToString(i["Id"])),
+                        Adi = Convert.ToString(i["Adi"]),
+                        AdiSoyadi = Convert.ToString(i["AdiSoyadi"]),
+                        Adres1 = Convert.ToString(i["Adres1"]),
+                        Adres2 = Convert.ToString(i["Adres2"]),
+                        Firma = Convert.ToString(i["Firma"]),
+                        Ilce = Convert.ToString(i["Ilce"]),
+                        Mahalle = Convert.ToString(i["Mahalle"]),
+                        PostaKodu = Convert.ToString(i["PostaKodu"]),
+                        Sehir = Convert.ToString(i["Sehir"]),
+                        SiparisId = long.Parse(Convert.ToString(i["SiparisId"])),
+                        Soyadi = Convert.ToString(i["Soyadi"]),
+                        TamAdres = Convert.ToString(i["TamAdres"]),
+                        Telefon = Convert.ToString(i["Telefon"]),
+                        UlkeKodu = Convert.ToString(i["UlkeKodu"]),
+                        VergiDairesi = Convert.ToString(i["VergiDairesi"]),
+                        VergiNumarasi = Convert.ToString(i["VergiNumarasi"]),
+                    }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// An order's first delivery address row, as the order detail gives it.
+        /// </summary>
+        private static SiparisTeslimatAdresDto TeslimatAdresiOku(DataTable dtShipment)
+        {
+            return (from s in dtShipment.AsEnumerable()
+                    select new SiparisTeslimatAdresDto
+                    {
+                        Id = long.Parse(Convert.ToString(s["Id"])),
+                        Adi = Convert.ToString(s["Adi"]),
+                        AdiSoyadi = Convert.ToString(s["AdiSoyadi"]),
+                        Adres1 = Convert.ToString(s["Adres1"]),
+                        Adres2 = Convert.ToString(s["Adres2"]),
+                        Firma = Convert.ToString(s["Firma"]),
+                        Ilce = Convert.ToString(s["Ilce"]),
+                        Mahalle = Convert.ToString(s["Mahalle"]),
+                        PostaKodu = Convert.ToString(s["PostaKodu"]),
+                        Sehir = Convert.ToString(s["Sehir"]),
+                        SiparisId = long.Parse(Convert.ToString(s["SiparisId"])),
+                        Soyadi = Convert.ToString(s["Soyadi"]),
+                        TamAdres = Convert.ToString(s["TamAdres"]),
+                        Telefon = Convert.ToString(s["Telefon"]),
+                        UlkeKodu = Convert.ToString(s["UlkeKodu"]),
+                    }).FirstOrDefault();
         }
 
         [HttpPost]
@@ -1349,6 +1363,7 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                 string queryInvoice = @"SELECT * FROM [dbo].[ConnectSiparisFaturaAdres] with(nolock) where SiparisId = @SiparisId";
 
                 Hashtable parameters = new Hashtable();
+                parameters["@SiparisId"] = contactId;
 
                 MsSQLDatabase db = new MsSQLDatabase();
                 DataTable dtOrder = await db.GetDataTable(queryOrder, parameters);
@@ -1356,7 +1371,13 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                 DataTable dtShipment = await db.GetDataTable(queryShipment, parameters);
                 DataTable dtInvoice = await db.GetDataTable(queryInvoice, parameters);
 
-                var result = new B2CAdresResponse();
+                // The order's customer and its delivery and billing addresses; no order row, no result.
+                var result = dtOrder.Rows.Count == 0 ? null : new B2CAdresResponse
+                {
+                    status = true,
+                    description = Convert.ToString(dtOrder.Rows[0]["MusteriIsim"]),
+                    data = new { TeslimatAdresi = TeslimatAdresiOku(dtShipment), FaturaAdresi = FaturaAdresiOku(dtInvoice) }
+                };
 
                 if (result == null)
                 {

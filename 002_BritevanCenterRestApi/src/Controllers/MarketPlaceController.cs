@@ -216,7 +216,7 @@ inner join ConnectSiparisEk ce with(nolock) on cs.Id = ce.SiparisId
 inner join (select SiparisId, sum(KuponIndirimi) as KuponIndirimi from ConnectSiparisKalemleri with(nolock) group by SiparisId) ck on cs.Id = ck.SiparisId
 where ce.Faturalandi = @Faturalandi
 and ce.CariKodu = @CariKodu
-" + filter + odemeTarihiFilter + @"
+and (1 = 1 " + filter + odemeTarihiFilter + @")
 group by OdemeTarihi
 order by " + orderBy + @"
 OFFSET     @Skip ROWS    
