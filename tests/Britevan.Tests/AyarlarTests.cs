@@ -18,8 +18,12 @@ namespace Britevan.Tests
         [Theory]
         [InlineData("genelParametreler", "GenelParametreler", "SmtpSunucu")]
         [InlineData("satisParametreleri", "SatisParametreleri", "FaturaSeri")]
+        [InlineData("satisParametreleri", "SatisParametreleri", "SeriTakibiOtoUretilsin")]
+        [InlineData("satisParametreleri", "SatisParametreleri", "SatisFiyatAltLimit")]
+        [InlineData("satisParametreleri", "SatisParametreleri", "HizliSatisKurusIskontoBarem")]
         [InlineData("alisParametreleri", "AlisParametreleri", "EkAciklama1")]
         [InlineData("eFaturaParametreleri", "EFaturaParametreleri", "Entegrator")]
+        [InlineData("eFaturaParametreleri", "EFaturaParametreleri", "KurBilgisi")]
         [InlineData("magazaParametreleri", "MagazacilikParametreler", "MagazacilikVarMi")]
         [InlineData("restoranParametreleri", "RestoranParametreleri", "AdisyonSilmeSifresi")]
         [InlineData("uretimParametreleri", "UretimParametreleri", "MamulAltKirilimBaslik")]
@@ -30,15 +34,19 @@ namespace Britevan.Tests
         public void ParameterGroup_IsReadBackAsSaved_AndASecondSaveUpdatesTheRow(string grup, string tablo, string alan)
         {
             string token = Api.Token();
-            foreach (JToken deger in new JToken[] { Api.Benzersiz("a"), Api.Benzersiz("b") })
+            // A flag (as the read gives it, or named ..Mi) is saved false then true, a number 5 then 6, a text two new values.
+            var tip = (Api.Get($"api/ayarlar/{token}/{grup}/oku")["Data"] as JObject)?[alan]?.Type;
+            foreach (string ek in new[] { "a", "b" })
             {
-                var govde = new JObject { [alan] = alan.EndsWith("Mi") ? (JToken)(deger.ToString().StartsWith("b")) : deger, ["Guid"] = Guid.NewGuid(), ["Kdvs"] = new JArray(), ["IadeKdvs"] = new JArray() };
+                JToken deger = tip == JTokenType.Boolean || alan.EndsWith("Mi") ? ek == "b" : tip == JTokenType.Integer ? (ek == "a" ? 5 : 6) : tip == JTokenType.Float ? (ek == "a" ? 5m : 6m) : (JToken)Api.Benzersiz(ek);
+                var govde = new JObject { [alan] = deger, ["Guid"] = Guid.NewGuid(), ["Kdvs"] = new JArray(), ["IadeKdvs"] = new JArray() };
                 var kayit = Api.Post($"api/ayarlar/{token}/{grup}/kaydet", govde);
                 Assert.True((bool)kayit["Status"], kayit.ToString());
 
                 var oku = Api.Get($"api/ayarlar/{token}/{grup}/oku");
                 Assert.True((bool)oku["Status"], oku.ToString());
-                Assert.Equal(govde[alan], oku["Data"][alan]);
+                // JTokens are compared by value (xunit would compare them as collections of their children).
+                Assert.True(JToken.DeepEquals(govde[alan], oku["Data"][alan]), $"{alan}: {govde[alan]} saved, {oku["Data"][alan]} read");
             }
             Assert.Equal(1, Convert.ToInt32(Api.Scalar($"SELECT COUNT(*) FROM {tablo} WHERE SirketKodu = 1 AND SubeKodu = 1")));
         }

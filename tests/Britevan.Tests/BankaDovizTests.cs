@@ -35,6 +35,11 @@ namespace Britevan.Tests
             Assert.Equal("Vadesiz TL", (string)hesaplar["Data"].Single()["Aciklama"]);
             Assert.Equal("0-TL", (string)hesaplar["Data"].Single()["DovizTipi"]);
             Assert.Equal(banka, (string)Api.Get($"api/banka/{token}/hesap/oku?hesapKodu={hesap}")["Data"]["BankaKodu"]);
+            // Another company's account of the same bank branch is neither listed nor read.
+            Api.Scalar("INSERT INTO BankaHesap (HesapKodu, Aciklama, BankaKodu, HesSubeKodu, Durum, HesapTipi, SirketKodu, SubeKodu) VALUES (@p0, 'Başka şirket', @p1, '001', 1, 0, 77, 1)", hesap + "X", banka);
+            Assert.Empty(Api.Post($"api/banka/{token}/hesap/liste", new { Search = new[] { new { Column = "HesapKodu", Operator = "Equals", Value = hesap + "X" } } })["Data"]);
+            Assert.False(Api.Get($"api/banka/{token}/hesap/oku?hesapKodu={hesap}X")["Data"].HasValues);
+            Api.Scalar("DELETE FROM BankaHesap WHERE HesapKodu = @p0", hesap + "X");
 
             Assert.True((bool)Api.Delete($"api/banka/{token}/hesap/sil?hesapKodu={hesap}")["Status"]);
             Assert.True((bool)Api.Delete($"api/banka/{token}/sube/sil?bankaKodu={banka}&bankaSubeKodu=001")["Status"]);
@@ -58,10 +63,10 @@ namespace Britevan.Tests
             Assert.True((bool)Api.Delete($"api/doviz/{token}/kur/sil?dovizIsimId={id}&tarih=2026-11-30")["Status"]);
             Assert.DoesNotContain(Api.Post($"api/doviz/{token}/kur/liste?tarih=2026-11-30", new { })["Data"], k => (int)k["DovizIsimId"] == id);
 
-            // The central bank's bulletin of 1 December: banknote rates become DovizAlis/DovizSatis, as the code maps them.
+            // The central bank's bulletin of 1 December: forex rates are DovizAlis/DovizSatis, banknote (efektif) rates EffAlis/EffSatis.
             Assert.True((bool)Api.Post($"api/doviz/{token}/kur/getir?DovizKaynak=1&tarih=2026-12-01", new { })["Status"]);
             var tcmb = Api.Post($"api/doviz/{token}/kur/liste?tarih=2026-12-01", new { })["Data"].Single(k => (int)k["DovizIsimId"] == id);
-            Assert.Equal(new[] { 43.6704m, 43.9947m, 43.7010m, 43.9288m }, new[] { "DovizAlis", "DovizSatis", "EffAlis", "EffSatis" }.Select(a => (decimal)tcmb[a]));
+            Assert.Equal(new[] { 43.7010m, 43.9288m, 43.6704m, 43.9947m }, new[] { "DovizAlis", "DovizSatis", "EffAlis", "EffSatis" }.Select(a => (decimal)tcmb[a]));
             Assert.False((bool)Api.Post($"api/doviz/{token}/kur/getir?DovizKaynak=1&tarih=2026-12-05", new { })["Status"]);
 
             // The rate page carries only the newest rates, stored under the day asked for.

@@ -157,6 +157,10 @@ namespace Britevan.Tests
             var satir = borcAlacak["Data"].Single();
             Assert.Equal(new[] { 100m, 50m, 120m, 30m }, new[] { (decimal)satir["DevirBakiye < 15.11.2026"], (decimal)satir["Borc"], (decimal)satir["Alacak"], (decimal)satir["BorcBakiye"] });
             Assert.Equal(120m, (decimal)borcAlacak["Columns"].Single(c => (string)c["Name"] == "Alacak")["Footer"]);
+            // A sales-rep range keeps the movements of that sales rep: the 50 of December.
+            Api.Scalar("UPDATE CariHareket SET PlasiyerKodu = 'PL1' WHERE CariKodu = @p0 AND BelgeNo = 'B2'", d.Cari);
+            var plasiyer = Rapor("cari-raporlar/cari-borc-alacak-raporu", Istek(null, null, aralik.Concat(new[] { Parametre("text", "PlasiyerKodu1", "PL1"), Parametre("text", "PlasiyerKodu2", "PL1") }).ToArray()))["Data"].Single();
+            Assert.Equal(new[] { 0m, 50m, 0m }, new[] { (decimal)plasiyer["DevirBakiye < 15.11.2026"], (decimal)plasiyer["Borc"], (decimal)plasiyer["Alacak"] });
             // The customer group lookup that the report's filters offer reads its own table.
             var grup = Api.Post($"api/rapor/{Api.Token()}/cari-raporlar/cari-borc-alacak-raporu", Istek(null, null))["Data"]["Filter"].Single(f => (string)f["Key"] == "GrupKodu");
             Assert.Equal(new[] { "GrupKodu", "GrupAciklama" }, Rapor("rehber", new { EventId = (string)grup["EventId"] })["Columns"].Select(c => (string)c["name"]));

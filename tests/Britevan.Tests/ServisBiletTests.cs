@@ -42,6 +42,8 @@ namespace Britevan.Tests
             Assert.Equal(2, (int)liste["PageInfo"]["TotalCount"]);
             Assert.All(liste["Data"], s => Assert.Equal(durum.ToString(), (string)s["Durum"]));
             Assert.Equal(new DateTime(2026, 12, 1), (DateTime)liste["Data"].First()["KayitTarihi"]);
+            // Without an order column the documents come in their own order.
+            Assert.Equal(2, (int)Api.Post($"api/servis/{token}/liste?durumId={durum}", new { })["PageInfo"]["TotalCount"]);
         }
 
         [Fact]

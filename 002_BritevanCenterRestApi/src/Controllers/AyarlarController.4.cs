@@ -370,6 +370,7 @@ namespace Britevan.Center.RestApi.Controllers
                 data["@SonMukellefGuncelZaman"] = eFaturaParametreleri.SonMukellefGuncelZaman;
                 data["@TahsilatBilgisi"] = eFaturaParametreleri.TahsilatBilgisi;
                 data["@UrunSeri"] = eFaturaParametreleri.UrunSeri;
+                data["@KurBilgisi"] = eFaturaParametreleri.KurBilgisi;
                 data["@EIrsaliye"] = eFaturaParametreleri.EIrsaliye;
                 data["@EIrsaliyeSeri"] = eFaturaParametreleri.EIrsaliyeSeri;
                 data["@EIrsaliyeFiyatGonderilsin"] = eFaturaParametreleri.EIrsaliyeFiyatGonderilsin;

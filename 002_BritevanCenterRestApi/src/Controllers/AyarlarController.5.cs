@@ -150,6 +150,18 @@ namespace Britevan.Center.RestApi.Controllers
                 data["@TaxfreeTest"] = satisParametreleri.TaxfreeTest;
                 data["@SatirBazliPlasiyerKodu"] = satisParametreleri.SatirBazliPlasiyerKodu;
                 data["@SatirBazliProjeKodu"] = satisParametreleri.SatirBazliProjeKodu;
+                data["@SeriTakibiOtoUretilsin"] = satisParametreleri.SeriTakibiOtoUretilsin;
+                data["@SeriTakibiSonKullanmaTarihiBosGecilmesin"] = satisParametreleri.SeriTakibiSonKullanmaTarihiBosGecilmesin;
+                data["@MalFazlasiFarkliKalemOlsun"] = satisParametreleri.MalFazlasiFarkliKalemOlsun;
+                data["@SatirBazliVadeGunu"] = satisParametreleri.SatirBazliVadeGunu;
+                data["@HizliSatisLogTakibi"] = satisParametreleri.HizliSatisLogTakibi;
+                data["@HizliSatisKurusIskontosu"] = satisParametreleri.HizliSatisKurusIskontosu;
+                data["@HizliSatisKurusIskontoBarem"] = satisParametreleri.HizliSatisKurusIskontoBarem;
+                data["@IrsaliyeFaturadaTutarDegismesin"] = satisParametreleri.IrsaliyeFaturadaTutarDegismesin;
+                data["@SatisFiyatAltLimit"] = satisParametreleri.SatisFiyatAltLimit;
+                data["@CariKartiIskontoMalBazli"] = satisParametreleri.CariKartiIskontoMalBazli;
+                data["@HizliSatisOdemeTumuOtoYazilsin"] = satisParametreleri.HizliSatisOdemeTumuOtoYazilsin;
+                data["@BasimYapilsinIsaretsizGelsin"] = satisParametreleri.BasimYapilsinIsaretsizGelsin;
 
                 int sonuc = 0;
 

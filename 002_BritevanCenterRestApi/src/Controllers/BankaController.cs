@@ -1296,7 +1296,7 @@ namespace Britevan.Center.RestApi.Controllers
                                     FROM BankaHesap WITH(NOLOCK) 
                                     INNER JOIN Banka WITH(NOLOCK) ON BankaHesap.BankaKodu = Banka.BankaKodu
                                     INNER JOIN BankaSube WITH(NOLOCK) ON BankaSube.BankaKodu = BankaHesap.BankaKodu AND BankaHesap.HesSubeKodu = BankaSube.HesSubeKodu
-                                    LEFT JOIN DovizIsim WITH(NOLOCK) ON BankaHesap.DovizTipi = DovizIsim.Id " + bankaFilter + @"
+                                    LEFT JOIN DovizIsim WITH(NOLOCK) ON BankaHesap.DovizTipi = DovizIsim.Id WHERE 1 = 1 " + bankaFilter + @"
                                   ) AS RP1                                  
                                   WHERE Durum = 1 " + whereStr + @"
                                   order by " + orderStr + @"
@@ -1389,7 +1389,7 @@ namespace Britevan.Center.RestApi.Controllers
                                     FROM BankaHesap WITH(NOLOCK) 
                                     INNER JOIN Banka WITH(NOLOCK) ON BankaHesap.BankaKodu = Banka.BankaKodu
                                     INNER JOIN BankaSube WITH(NOLOCK) ON BankaSube.BankaKodu = BankaHesap.BankaKodu AND BankaHesap.HesSubeKodu = BankaSube.HesSubeKodu
-                                    LEFT JOIN DovizIsim WITH(NOLOCK) ON BankaHesap.DovizTipi = DovizIsim.Id " + bankaFilter + @"
+                                    LEFT JOIN DovizIsim WITH(NOLOCK) ON BankaHesap.DovizTipi = DovizIsim.Id WHERE 1 = 1 " + bankaFilter + @"
                                   ) AS RP1                                  
                                   WHERE HesapKodu = @HesapKodu";
 

@@ -844,10 +844,10 @@ namespace Britevan.Center.RestApi.Controllers
                                 string dovizKod = DovizKodBul(dovizSiraNo);
                                 if (!string.IsNullOrEmpty(dovizKod))
                                 {
-                                    var banknoteSelling = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).Satis;
-                                    var banknoteBuying = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).Alis;
-                                    var forexSelling = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).EffSatis;
-                                    var forexBuying = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).EffAlis;
+                                    var banknoteSelling = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).EffSatis;
+                                    var banknoteBuying = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).EffAlis;
+                                    var forexSelling = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).Satis;
+                                    var forexBuying = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).Alis;
 
                                     data = new Hashtable();
                                     parameters = new Hashtable();

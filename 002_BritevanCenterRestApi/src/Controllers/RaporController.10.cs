@@ -347,13 +347,13 @@ namespace Britevan.Center.RestApi.Controllers
                 }
                 if (!string.IsNullOrEmpty(pr1) && !string.IsNullOrEmpty(pr2))
                 {
-                    whereString += "AND H.ProjeKodu BETWEEN @RaporProjeKodu1 AND @RaporProjeKodu2";
+                    whereString += "AND H.ProjeKodu BETWEEN @RaporProjeKodu1 AND @RaporProjeKodu2 ";
                     ht["@RaporProjeKodu1"] = pr1;
                     ht["@RaporProjeKodu2"] = pr2;
                 }
                 if (!string.IsNullOrEmpty(pl1) && !string.IsNullOrEmpty(pl2))
                 {
-                    whereString += "AND H.PlasiyerKodu BETWEEN @RaporPlasiyerKodu1 AND @RaporPlasiyerKodu2";
+                    whereString += "AND H.PlasiyerKodu BETWEEN @RaporPlasiyerKodu1 AND @RaporPlasiyerKodu2 ";
                     ht["@RaporPlasiyerKodu1"] = pl1;
                     ht["@RaporPlasiyerKodu2"] = pl2;
                 }

@@ -333,12 +333,12 @@ namespace Britevan.Center.RestApi.Controllers
 					var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Servis Listesi");
 					if (yetki != null) { if (!yetki.ReadIslem) { return new ErrorDataResult<List<ServisDurumModel>>(Resources.Resource.YetkisizIslem + ": " + Resources.Resource.ServisDurumuTanimlamaYetkisiYok); } }
 				}
-				if (filters == null) filters = new FilterModel { Page = 1, PageSize = 20, Order = FilterModel.OrderBy.ASC, OrderColumn = "Id", Search = new List<SearchModel>() };
+				if (filters == null) filters = new FilterModel { Page = 1, PageSize = 20, Order = FilterModel.OrderBy.ASC, OrderColumn = "S.ServisId", Search = new List<SearchModel>() };
 
 				var skip = (filters.Page - 1) * filters.PageSize;
 				if (string.IsNullOrEmpty(filters.OrderColumn))
 				{
-					filters.OrderColumn = "Id";
+					filters.OrderColumn = "S.ServisId";
 				}
 				string filter = "";
 				string orderBy = $"{KolonKontrol(filters.OrderColumn)} {filters.Order.ToString()}";
