@@ -796,10 +796,14 @@ public sealed class Rewriter
         {
             var expr = typeToks.Count > 1 ? typeToks[1] : el[2]; var k = expr.Kids;
             int asAt = k is { Count: 2 } && k[0].Is("CAST") && k[1].Kind == K.Group ? k[1].Kids.FindLastIndex(x => x.Is("AS")) : -1;
-            if (asAt < 1) return sb + " text GENERATED ALWAYS AS (" + Emit(new List<Node> { expr }) + ") STORED";
-            var (cb, ca) = ParseType(k[1].Kids.Skip(asAt + 1).ToList());
-            r.Comments.Add((r.Table, TSql.Lower(col), col, SqlTypeText(cb, ca)));
-            return sb + " " + PgType(cb, ca) + " GENERATED ALWAYS AS (" + Emit(new List<Node> { expr }) + ") STORED";
+            string pgType = "text";
+            if (asAt >= 1)
+            {
+                var (cb, ca) = ParseType(k[1].Kids.Skip(asAt + 1).ToList());
+                r.Comments.Add((r.Table, TSql.Lower(col), col, SqlTypeText(cb, ca)));
+                pgType = PgType(cb, ca);
+            }
+            return sb + " " + pgType + " GENERATED ALWAYS AS (" + Emit(new List<Node> { expr }) + ") STORED";
         }
         var (b, args) = ParseType(typeToks);
         sb.Append(' ').Append(PgType(b, args));
