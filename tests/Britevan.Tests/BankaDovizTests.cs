@@ -40,6 +40,15 @@ namespace Britevan.Tests
             Assert.Empty(Api.Post($"api/banka/{token}/hesap/liste", new { Search = new[] { new { Column = "HesapKodu", Operator = "Equals", Value = hesap + "X" } } })["Data"]);
             Assert.False(Api.Get($"api/banka/{token}/hesap/oku?hesapKodu={hesap}X")["Data"].HasValues);
             Api.Scalar("DELETE FROM BankaHesap WHERE HesapKodu = @p0", hesap + "X");
+            // An account excluded for another branch is still listed and read; one excluded for the caller's branch is not.
+            var hesapAra = new { Search = new[] { new { Column = "HesapKodu", Operator = "Equals", Value = hesap } } };
+            Api.Scalar("INSERT INTO SubeBankaHesapHaricTutulacak (HesapKodu, SirketKodu, SubeKodu) VALUES (@p0, 1, 2)", hesap);
+            Assert.Single(Api.Post($"api/banka/{token}/hesap/liste", hesapAra)["Data"]);
+            Assert.Equal(hesap, (string)Api.Get($"api/banka/{token}/hesap/oku?hesapKodu={hesap}")["Data"]["HesapKodu"]);
+            Api.Scalar("INSERT INTO SubeBankaHesapHaricTutulacak (HesapKodu, SirketKodu, SubeKodu) VALUES (@p0, 1, 1)", hesap);
+            Assert.Empty(Api.Post($"api/banka/{token}/hesap/liste", hesapAra)["Data"]);
+            Assert.False(Api.Get($"api/banka/{token}/hesap/oku?hesapKodu={hesap}")["Data"].HasValues);
+            Api.Scalar("DELETE FROM SubeBankaHesapHaricTutulacak WHERE HesapKodu = @p0", hesap);
 
             Assert.True((bool)Api.Delete($"api/banka/{token}/hesap/sil?hesapKodu={hesap}")["Status"]);
             Assert.True((bool)Api.Delete($"api/banka/{token}/sube/sil?bankaKodu={banka}&bankaSubeKodu=001")["Status"]);

@@ -161,9 +161,20 @@ namespace Britevan.Tests
             Api.Scalar("UPDATE CariHareket SET PlasiyerKodu = 'PL1' WHERE CariKodu = @p0 AND BelgeNo = 'B2'", d.Cari);
             var plasiyer = Rapor("cari-raporlar/cari-borc-alacak-raporu", Istek(null, null, aralik.Concat(new[] { Parametre("text", "PlasiyerKodu1", "PL1"), Parametre("text", "PlasiyerKodu2", "PL1") }).ToArray()))["Data"].Single();
             Assert.Equal(new[] { 0m, 50m, 0m }, new[] { (decimal)plasiyer["DevirBakiye < 15.11.2026"], (decimal)plasiyer["Borc"], (decimal)plasiyer["Alacak"] });
-            // The customer group lookup that the report's filters offer reads its own table.
-            var grup = Api.Post($"api/rapor/{Api.Token()}/cari-raporlar/cari-borc-alacak-raporu", Istek(null, null))["Data"]["Filter"].Single(f => (string)f["Key"] == "GrupKodu");
-            Assert.Equal(new[] { "GrupKodu", "GrupAciklama" }, Rapor("rehber", new { EventId = (string)grup["EventId"] })["Columns"].Select(c => (string)c["name"]));
+            // The group lookups that the reports' filters offer read their own tables: the codes the caller's
+            // branch sees, less one excluded for it.
+            string g = Api.Benzersiz("G");
+            Api.Scalar("INSERT INTO CariGrupKodu (GrupKodu, GrupAciklama, SirketKodu, SubeKodu) VALUES (@p0, 'Genel', -1, -1), (@p1, 'Şube', 1, 1), (@p2, 'Hariç', 1, 1); INSERT INTO SubeCariGrupKoduHaricTutulacak (GrupKodu, SirketKodu, SubeKodu) VALUES (@p2, 1, 1)", g + "C1", g + "C2", g + "C3");
+            Api.Scalar("INSERT INTO StokGrupKodu (GrupKodu, GrupAciklama, SirketKodu, SubeKodu) VALUES (@p0, 'Genel', -1, -1), (@p1, 'Hariç', 1, 1); INSERT INTO SubeStokGrupKoduHaricTutulacak (GrupKodu, SirketKodu, SubeKodu) VALUES (@p1, 1, 1)", g + "S1", g + "S2");
+            JToken Rehber(string rapor)
+            {
+                var grup = Api.Post($"api/rapor/{Api.Token()}/{rapor}", Istek(null, null))["Data"]["Filter"].Single(f => (string)f["Key"] == "GrupKodu");
+                return Rapor("rehber", new { EventId = (string)grup["EventId"], Filter = new { Page = 1, PageSize = 50, Search = new[] { new { Column = "GrupKodu", Operator = "Contains", Value = g } } } });
+            }
+            var cariGruplar = Rehber("cari-raporlar/cari-borc-alacak-raporu");
+            Assert.Equal(new[] { "GrupKodu", "GrupAciklama" }, cariGruplar["Columns"].Select(c => (string)c["name"]));
+            Assert.Equal(new[] { g + "C1", g + "C2" }, cariGruplar["Data"].Select(r => (string)r["GrupKodu"]));
+            Assert.Equal(new[] { g + "S1" }, Rehber("stok-raporlar/stok-hareket-raporu")["Data"].Select(r => (string)r["GrupKodu"]));
 
             var hareket = Rapor("cari-raporlar/cari-hareket-raporu", Istek(null, null, aralik))["Data"];
             Assert.Equal(new[] { "DEVİR", "FATURAMIZ", "TAHSİLAT" }, hareket.Select(h => (string)h["Aciklama"]));

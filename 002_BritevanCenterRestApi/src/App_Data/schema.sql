@@ -1907,6 +1907,42 @@ CREATE TABLE [dbo].[SubeCariHaricTutulacak] (
     [SubeKodu] int NULL DEFAULT 0
 )
 GO
+CREATE TABLE [dbo].[SubeCariGrupKoduHaricTutulacak] (
+    [GrupKodu] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeCariKod1HaricTutulacak] (
+    [GrupKodu] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeCariKod2HaricTutulacak] (
+    [GrupKodu] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeCariKod3HaricTutulacak] (
+    [GrupKodu] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeCariKod4HaricTutulacak] (
+    [GrupKodu] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
+CREATE TABLE [dbo].[SubeCariKod5HaricTutulacak] (
+    [GrupKodu] nvarchar(250) NULL,
+    [SirketKodu] int NULL DEFAULT 0,
+    [SubeKodu] int NULL DEFAULT 0
+)
+GO
 CREATE TABLE [dbo].[EFaturaMukellef] (
     [IDENTIFIER] nvarchar(250) NULL,
     [TITLE] nvarchar(250) NULL,

@@ -37,7 +37,7 @@ namespace Britevan.Center.RestApi.Controllers
             if (!string.IsNullOrEmpty(key))
             {
                 query = @" AND (BankaHesap.HesapKodu NOT IN 
-                                                (SELECT HesapKodu FROM [dbo].[SubeBankaHesapHaricTutulacak] WITH(NOLOCK) WHERE 1=1 " + key + @")
+                                                (SELECT HesapKodu FROM [dbo].[SubeBankaHesapHaricTutulacak] WITH(NOLOCK) WHERE 1=1 " + key.Replace("BankaHesap.", "SubeBankaHesapHaricTutulacak.") + @")
                                            )";
 
             }

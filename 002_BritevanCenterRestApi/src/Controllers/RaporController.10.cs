@@ -616,12 +616,12 @@ namespace Britevan.Center.RestApi.Controllers
                     // query is restricted by the caller's general cari filters, then encrypted
                     // into EventId.
                     string tw = CariIslemler.GetCariGenelFilter(securityModel);
-                    string gt = CariIslemler.GetCariGrupGenelFilter(securityModel, "CariGrupKodu");
-                    string gt1 = CariIslemler.GetCariGrupGenelFilter(securityModel, "CariRaporKod1");
-                    string gt2 = CariIslemler.GetCariGrupGenelFilter(securityModel, "CariRaporKod2");
-                    string gt3 = CariIslemler.GetCariGrupGenelFilter(securityModel, "CariRaporKod3");
-                    string gt4 = CariIslemler.GetCariGrupGenelFilter(securityModel, "CariRaporKod4");
-                    string gt5 = CariIslemler.GetCariGrupGenelFilter(securityModel, "CariRaporKod5");
+                    string gt = CariIslemler.GetCariGrupGenelFilter(securityModel, "SubeCariGrupKoduHaricTutulacak");
+                    string gt1 = CariIslemler.GetCariGrupGenelFilter(securityModel, "SubeCariKod1HaricTutulacak");
+                    string gt2 = CariIslemler.GetCariGrupGenelFilter(securityModel, "SubeCariKod2HaricTutulacak");
+                    string gt3 = CariIslemler.GetCariGrupGenelFilter(securityModel, "SubeCariKod3HaricTutulacak");
+                    string gt4 = CariIslemler.GetCariGrupGenelFilter(securityModel, "SubeCariKod4HaricTutulacak");
+                    string gt5 = CariIslemler.GetCariGrupGenelFilter(securityModel, "SubeCariKod5HaricTutulacak");
                     string cariKarti1 = $@"SELECT 
                                         CariKodu,
                                         CariIsim,

@@ -696,12 +696,12 @@ namespace Britevan.Center.RestApi.Controllers
                     // The form path: it builds the filter definitions, and the lookup queries are
                     // limited by what the caller may see.
                     var cariFilter = CariIslemler.GetCariGenelFilter(model);
-                    var cariGrupFilter = CariIslemler.GetCariGrupGenelFilter(model, "CariGrupKodu");
-                    var CariRaporKod1 = CariIslemler.GetCariGrupGenelFilter(model, "CariRaporKod1");
-                    var CariRaporKod2 = CariIslemler.GetCariGrupGenelFilter(model, "CariRaporKod2");
-                    var CariRaporKod3 = CariIslemler.GetCariGrupGenelFilter(model, "CariRaporKod3");
-                    var CariRaporKod4 = CariIslemler.GetCariGrupGenelFilter(model, "CariRaporKod4");
-                    var CariRaporKod5 = CariIslemler.GetCariGrupGenelFilter(model, "CariRaporKod5");
+                    var cariGrupFilter = CariIslemler.GetCariGrupGenelFilter(model, "SubeCariGrupKoduHaricTutulacak");
+                    var CariRaporKod1 = CariIslemler.GetCariGrupGenelFilter(model, "SubeCariKod1HaricTutulacak");
+                    var CariRaporKod2 = CariIslemler.GetCariGrupGenelFilter(model, "SubeCariKod2HaricTutulacak");
+                    var CariRaporKod3 = CariIslemler.GetCariGrupGenelFilter(model, "SubeCariKod3HaricTutulacak");
+                    var CariRaporKod4 = CariIslemler.GetCariGrupGenelFilter(model, "SubeCariKod4HaricTutulacak");
+                    var CariRaporKod5 = CariIslemler.GetCariGrupGenelFilter(model, "SubeCariKod5HaricTutulacak");
                     string cariselectQuery = @"SELECT 
                                         CariKodu,
                                         CariIsim,

@@ -602,12 +602,12 @@ namespace Britevan.Center.RestApi.Controllers
 						 // and CariKodu2 share one query.
 						 var _stokGenelFilter = StokIslemler.GetStokGenelFilter(_baglantiModel);
 						 var _cariGenelFilter = CariIslemler.GetCariGenelFilter(_baglantiModel);
-						 var _stokGrupGenelFilter = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "StokGrupKodu");
-						 var _stokRaporKodGenelFilter1 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "StokRaporKod1");
-						 var _stokRaporKodGenelFilter2 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "StokRaporKod2");
-						 var _stokRaporKodGenelFilter3 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "StokRaporKod3");
-						 var _stokRaporKodGenelFilter4 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "StokRaporKod4");
-						 var _stokRaporKodGenelFilter5 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "StokRaporKod5");
+						 var _stokGrupGenelFilter = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "SubeStokGrupKoduHaricTutulacak");
+						 var _stokRaporKodGenelFilter1 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "SubeStokKod1HaricTutulacak");
+						 var _stokRaporKodGenelFilter2 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "SubeStokKod2HaricTutulacak");
+						 var _stokRaporKodGenelFilter3 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "SubeStokKod3HaricTutulacak");
+						 var _stokRaporKodGenelFilter4 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "SubeStokKod4HaricTutulacak");
+						 var _stokRaporKodGenelFilter5 = StokIslemler.GetStokGrupGenelFilter(_baglantiModel, "SubeStokKod5HaricTutulacak");
 
 						 string _stokSorgu = "SELECT \r\n                                StokKodu,\r\n                                StokAdi,\r\n                                UreticiKodu,\r\n                                GrupKodu,\r\n                                Kod1,\r\n                                Kod2,\r\n                                Kod3,\r\n                                Kod4,\r\n                                Kod5,\r\n                                Barkod1,\r\n                                Barkod2,\r\n                                Barkod3\r\n                            FROM StokKarti WITH(NOLOCK) WHERE 1=1 " + _stokGenelFilter;
 						 string _cariSorgu = "SELECT \r\n                                        CariKodu,\r\n                                        CariIsim,\r\n                                        CariIl AS Il,\r\n                                        CariIlce AS Ilce,\r\n                                        CariTelefon AS Telefon,\r\n                                        GrupKodu,\r\n                                        Kod1,\r\n                                        Kod2,\r\n                                        Kod3,\r\n                                        Kod4,\r\n                                        Kod5,\r\n                                        UlkeKodu\r\n                                   FROM CariKarti WITH(NOLOCK) WHERE 1=1 " + _cariGenelFilter;
