@@ -208,11 +208,27 @@ public sealed class Session : IRewriteContext, IDisposable
                 AssignSelect(st); sink.Done(0, 0, false); return;
             case "SELECT": case "INSERT": case "UPDATE": case "DELETE": case "WITH": case "CREATE": case "ALTER": case "DROP": case "TRUNCATE": case "MERGE":
                 Query(st, sink); return;
+            case "IF": If(st, sink); return;
             case "":
                 if (st[0].Kind == K.Group) { Query(st, sink); return; }
                 break;
         }
         throw new SqlErr(156, $"Incorrect syntax near the keyword '{(st[0].Text ?? st[0].Ident)}'. (This statement form is not supported by the SQL Server stand-in.)");
+    }
+
+    /// <summary>IF cond stmt, or IF cond BEGIN stmts END: the condition is evaluated on PostgreSQL and the body runs when it holds.</summary>
+    void If(List<Node> st, ISink sink)
+    {
+        int b = st.FindIndex(1, x => x.Kind == K.Word && TSql.Starters.Contains(x.Text));
+        if (b < 2) throw new SqlErr(156, "Incorrect syntax near the keyword 'IF'.");
+        var q = new List<Node> { Node.Raw("SELECT (") }; q.AddRange(st.GetRange(1, b - 1)); q.Add(Node.Raw(")"));
+        var sql = new Rewriter(this).Emit(q); lastPg = sql;
+        bool holds;
+        using (var cmd = new NpgsqlCommand(sql, pg, tx)) holds = cmd.ExecuteScalar() is true;
+        var body = st.GetRange(b, st.Count - b);
+        if (body[0].Is("BEGIN")) body = body.GetRange(1, body.FindLastIndex(x => x.Is("END")) - 1);
+        if (!holds) { sink.Done(0, 0, false); return; }
+        foreach (var s in TSql.Split(body)) Statement(s, sink);
     }
 
     void Set(List<Node> st, ISink sink)

@@ -50,7 +50,7 @@ public static class TSql
         // not reserved in T-SQL, but syntax words here (never plain column names in this code base)
         "APPLY","OUTPUT"
     };
-    static readonly HashSet<string> Starters = new(StringComparer.OrdinalIgnoreCase) {
+    public static readonly HashSet<string> Starters = new(StringComparer.OrdinalIgnoreCase) {
         "SELECT","INSERT","UPDATE","DELETE","DECLARE","SET","IF","WHILE","BEGIN","COMMIT","ROLLBACK","SAVE","CREATE","ALTER","DROP","TRUNCATE",
         "PRINT","EXEC","EXECUTE","USE","RETURN","WITH","MERGE","GRANT","RAISERROR" };
 
@@ -144,12 +144,12 @@ public static class TSql
     public static List<List<Node>> Split(List<Node> top)
     {
         var res = new List<List<Node>>(); var cur = new List<Node>();
-        string verb = null; bool body = false, setSeen = false, whole = false;
-        void Flush() { if (cur.Count > 0) res.Add(cur); cur = new List<Node>(); verb = null; body = setSeen = whole = false; }
+        string verb = null; bool body = false, setSeen = false, whole = false; int block = 0;
+        void Flush() { if (cur.Count > 0) res.Add(cur); cur = new List<Node>(); verb = null; body = setSeen = whole = false; block = 0; }
         for (int i = 0; i < top.Count; i++)
         {
             var n = top[i];
-            if (n.Kind == K.Semi && !whole) { Flush(); continue; }
+            if (n.Kind == K.Semi && !whole && block == 0) { Flush(); continue; }
             if (n.Kind == K.Word && Starters.Contains(n.Text) && cur.Count > 0 && !whole)
             {
                 var prev = cur[^1]; string w = n.Text.ToUpperInvariant(); bool cont = false;
@@ -159,11 +159,17 @@ public static class TSql
                 else if (verb == "UPDATE" && w == "SET" && !setSeen) { cont = true; setSeen = true; }
                 else if (verb == "WITH" && !body && (w is "SELECT" or "INSERT" or "UPDATE" or "DELETE" or "MERGE")) { cont = true; body = true; verb = w == "SELECT" ? "WITH" : w; if (w == "INSERT") body = false; if (w == "UPDATE") setSeen = true; }
                 else if (verb == "MERGE" || (w == "IF" && verb is "DROP" or "ALTER")) cont = true;
+                else if (verb == "IF" && (block > 0 || !body)) cont = true;
+                else if (verb == "ALTER" && w is "DROP" or "ALTER" && i + 1 < top.Count && top[i + 1].Is("COLUMN")) cont = true;
                 if (!cont) Flush();
             }
             cur.Add(n);
             if (cur.Count == 1) verb = n.Kind == K.Word ? n.Text.ToUpperInvariant() : "(";
             else if (verb == "INSERT" && n.IsAny("VALUES", "DEFAULT")) body = true;
+            // IF's condition, then its body: one statement, or BEGIN .. END (CASE .. END nests inside it)
+            else if (verb == "IF" && (n.Is("BEGIN") || (body && n.Is("CASE")))) { block++; body = true; }
+            else if (verb == "IF" && n.Is("END")) block--;
+            else if (verb == "IF" && n.Kind == K.Word && Starters.Contains(n.Text)) body = true;
             else if (verb == "CREATE" && cur.Count <= 4 && n.IsAny("FUNCTION", "PROCEDURE", "PROC", "VIEW", "TRIGGER")) whole = true;
         }
         Flush();
