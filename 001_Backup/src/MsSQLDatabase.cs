@@ -110,7 +110,7 @@ class MsSQLDatabase
         }
         catch (Exception)
         {
-            sonuc = 0;
+            throw;
         }
         finally
         {
