@@ -197,7 +197,8 @@ public static class BankaIslemler
         }
         catch (Exception ex)
         {
-            XtraMessageBox.Show(ex.Message, "Hata", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            if (Environment.UserInteractive)
+                XtraMessageBox.Show(ex.Message, "Hata", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         return sonuc;
