@@ -73,8 +73,8 @@ namespace Britevan.Center.RestApi
         /// </summary>
         public static CariToplamBilgiModel CariToplamBilgisi(string cariKodu)
         {
-            // Every field is zeroed and every control flag cleared up front so that an early
-            // failure returns a neutral model rather than unset values.
+            // Every field is zeroed and every control flag cleared up front so that no value is
+            // left unset.
             CariToplamBilgiModel cari = new CariToplamBilgiModel();
 
             cari.ToplamBorc = 0;
@@ -92,9 +92,8 @@ namespace Britevan.Center.RestApi
             cari.IrsaliyeKontrol = false;
             cari.SiparisKontrol = false;
 
-            // Any database or conversion error is swallowed, so the caller receives whatever
-            // totals were filled before the failure, with the rest left at zero. Callers cannot
-            // tell a failure from a clean account.
+            // Any database or conversion error is passed on to the caller, so a failure is never
+            // mistaken for a clean account.
             try
             {
                 decimal riskLimiti = 0;
@@ -236,6 +235,7 @@ namespace Britevan.Center.RestApi
             }
             catch (Exception)
             {
+                throw;
             }
             return cari;
         }
@@ -250,8 +250,8 @@ namespace Britevan.Center.RestApi
             faturaKontrol = false;
             riskToplam = 0;
 
-            // All four outputs come from the same computation, so on a swallowed error they report
-            // the zero or false defaults.
+            // All four outputs come from the same computation, so an error there propagates
+            // instead of reporting the zero or false defaults.
             CariToplamBilgiModel cariDeger = CariToplamBilgisi(cariKodu);
 
             siparisKontrol = cariDeger.SiparisKontrol;
