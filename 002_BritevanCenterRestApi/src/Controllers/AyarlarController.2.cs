@@ -265,6 +265,8 @@ namespace Britevan.Center.RestApi.Controllers
 
                 if (eFaturaAciklama.Id != 0)
                 {
+                    if (aciklamas == null || !aciklamas.Any(a => a.Id == eFaturaAciklama.Id))
+                        return new ErrorResult(Resource.KayitYapilamadi +": "+ Resource.KayitBeklenmeyenHata);
                     parameters["@Id"] = eFaturaAciklama.Id;
                     data["@Aciklama"] = eFaturaAciklama.Aciklama;
 
@@ -326,17 +328,22 @@ namespace Britevan.Center.RestApi.Controllers
                 MsSQLDatabase db = new MsSQLDatabase();
 
                 string tablo = "";
+                ParametreIslemleri parametreIslemleri = new ParametreIslemleri();
+                List<EFaturaAciklama> aciklamas = null;
 
                 if (eBelgeTip == ParametreIslemleri.EBelgeTip.EFatura)
                 {
+                    aciklamas = await parametreIslemleri.EFaturaAciklamaOku(security.SirketKodu, security.SubeKodu);
                     tablo = "EFaturaAciklama";
                 }
                 else if (eBelgeTip == ParametreIslemleri.EBelgeTip.EArsiv)
                 {
+                    aciklamas = await parametreIslemleri.EArsivAciklamaOku(security.SirketKodu, security.SubeKodu);
                     tablo = "EArsivAciklama";
                 }
                 else if (eBelgeTip == ParametreIslemleri.EBelgeTip.EIrsaliye)
                 {
+                    aciklamas = await parametreIslemleri.EIrsaliyeAciklamaOku(security.SirketKodu, security.SubeKodu);
                     tablo = "EIrsaliyeAciklama";
                 }
 
@@ -345,7 +352,7 @@ namespace Britevan.Center.RestApi.Controllers
                 string query = @$"SELECT * FROM {tablo} WITH(NOLOCK) WHERE Id = @Id";
                 DataTable dt = await db.GetDataTable(query, parameters);
 
-                if (dt.Rows.Count == 0)
+                if (dt.Rows.Count == 0 || aciklamas == null || !aciklamas.Any(a => a.Id == id))
                     return new ErrorResult(Resource.EBelgeAciklamaSil);
 
                 Hashtable wheres = new Hashtable();
