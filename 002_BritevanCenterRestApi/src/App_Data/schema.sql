@@ -767,6 +767,11 @@ CREATE TABLE [dbo].[UretimKullaniciSahalari] (
     [DuzeltmeTarihi] datetime NULL
 )
 GO
+-- the production parameters' user-defined fields become this table's columns
+CREATE TABLE [dbo].[UretimEk] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+)
+GO
 CREATE TABLE [dbo].[EFaturaAciklama] (
     [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [SirketKodu] int NULL,

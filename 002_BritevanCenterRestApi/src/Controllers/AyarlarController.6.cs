@@ -311,7 +311,7 @@ namespace Britevan.Center.RestApi.Controllers
                         Sil = "X"
                     }).ToList();
 
-                    List<string> newFileds = uretimParametre.KullaniciSahaFields.Select(s => s.FieldName).ToList();
+                    List<string> newFileds = uretimParametre.KullaniciSahaFields.Select(s => CultureInfo.CurrentCulture.TextInfo.ToTitleCase(s.Caption.ToLower().Replace("ı", "i").Replace("ğ", "g").Replace("ü", "u").Replace("ş", "s").Replace("ö", "o").Replace("ç", "c")).Replace(" ", "").Trim()).ToList();
                     List<UretimKullaniciSahaFields> silinecekler = uretimUserFileds.Where(q => !newFileds.Contains(q.FieldName)).ToList();
 
                     foreach (UretimKullaniciSahaFields deleteFiled in silinecekler)
@@ -387,9 +387,9 @@ namespace Britevan.Center.RestApi.Controllers
                     int updateRows = 0;
                     int insertRows = 0;
 
-                    await db.DeleteTransaction(deleteLists);
+                    deleteRows = await db.DeleteTransaction(deleteLists);
                     await db.UpdateTransaction(updateLists);
-                    await db.InsertTransaction(security, insertLists);
+                    insertRows = await db.InsertTransaction(security, insertLists);
 
                     string uretimEkColumnSQL = "";
 
@@ -397,7 +397,7 @@ namespace Britevan.Center.RestApi.Controllers
                     {
                         deleteColumns.ForEach(f =>
                         {
-                            uretimEkColumnSQL += Environment.NewLine + "ALTER TABLE dbo.UretimEk DROP COLUMN [" + f.FieldName + "]" + Environment.NewLine + "GO";
+                            uretimEkColumnSQL += Environment.NewLine + "ALTER TABLE dbo.UretimEk DROP COLUMN [" + f.FieldName.Replace("]", "]]") + "]" + Environment.NewLine + "GO";
                         });
                     }
 
@@ -406,7 +406,7 @@ namespace Britevan.Center.RestApi.Controllers
                         updateColumns.ForEach(f =>
                         {
                             string columnType = "";
-                            string nullable = f.Nullable ? "NOT NULL" : "NULL";
+                            string nullable = f.Nullable ? "NULL" : "NOT NULL";
 
                             switch (f.DataType)
                             {
@@ -441,7 +441,7 @@ namespace Britevan.Center.RestApi.Controllers
                         insertColumns.ForEach(f =>
                         {
                             string columnType = "";
-                            string nullable = f.Nullable ? "NOT NULL" : "NULL";
+                            string nullable = f.Nullable ? "NULL" : "NOT NULL";
 
                             switch (f.DataType)
                             {
@@ -464,9 +464,9 @@ namespace Britevan.Center.RestApi.Controllers
                                     break;
                             }
 
-                            uretimEkColumnSQL += Environment.NewLine + @"IF COL_LENGTH('dbo.UretimEk', '" + f.FieldName + @"') IS NULL
+                            uretimEkColumnSQL += Environment.NewLine + @"IF COL_LENGTH('dbo.UretimEk', '" + f.FieldName.Replace("'", "''") + @"') IS NULL
                                                    BEGIN
-                                                   	    ALTER TABLE dbo.UretimEk ADD [" + f.FieldName + "] " + columnType + " " + nullable + @"
+                                                   	    ALTER TABLE dbo.UretimEk ADD [" + f.FieldName.Replace("]", "]]") + "] " + columnType + " " + nullable + @"
                                                    END 
                                                    GO ";
                         });
