@@ -122,6 +122,8 @@ namespace Britevan.Center.RestApi.Controllers
                 // insert branch.
                 if (gp.Rows.Count > 0)
                 {
+                    data["@SirketKodu"] = security.SirketKodu;
+                    data["@SubeKodu"] = security.SubeKodu;
                     sonuc = await db.Update("YazarkasaParametreleri", data, parameters);
                     // A result of 0 affected rows is reported as an error even though no exception
                     // was thrown.
@@ -231,6 +233,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Hashtable parameters = new Hashtable();
                 parameters["@Skip"] = skip;
                 parameters["@Take"] = filters.PageSize;
+                int aramaNo = 0;
 
                 foreach (SearchModel search in filters.Search)
                 {
@@ -238,47 +241,47 @@ namespace Britevan.Center.RestApi.Controllers
                     // text. Any other search entry is dropped without an error, and the remaining
                     // filters still apply.
                     if (!GecerliKolonAdi(search.Column)) continue;
+                    string p = search.Column + "_" + aramaNo++;
 
                     switch (search.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-                            // Parameter names come from the column name alone. If two searches use
-                            // the same column, the later value overwrites the shared key and both
-                            // conditions compare against it.
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", p);
+                            // Parameter names come from the column name plus the search entry's
+                            // position, so two searches on the same column keep separate values.
+                            parameters["@" + p] = search.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", p);
+                            parameters["@" + p] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", p);
+                            parameters["@" + p] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">", p);
+                            parameters["@" + p] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", p);
+                            parameters["@" + p] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">=", p);
+                            parameters["@" + p] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
-                            // The upper bound goes in a second parameter named after the column
-                            // with "2" added. For column Tutar this gives "Tutar between @Tutar
-                            // AND @Tutar2".
-                            filter += string.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);
-                            parameters["@" + search.Column] = search.Value;
-                            parameters["@" + search.Column + "2"] = search.Value2;
+                            // The upper bound goes in a second parameter named after the lower
+                            // bound's parameter with "2" added. For column Tutar as the first
+                            // search this gives "Tutar between @Tutar_0 AND @Tutar_02".
+                            filter += string.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", p, p);
+                            parameters["@" + p] = search.Value;
+                            parameters["@" + p + "2"] = search.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", search.Column);
-                            parameters["@" + search.Column] = "%" + search.Value + "%";
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", p);
+                            parameters["@" + p] = "%" + search.Value + "%";
                             break;
                         case SearchModel.FilterOperator.In:
                             filter += string.Format(" AND {0} {1} ({2})", search.Column, "IN", ListeParametreleri(parameters, search));
@@ -287,16 +290,16 @@ namespace Britevan.Center.RestApi.Controllers
                             filter += string.Format(" AND {0} {1} ({2})", search.Column, "NOT IN", ListeParametreleri(parameters, search));
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", search.Column);
-                            parameters["@" + search.Column] = search.Value + "%";
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", p);
+                            parameters["@" + p] = search.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", search.Column);
-                            parameters["@" + search.Column] = "%" + search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", p);
+                            parameters["@" + p] = "%" + search.Value;
                             break;
                         default:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", p);
+                            parameters["@" + p] = search.Value;
                             break;
                     }
 
@@ -378,13 +381,14 @@ namespace Britevan.Center.RestApi.Controllers
         private static string ListeParametreleri(Hashtable parameters, SearchModel search)
         {
             // Splits a comma list into one parameter per item. For column Kod and "A,B,C" it adds
-            // @Kod_liste0..@Kod_liste2 and returns "@Kod_liste0,@Kod_liste1,@Kod_liste2". An empty
+            // three @Kod_listeN parameters, N being the parameter count at the time, and returns
+            // them joined with commas. An empty
             // Value gives one empty-string item, not an empty list.
             var values = search.Value.Split(',');
             var names = new List<string>();
             for (int i = 0; i < values.Length; i++)
             {
-                string name = "@" + search.Column + "_liste" + i;
+                string name = "@" + search.Column + "_liste" + parameters.Count;
                 parameters[name] = values[i];
                 names.Add(name);
             }
