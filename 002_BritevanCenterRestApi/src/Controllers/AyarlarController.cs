@@ -313,7 +313,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.InsertIslem)
                         {
                             return new ErrorDataResult<List<EBelgeSerileriDTO>>(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.KullaniciEFaturaKaydetmeYetkiYok);
                         }
@@ -424,7 +424,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 // An empty order column falls back to QuantityCode, so the ORDER BY text always
                 // has a column.
-                if (string.IsNullOrEmpty(filters.OrderColumn))
+                if (string.IsNullOrEmpty(filters.OrderColumn) || !Regex.IsMatch(filters.OrderColumn, "^[A-Za-z_][A-Za-z0-9_]*$"))
                 {
                     filters.OrderColumn = "QuantityCode";
                 }
@@ -556,7 +556,7 @@ namespace Britevan.Center.RestApi.Controllers
                                  group by o.olcu, q.QuantityCode
                                  union all
                                  select OlcuBirim, QuantityCode from EFaturaQuantityCode q with(nolock)
-                                 ) as rapor where OlcuBirim is not null " + filter + " group by OlcuBirim, QuantityCode ";
+                                 ) as rapor where OlcuBirim is not null " + filter + " group by OlcuBirim, QuantityCode order by " + orderBy + " OFFSET @Skip ROWS FETCH NEXT @Take ROWS ONLY";
 
                 var dt = await db.GetDataTable(query, parameters);
 
