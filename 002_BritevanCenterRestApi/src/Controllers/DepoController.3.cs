@@ -321,6 +321,8 @@ and s.Id IN (
                 parameters["@Skip"] = skip;
                 parameters["@Take"] = filters.PageSize;
                 parameters["@PaketId"] = paketId;
+                parameters["@SirketKodu"] = security.SirketKodu;
+                parameters["@SubeKodu"] = security.SubeKodu;
 
                 foreach (var search in filters.Search)
                 {
@@ -410,6 +412,7 @@ inner join SiparisPaket sp with(nolock)  on  spi.PaketId = sp.Id
 left join ConnectUrunVaryasyonlar cuv WITH(nolock) ON cuv.VaryasyonKodu = spi.StokKodu 
 LEFT JOIN ConnectUrunler cu WITH(nolock) ON cu.Id = cuv.UrunId
 LEFT JOIN StokKarti sk WITH(nolock) ON spi.StokKodu = sk.StokKodu 
+WHERE sp.SirketKodu = @SirketKodu AND sp.SubeKodu = @SubeKodu
 ) AS RP1 WHERE 1 = 1 AND PaketId = @PaketId {filter}
 ORDER BY 
     {orderBy}
