@@ -285,6 +285,7 @@ group by sth.StokKodu, sk.StokAdi, spi.PaketlenenMiktar, sth.DepoKodu";
                     else
                     {
                         Console.WriteLine("UpdateTransaction başarısız.");
+                        return new ErrorResult(Resources.Resource.SiparisPaketUrunEkleİslemBasarisiz);
                     }
                 }
                 else
