@@ -56,7 +56,7 @@ namespace Britevan.Center.RestApi.Controllers
     sth.StokKodu,
     sk.StokAdi,
     isnull(spi.PaketlenenMiktar, 0) PaketlenenMiktar,
-    sth.DepoKodu,
+    MAX(sth.DepoKodu) as DepoKodu,
     SUM(sth.SiparisMiktar) as SiparisMiktar,
     SUM(sth.ToplananMiktar) as ToplananMiktar,
     SUM(sth.SiparisMiktar) - SUM(sth.ToplananMiktar) as Fark
@@ -70,7 +70,7 @@ left join (
     group by StokKodu
 ) spi on sth.StokKodu = spi.StokKodu
 where sth.SiparisId = @SiparisId
-group by sth.StokKodu, sk.StokAdi, spi.PaketlenenMiktar, sth.DepoKodu
+group by sth.StokKodu, sk.StokAdi, spi.PaketlenenMiktar
 having SUM(sth.ToplananMiktar) > 0";
 
                 MsSQLDatabase db = new MsSQLDatabase();
