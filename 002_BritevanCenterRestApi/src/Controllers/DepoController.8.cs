@@ -121,7 +121,7 @@ namespace Britevan.Center.RestApi.Controllers
                         cariKarti.TcKimlikNo = !String.IsNullOrEmpty(order.Data.FaturaAdresi.VergiNumarasi) ? (order.Data.FaturaAdresi.VergiNumarasi.Length == 11) ? order.Data.FaturaAdresi.VergiNumarasi : "" : !String.IsNullOrEmpty(order.Data.TcKimlikNo) ? order.Data.TcKimlikNo : "11111111111";
                         cariKarti.UlkeKodu = "TR";
                         cariKarti.VergiDairesi = (cariKarti.TcKimlikNo.Length == 11 && String.IsNullOrEmpty(order.Data.FaturaAdresi.VergiDairesi)) ? "T.C.Kimlik" : order.Data.FaturaAdresi.VergiDairesi;
-                        cariKarti.VergiNumarasi = order.Data.FaturaAdresi.VergiNumarasi.Length == 10 ? order.Data.FaturaAdresi.VergiNumarasi : "";
+                        cariKarti.VergiNumarasi = order.Data.FaturaAdresi.VergiNumarasi?.Length == 10 ? order.Data.FaturaAdresi.VergiNumarasi : "";
                         await cariController.CariKaydet(token, cariKarti);
                     }
                     else
@@ -144,7 +144,7 @@ namespace Britevan.Center.RestApi.Controllers
                         cariKarti.TcKimlikNo = !String.IsNullOrEmpty(order.Data.FaturaAdresi.VergiNumarasi) ? (order.Data.FaturaAdresi.VergiNumarasi.Length == 11) ? order.Data.FaturaAdresi.VergiNumarasi : "" : !String.IsNullOrEmpty(order.Data.TcKimlikNo) ? order.Data.TcKimlikNo : "11111111111";
                         cariKarti.UlkeKodu = "TR";
                         cariKarti.VergiDairesi = (cariKarti.TcKimlikNo.Length == 11 && String.IsNullOrEmpty(order.Data.FaturaAdresi.VergiDairesi)) ? "T.C.Kimlik" : order.Data.FaturaAdresi.VergiDairesi;
-                        cariKarti.VergiNumarasi = order.Data.FaturaAdresi.VergiNumarasi.Length == 10 ? order.Data.FaturaAdresi.VergiNumarasi : "";
+                        cariKarti.VergiNumarasi = order.Data.FaturaAdresi.VergiNumarasi?.Length == 10 ? order.Data.FaturaAdresi.VergiNumarasi : "";
                         await cariController.CariDuzelt(token, cariKarti);
                     }
 
@@ -245,7 +245,7 @@ namespace Britevan.Center.RestApi.Controllers
                             fatura.InternetSatisi = false;
                             fatura.SubelerArasiTransfer = true;
                             fatura.GidenSirketKodu = 0;
-                            fatura.GidenSubeKodu = Convert.ToInt32(fatura.CariKodu);
+                            fatura.GidenSubeKodu = Convert.ToInt32(cariKarti.CariKodu);
                             fatura.GenelIskonto1Tutar = order.Data.ToplamIskonto;
                             var magazaApis = await GetListPlatformApiInfoForMagaza();
                             var magazaApi = magazaApis.FirstOrDefault(q => q.Id == order.Data.SiparisEk.PlatformApiId);
@@ -456,7 +456,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 fatKalem.Iskonto1 = 0;
                                 break;
                             case ConnectEnums.AllPlatformEnum.Pazarama:
-                                fatKalem.Iskonto1 = Math.Round(((urun.Fiyat * urun.Miktar) / ((urun.Fiyat * urun.Miktar) - urun.Iskonto) - 1) * 100, 0);
+                                fatKalem.Iskonto1 = Math.Round((urun.Iskonto / (urun.Fiyat * urun.Miktar)) * 100, 0);
                                 break;
                             case ConnectEnums.AllPlatformEnum.Eptt:
                                 fatKalem.Iskonto1 = 0;
