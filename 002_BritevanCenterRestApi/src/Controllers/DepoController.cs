@@ -116,16 +116,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter = filter + $" AND {search.Column} > @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter = filter + $" AND {search.Column} > @{search.Column}_Min";
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter = filter + $" AND {search.Column} <= @{search.Column}";
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter = filter + $" AND {search.Column} >= @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter = filter + $" AND {search.Column} >= @{search.Column}_Min";
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // Between uses two parameters, @Col for Value and @Col2 for Value2.
@@ -365,16 +365,16 @@ GROUP BY
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter = filter + $" AND {search.Column} > @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter = filter + $" AND {search.Column} > @{search.Column}_Min";
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter = filter + $" AND {search.Column} <= @{search.Column}";
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter = filter + $" AND {search.Column} >= @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter = filter + $" AND {search.Column} >= @{search.Column}_Min";
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter = filter + $" AND ({search.Column} between @{search.Column} AND @{search.Column}2)";
