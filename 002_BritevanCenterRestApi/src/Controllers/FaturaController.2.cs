@@ -1030,8 +1030,8 @@ namespace Britevan.Center.RestApi.Controllers
                                 ht["@AboneTelefon"] = faturaModel.Cari?.CariTelefon;
                                 ht["@AboneEmail"] = faturaModel.Cari?.Email;
                                 ht["@BiletTutar"] = kalem.BrutFiyat;
-                                ht["@SirketKodu"] = faturaModel.SirketKodu;
-                                ht["@SubeKodu"] = faturaModel.SubeKodu;
+                                ht["@SirketKodu"] = s.SirketKodu;
+                                ht["@SubeKodu"] = s.SubeKodu;
                                 ht["@StokHareketId"] = null;
                                 ht["@TcpIp"] = HttpContext.Current.Request.UserHostAddress.ToString();
                                 ht["@Relation"] = sira == 0 ? "P" : "C";
