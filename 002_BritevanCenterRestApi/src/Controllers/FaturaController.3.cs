@@ -518,7 +518,7 @@ namespace Britevan.Center.RestApi.Controllers
                             newItem["@Id"] = item.Id;
                             var sqlId = "SELECT * FROM StokHareket WITH(NOLOCK) WHERE Id = @Id";
                             var stokHareketId = databaseApi.GetDataTable(sqlId, newItem);
-                            if (stokHareketId.Rows.Count > 0)
+                            if (stokHareketId.Rows.Count > 0 && faturaStokHareketIdList.Any(s => s.Id == item.Id))
                             {
                                 parameter = new Hashtable();
                                 parameter["@StokKodu"] = item.StokKodu;
@@ -565,6 +565,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 parameter["@FiyatKodu"] = item.FiyatKodu;
                                 parameter["@Puan"] = item.Puan;
                                 updateList.Add(new UpdateList { TableName = "StokHareket", Data = parameter, Param = newItem });
+                                if (item.KalemSeri != null)
                                 foreach (var serial in item.KalemSeri)
                                 {
                                     var serialList = new Hashtable();
@@ -1359,7 +1360,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 newItem["@Id"] = tahsilat.Id;
                                 var sqlTahsilatId = "SELECT * FROM Tahsilat WITH(NOLOCK) WHERE Id = @Id";
                                 var stokTahsilatId = databaseApi.GetDataTable(sqlTahsilatId, newItem);
-                                if (stokTahsilatId.Rows.Count > 0)
+                                if (stokTahsilatId.Rows.Count > 0 && tahsilatList.Any(t => t.Id == tahsilat.Id))
                                 {
                                     parameter = new Hashtable();
                                     parameter["@SozlesmeKodu"] = tahsilat.SozlesmeKodu;
@@ -2098,7 +2099,7 @@ namespace Britevan.Center.RestApi.Controllers
                                         parameter["@KoliStokId"] = item.Id;
                                         var lastList = new Hashtable();
                                         lastList["@KoliStokId"] = null;
-                                        insertList.Add(new InsertList { TableName = "SiparisHareket", Data = parameter, LastRows = lastList, LastRowTable = "StokHareket", LastRowEkleme = true });
+                                        insertList.Add(new InsertList { TableName = "SiparisHareket", Data = parameter, LastRows = lastList, LastRowTable = "SiparisHareket", LastRowEkleme = true });
                                     }
                                 }
                             }
@@ -2229,7 +2230,7 @@ namespace Britevan.Center.RestApi.Controllers
                                             newItem["@FisNo"] = fatura.FaturaNo;
                                             newItem["@Tip"] = "F";
                                             newItem["@Kod"] = fatura.CariKodu;
-                                            newItem["@GCKod"] = (fatura.FaturaTip == FaturaTip.SatisFaturasi || fatura.FaturaTip == FaturaTip.SatisIrsaliyesi) ? "G" : "C";
+                                            newItem["@GCKod"] = (fatura.FaturaTip == FaturaTip.MusteriSiparisi) ? "G" : "C";
                                             newItem["@SirketKodu"] = security.SirketKodu;
                                             newItem["@SubeKodu"] = security.SubeKodu;
                                             deleteList.Add(new DeleteList { TableName = "KasaHareket", Data = newItem });
@@ -2300,8 +2301,8 @@ namespace Britevan.Center.RestApi.Controllers
                                     parameter["@SirketKodu"] = security.SirketKodu;
                                     parameter["@SubeKodu"] = security.SubeKodu;
                                     var lastList = new Hashtable();
-                                    lastList["@FaturaId"] = null;
-                                    insertList.Add(new InsertList { TableName = "Tahsilat", Data = parameter, LastRows = lastList, LastRowTable = "Fatura" });
+                                    lastList["@SiparisId"] = null;
+                                    insertList.Add(new InsertList { TableName = "Tahsilat", Data = parameter, LastRows = lastList, LastRowTable = "Siparis" });
                                 }
 
                                 if (tahsilat.SozlesmeKodu == "NAKİT")
