@@ -341,6 +341,7 @@ namespace Britevan.Center.RestApi.Controllers
                                                    LEFT JOIN StokRaporKod4 grup4 WITH(NOLOCK) on  grup4.GrupKodu = StokKarti.Kod4
                                                    LEFT JOIN StokRaporKod5 grup5 WITH(NOLOCK) on  grup5.GrupKodu = StokKarti.Kod5
                                 WHERE SiparisTip = @SiparisTip AND CariKod = @CariKod AND FisNo = @FisNo 
+                                             AND SiparisHareket.SirketKodu = @SirketKodu AND SiparisHareket.SubeKodu = @SubeKodu
                                              AND SiparisHareket.KoliStokId IS NULL
                                 ORDER BY Id ASC";
                     }
@@ -387,6 +388,7 @@ namespace Britevan.Center.RestApi.Controllers
                                                    LEFT JOIN StokRaporKod5 grup5 WITH(NOLOCK) on  grup5.GrupKodu = StokKarti.Kod5
                                                    left join SiparisHareket on StokHareket.SiparisHareketId = SiparisHareket.Id
                                 WHERE StokHareket.FaturaTip = @FaturaTip AND StokHareket.CariKod = @CariKod AND StokHareket.FisNo = @FisNo AND StokHareket.BelgeTipi = 'F'
+                                     AND StokHareket.SirketKodu = @SirketKodu AND StokHareket.SubeKodu = @SubeKodu
                                      AND StokHareket.KoliStokId IS NULL
                                 ORDER BY StokHareket.Id ASC";
                     }
@@ -494,10 +496,10 @@ namespace Britevan.Center.RestApi.Controllers
                         switch (kalem.OlcuBirim)
                         {
                             // The line is already in the base unit, so Miktar and BrutFiyat stay
-                            // as stored. For example, with Pay1 = 12 and Payda1 = 1, a Miktar of 5
-                            // gives Birim2 = 60.
+                            // as stored. For example, with Pay1 = 12 and Payda1 = 1, a Miktar of 24
+                            // gives Birim2 = 2.
                             case 0:
-                                birim2 = kalem.Miktar * Convert.ToDecimal(row2["Pay1"]) / Convert.ToDecimal(row2["Payda1"]);
+                                birim2 = kalem.Miktar * Convert.ToDecimal(row2["Payda1"]) / Convert.ToDecimal(row2["Pay1"]);
                                 birim3 = kalem.Miktar * Convert.ToDecimal(row2["Pay2"]) / Convert.ToDecimal(row2["Payda2"]);
                                 break;
                             // The line was entered in unit 2. Miktar is scaled by Pay1/Payda1 and
