@@ -135,6 +135,7 @@ namespace Britevan.Center.RestApi.Controllers
                     { "@FaturaTip", faturaTip == FaturaTip.KapatilmisMusteriSiparisi ? "A" : faturaTip == FaturaTip.KapatilmisSaticiSiparisi ? "B" : ((int)faturaTip).ToString() }
                 };
 
+                int paramNo = 0;
                 foreach (var item in filters.Search)
                 {
                     // A filter with no column, or a column name outside the pattern, fails the
@@ -144,62 +145,61 @@ namespace Britevan.Center.RestApi.Controllers
                         throw new ArgumentException("Geçersiz filtre kolonu.");
                     }
 
+                    string paramName = $"@f_{paramNo++}";
                     switch (item.Operator)
                     {
                         // Equals
                         case SearchModel.FilterOperator.Equals:
-                            where += $" AND {item.Column} {"="} @{item.Column}";
-                            // The parameter is named after the column. If two filters use the same
-                            // column, the later value replaces the earlier one in sqlParam, and
-                            // the WHERE clause then holds two conditions that both use that one
-                            // value.
-                            sqlParam[$"@{item.Column}"] = item.Value;
+                            where += $" AND {item.Column} {"="} {paramName}";
+                            // Each filter gets its own numbered parameter, so two filters on the
+                            // same column keep their own values.
+                            sqlParam[paramName] = item.Value;
                             break;
 
                         // DoesNotEqual
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            where += $" AND {item.Column} {"!="} @{item.Column}";
-                            sqlParam[$"@{item.Column}"] = item.Value;
+                            where += $" AND {item.Column} {"!="} {paramName}";
+                            sqlParam[paramName] = item.Value;
                             break;
 
                         // LessThan
                         case SearchModel.FilterOperator.LessThan:
-                            where += $" AND {item.Column} {"<"} @{item.Column}";
-                            sqlParam[$"@{item.Column}"] = item.Value;
+                            where += $" AND {item.Column} {"<"} {paramName}";
+                            sqlParam[paramName] = item.Value;
                             break;
 
                         // GreaterThan
                         case SearchModel.FilterOperator.GreaterThan:
-                            where += $" AND {item.Column} {">"} @{item.Column}";
-                            sqlParam[$"@{item.Column}"] = item.Value;
+                            where += $" AND {item.Column} {">"} {paramName}";
+                            sqlParam[paramName] = item.Value;
                             break;
 
                         // LessThanOrEqualTo
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            where += $" AND {item.Column} {"<="} @{item.Column}";
-                            sqlParam[$"@{item.Column}"] = item.Value;
+                            where += $" AND {item.Column} {"<="} {paramName}";
+                            sqlParam[paramName] = item.Value;
                             break;
 
                         // GreaterThanOrEqualTo
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            where += $" AND {item.Column} {">="} @{item.Column}";
-                            sqlParam[$"@{item.Column}"] = item.Value;
+                            where += $" AND {item.Column} {">="} {paramName}";
+                            sqlParam[paramName] = item.Value;
                             break;
 
                         // Between
                         case SearchModel.FilterOperator.Between:
-                            where += $" AND ({item.Column} {"between"} @{item.Column} AND @{item.Column}2)";
-                            sqlParam[$"@{item.Column}"] = item.Value;
-                            sqlParam[$"@{item.Column}2"] = item.Value2;
+                            where += $" AND ({item.Column} {"between"} {paramName} AND {paramName}b)";
+                            sqlParam[paramName] = item.Value;
+                            sqlParam[$"{paramName}b"] = item.Value2;
                             break;
 
                         // Contains
                         case SearchModel.FilterOperator.Contains:
-                            where += $" AND {item.Column} {"like"} @{item.Column}";
+                            where += $" AND {item.Column} {"like"} {paramName}";
                             // The wildcards go into the parameter value, not the SQL text, so the
                             // user's text is still sent as a parameter. Any % or _ the user types
                             // also acts as a wildcard.
-                            sqlParam[$"@{item.Column}"] = $"%{item.Value}%";
+                            sqlParam[paramName] = $"%{item.Value}%";
                             break;
 
                         // In
@@ -241,22 +241,22 @@ namespace Britevan.Center.RestApi.Controllers
 
                         // StartWith
                         case SearchModel.FilterOperator.StartWith:
-                            where += $" AND {item.Column} {"like"} @{item.Column}";
+                            where += $" AND {item.Column} {"like"} {paramName}";
                             // A prefix match: Value "AB" becomes "AB%".
-                            sqlParam[$"@{item.Column}"] = $"{item.Value}%";
+                            sqlParam[paramName] = $"{item.Value}%";
                             break;
 
                         // EndWith
                         case SearchModel.FilterOperator.EndWith:
-                            where += $" AND {item.Column} {"like"} @{item.Column}";
+                            where += $" AND {item.Column} {"like"} {paramName}";
                             // A suffix match: Value "AB" becomes "%AB".
-                            sqlParam[$"@{item.Column}"] = $"%{item.Value}";
+                            sqlParam[paramName] = $"%{item.Value}";
                             break;
 
                         // Default Equals
                         default:
-                            where += $" AND {item.Column} {"="} @{item.Column}";
-                            sqlParam[$"@{item.Column}"] = item.Value;
+                            where += $" AND {item.Column} {"="} {paramName}";
+                            sqlParam[paramName] = item.Value;
                             break;
                     }
                 }
