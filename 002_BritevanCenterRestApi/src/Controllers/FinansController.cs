@@ -37,7 +37,7 @@ namespace Britevan.Center.RestApi.Controllers
             for (int i = 0; i < values.Length; i++)
             {
                 // The index suffix keeps the names unique within one column's list. It also keeps
-                // them apart from the plain @Column name used by the other operators.
+                // them apart from the numbered @Arama names used by the other operators.
                 string name = $"@{column}_{i}";
                 parameters[name] = values[i];
                 names.Add(name);
@@ -119,54 +119,56 @@ namespace Britevan.Center.RestApi.Controllers
                 Hashtable parameters = new Hashtable();
                 parameters["@Skip"] = skip;
                 parameters["@Take"] = filters.PageSize;
+                int aramaNo = 0;
                 // Search items whose column is not a plain word are skipped silently, not
                 // rejected, so the rest of the filter still applies.
                 foreach (var search in filters.Search)
                 {
                     if (!IsSafeColumn(search.Column))
                         continue;
+                    string parametreAdi = "@Arama" + aramaNo++;
 
                     // Every branch appends its condition with AND, so all search items must match
-                    // together. The value always goes through a parameter named after the column.
+                    // together. The value always goes through a parameter numbered in item order.
                     switch (search.Operator)
                     {
                         case Models.Genel.SearchModel.FilterOperator.Equals:
-                            filter += $" AND {search.Column} {"="} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {"="} {parametreAdi}";
+                            parameters[parametreAdi] = search.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.DoesNotEqual:
-                            filter += $" AND {search.Column} {"!="} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {"!="} {parametreAdi}";
+                            parameters[parametreAdi] = search.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.LessThan:
-                            filter += $" AND {search.Column} {"<"} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {"<"} {parametreAdi}";
+                            parameters[parametreAdi] = search.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.GreaterThan:
-                            filter += $" AND {search.Column} {">"} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {">"} {parametreAdi}";
+                            parameters[parametreAdi] = search.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.LessThanOrEqualTo:
-                            filter += $" AND {search.Column} {"<="} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {"<="} {parametreAdi}";
+                            parameters[parametreAdi] = search.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += $" AND {search.Column} {">="} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {">="} {parametreAdi}";
+                            parameters[parametreAdi] = search.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.Between:
                             // BETWEEN is inclusive at both ends. The upper bound goes in a second
-                            // parameter named with a "2" suffix.
-                            filter += $" AND ({search.Column} {"between"} @{search.Column} AND @{search.Column}2)";
-                            parameters["@" + search.Column] = search.Value;
-                            parameters["@" + search.Column + "2"] = search.Value2;
+                            // parameter named with a "B" suffix.
+                            filter += $" AND ({search.Column} {"between"} {parametreAdi} AND {parametreAdi}B)";
+                            parameters[parametreAdi] = search.Value;
+                            parameters[parametreAdi + "B"] = search.Value2;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.Contains:
-                            filter += $" AND {search.Column} {"like"} @{search.Column}";
+                            filter += $" AND {search.Column} {"like"} {parametreAdi}";
                             // The wildcards go into the parameter value, not the SQL text.
                             // Contains matches anywhere, StartWith matches a prefix and EndWith
                             // matches a suffix.
-                            parameters["@" + search.Column] = $"%{search.Value}%";
+                            parameters[parametreAdi] = $"%{search.Value}%";
                             break;
                         case Models.Genel.SearchModel.FilterOperator.In:
                             filter += $" AND {search.Column} {"IN"} ({InParametreleri(search.Column, search.Value, parameters)})";
@@ -175,17 +177,17 @@ namespace Britevan.Center.RestApi.Controllers
                             filter += $" AND {search.Column} {"NOT IN"} ({InParametreleri(search.Column, search.Value, parameters)})";
                             break;
                         case Models.Genel.SearchModel.FilterOperator.StartWith:
-                            filter += $" AND {search.Column} {"like"} @{search.Column}";
-                            parameters["@" + search.Column] = $"{search.Value}%";
+                            filter += $" AND {search.Column} {"like"} {parametreAdi}";
+                            parameters[parametreAdi] = $"{search.Value}%";
                             break;
                         case Models.Genel.SearchModel.FilterOperator.EndWith:
-                            filter += $" AND {search.Column} {"like"} @{search.Column}";
-                            parameters["@" + search.Column] = $"%{search.Value}";
+                            filter += $" AND {search.Column} {"like"} {parametreAdi}";
+                            parameters[parametreAdi] = $"%{search.Value}";
                             break;
                         // An operator not listed above falls back to an equality match.
                         default:
-                            filter += $" AND {search.Column} {"="} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {"="} {parametreAdi}";
+                            parameters[parametreAdi] = search.Value;
                             break;
                     }
                 }
@@ -340,6 +342,7 @@ namespace Britevan.Center.RestApi.Controllers
                 // Keeps only the code part of a "code | name" value. A value without '|' is just
                 // trimmed.
                 giderHareket.AlacakliKodu = giderHareket.AlacakliKodu.Split('|')[0].Trim();
+                giderHareket.BorcluKodu = giderHareket.BorcluKodu?.Split('|')[0].Trim();
 
                 // If the salesperson feature is on, a salesperson code is required and must exist.
                 // If it is off, any code that was sent is cleared so that nothing is stored.
@@ -433,8 +436,9 @@ namespace Britevan.Center.RestApi.Controllers
                     // The variable is pointed at a new table here. The UpdateList above keeps its
                     // reference to the Id-only table, so filling this one does not change the
                     // update's key.
+                    string eskiFisNo = Convert.ToString(dt.Rows[0]["FisNo"]);
                     parameters = new Hashtable();
-                    parameters["@FisNo"] = giderHareket.FisNo;
+                    parameters["@FisNo"] = eskiFisNo;
                     // These keys must match the fields written when cash movements are inserted
                     // below. GCKod "C" is the creditor-side cash row and "G" is the debtor-side
                     // one. Both use Tip "G", Kod "GIDER FISI" and the voucher Id as EntegreKey.
@@ -450,7 +454,7 @@ namespace Britevan.Center.RestApi.Controllers
                         Data = parameters
                     });
                     parameters = new Hashtable();
-                    parameters["@FisNo"] = giderHareket.FisNo;
+                    parameters["@FisNo"] = eskiFisNo;
                     parameters["@GCKod"] = "G";
                     parameters["@Tip"] = "G";
                     parameters["@Kod"] = "GIDER FISI";
@@ -464,7 +468,7 @@ namespace Britevan.Center.RestApi.Controllers
                     });
 
                     parameters = new Hashtable();
-                    parameters["@BelgeNo"] = giderHareket.FisNo;
+                    parameters["@BelgeNo"] = eskiFisNo;
                     // Bank movements from expense vouchers are found by document number together
                     // with HareketTipi 9 and HareketTuru 99, the same values used on insert.
                     // BorcAlacak "B" and "A" cover the debtor and creditor rows.
@@ -479,7 +483,7 @@ namespace Britevan.Center.RestApi.Controllers
                         Data = parameters
                     });
                     parameters = new Hashtable();
-                    parameters["@BelgeNo"] = giderHareket.FisNo;
+                    parameters["@BelgeNo"] = eskiFisNo;
                     parameters["@HareketTipi"] = 9;
                     parameters["@HareketTuru"] = 99;
                     parameters["@SirketKodu"] = security.SirketKodu;
@@ -492,11 +496,11 @@ namespace Britevan.Center.RestApi.Controllers
                     });
 
                     parameters = new Hashtable();
-                    parameters["@BelgeNo"] = giderHareket.FisNo;
+                    parameters["@BelgeNo"] = eskiFisNo;
                     // Customer movements carry no voucher Id. They are found by document number
                     // and the OdemeKodu "GIDER-" plus the voucher number, so voucher "G001"
                     // matches OdemeKodu "GIDER-G001".
-                    parameters["@OdemeKodu"] = "GIDER-" + giderHareket.FisNo;
+                    parameters["@OdemeKodu"] = "GIDER-" + eskiFisNo;
                     parameters["@SirketKodu"] = security.SirketKodu;
                     parameters["@SubeKodu"] = security.SubeKodu;
                     deleteList.Add(new DeleteList()
@@ -505,10 +509,9 @@ namespace Britevan.Center.RestApi.Controllers
                         Data = parameters
                     });
 
-                    // The old movements are deleted in their own call, here, before the new rows
-                    // are built and saved with InsertTransaction and UpdateTransaction.
-                    await dbMSSQL.DeleteTransaction(deleteList);
-                    deleteList.Clear();
+                    // The old movements are deleted in their own call, after the new rows are
+                    // built and just before they are saved with InsertTransaction and
+                    // UpdateTransaction.
                 }
                 else
                 {
@@ -783,6 +786,8 @@ namespace Britevan.Center.RestApi.Controllers
 
                 // Inserts run before the header update. The counts are added together, and
                 // anything above zero is reported as saved.
+                if (deleteList.Count > 0)
+                    await dbMSSQL.DeleteTransaction(deleteList);
                 sonuc += await dbMSSQL.InsertTransaction(security, insertList);
                 sonuc += await dbMSSQL.UpdateTransaction(updateList);
 
@@ -823,6 +828,16 @@ namespace Britevan.Center.RestApi.Controllers
 
                 ParametreIslemleri parametreIslemleri = new ParametreIslemleri();
                 Models.Ayarlar.GenelParametreler genelParametreler = await parametreIslemleri.GenelParametreOku(security.SirketKodu, security.SubeKodu);
+
+                Hashtable fisParametreleri = new Hashtable();
+                fisParametreleri["@Id"] = giderHareketId;
+                fisParametreleri["@SirketKodu"] = security.SirketKodu;
+                DataTable fisDt = await new MsSQLDatabase().GetDataTable("SELECT Tarih, MuhasebeEntegreKey FROM GiderHareket WITH(NOLOCK) WHERE Id = @Id AND SirketKodu = @SirketKodu", fisParametreleri);
+                if (fisDt.Rows.Count > 0)
+                {
+                    muhasebeEntegreKey = Convert.ToString(fisDt.Rows[0]["MuhasebeEntegreKey"]);
+                    giderTarih = Convert.ToDateTime(fisDt.Rows[0]["Tarih"]);
+                }
 
                 Models.Ayarlar.MuhasebeParametreleri _muhasebeParametre = await parametreIslemleri.MuhasebeParametreleriOku(security.SirketKodu, security.SubeKodu);
                 if (_muhasebeParametre != null)
