@@ -317,7 +317,7 @@ namespace Britevan.Center.RestApi.Controllers
                             break;
                     }
 
-                    if (error)
+                    if (error || !string.IsNullOrEmpty(hataStr))
                     {
                         return new ErrorResult($"{hataStr} ödemeleri düzenlenemez. Silip tekrar kaydediniz.");
                     }
@@ -328,6 +328,8 @@ namespace Britevan.Center.RestApi.Controllers
                     kriter["@Id"] = kasa.Id;
                     parms = new Hashtable();
                     parms["@FisNo"] = kasa.FisNo;
+                    parms["@Tarih"] = kasa.Tarih;
+                    parms["@KasaKodu"] = kasa.KasaKodu;
                     parms["@GCKod"] = kasa.GCKod;
                     parms["@Tip"] = kasa.Tip;
                     parms["@Kod"] = kasa.Kod;
@@ -365,6 +367,20 @@ namespace Britevan.Center.RestApi.Controllers
             catch (Exception e)
             {
                 return new ErrorResult(e);
+            }
+        }
+
+        private static string OdemeTipiKodu(OdemeTipi tip)
+        {
+            switch (tip)
+            {
+                case OdemeTipi.Cari: return "C";
+                case OdemeTipi.Muhtelif: return "M";
+                case OdemeTipi.Banka: return "B";
+                case OdemeTipi.Senet: return "S";
+                case OdemeTipi.Cek: return "E";
+                case OdemeTipi.Transfer: return "T";
+                default: return "";
             }
         }
 
@@ -415,7 +431,9 @@ namespace Britevan.Center.RestApi.Controllers
                 Hashtable kriter = new Hashtable();
 
                 kriter["@Id"] = kayitId;
-                string sql = "SELECT * FROM KasaHareket WITH(NOLOCK) WHERE Id = @Id";
+                kriter["@SirketKodu"] = secModel.SirketKodu;
+                kriter["@SubeKodu"] = secModel.SubeKodu;
+                string sql = "SELECT * FROM KasaHareket WITH(NOLOCK) WHERE Id = @Id AND SirketKodu = @SirketKodu AND SubeKodu = @SubeKodu";
                 DataTable dt = db.GetDataTable(sql, kriter);
                 if (dt.Rows.Count > 0)
                 {
@@ -423,6 +441,10 @@ namespace Britevan.Center.RestApi.Controllers
                     string fisNo = Convert.ToString(dr["FisNo"]);
                     DateTime tarih = Convert.ToDateTime(dr["Tarih"]);
                     string gcKod = Convert.ToString(dr["GCKod"]);
+                    if (Convert.ToString(dr["Tip"]) != OdemeTipiKodu(odemeTipi))
+                    {
+                        return new ErrorResult("Ödeme tipi, kasa hareketinin kayıtlı tipi ile uyuşmuyor.");
+                    }
                     switch (odemeTipi)
                     {
                         case OdemeTipi.Cari:
