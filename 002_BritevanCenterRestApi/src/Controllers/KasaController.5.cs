@@ -149,6 +149,7 @@ namespace Britevan.Center.RestApi.Controllers
                 //Eğer Güncelleme ise
                 if (dataTable.Rows.Count > 0)
                 {
+                    string eskiCariKodu = Convert.ToString(dataTable.Rows[0]["CariKodu"]);
                     // A fresh table is created for every queued row, because each UpdateList or
                     // InsertList keeps a reference to its own table rather than a copy.
                     htUpdate = new Hashtable();
@@ -780,7 +781,7 @@ namespace Britevan.Center.RestApi.Controllers
                         htParam["@BelgeNo"] = hizliTahsilat.FisNo;
                         htParam["@HareketTuru"] = hizliTahsilatHareketTuru;
                         htParam["@OdemeKodu"] = odeme.OdemeKodu;
-                        htParam["@CariKodu"] = hizliTahsilat.CariKodu;
+                        htParam["@CariKodu"] = eskiCariKodu;
                         htParam["@SirketKodu"] = securityModel.SirketKodu;
                         htParam["@SubeKodu"] = securityModel.SubeKodu;
                         var ayir = "";
