@@ -386,88 +386,88 @@ namespace Britevan.Center.RestApi.Controllers
                 param["@GirisCikisKod"] = tahsilatTipi == HizliTahsilatTipi.Tahsilat ? "G" : "C";
                 param["@SirketKodu"] = security.SirketKodu;
                 param["@SubeKodu"] = security.SubeKodu;
+                int sira = 0;
                 foreach (var search in filters.Search)
                 {
                     // Filter column names are also spliced into the SQL and used as parameter
                     // names, so each one is checked before use.
                     if (!KolonAdiGecerli(search.Column))
                         return new ErrorDataResult<List<HizliTahsilatModel>>("Geçersiz filtre kolonu.");
+                    var ad = "f" + sira++ + "_" + search.Column;
 
                     switch (search.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            // Each filter binds a parameter named after its column. Two filters on
-                            // the same column produce the same parameter name, and the later value
-                            // replaces the earlier one while both conditions stay in the WHERE
-                            // text.
-                            paramSearch += $" AND {search.Column} {"="} @{search.Column}";
-                            param["@" + search.Column] = search.Value;
+                            // Each filter binds a parameter named after its position and column,
+                            // so two filters on the same column keep their own values.
+                            paramSearch += $" AND {search.Column} {"="} @{ad}";
+                            param["@" + ad] = search.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            paramSearch += $" AND {search.Column} {"!="} @{search.Column}";
-                            param["@" + search.Column] = search.Value;
+                            paramSearch += $" AND {search.Column} {"!="} @{ad}";
+                            param["@" + ad] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            paramSearch += $" AND {search.Column} {"<"} @{search.Column}";
-                            param["@" + search.Column] = search.Value;
+                            paramSearch += $" AND {search.Column} {"<"} @{ad}";
+                            param["@" + ad] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            paramSearch += $" AND {search.Column} {">"} @{search.Column}";
-                            param["@" + search.Column] = search.Value;
+                            paramSearch += $" AND {search.Column} {">"} @{ad}";
+                            param["@" + ad] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            paramSearch += $" AND {search.Column} {"<="} @{search.Column}";
-                            param["@" + search.Column] = search.Value;
+                            paramSearch += $" AND {search.Column} {"<="} @{ad}";
+                            param["@" + ad] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            paramSearch += $" AND {search.Column} {">="} @{search.Column}";
-                            param["@" + search.Column] = search.Value;
+                            paramSearch += $" AND {search.Column} {">="} @{ad}";
+                            param["@" + ad] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // Between binds a second parameter with the suffix "2". The range
                             // includes both ends.
-                            paramSearch += $" AND ({search.Column} {"between"} @{search.Column} AND @{search.Column}2)";
-                            param["@" + search.Column] = search.Value;
-                            param["@" + search.Column + "2"] = search.Value2;
+                            paramSearch += $" AND ({search.Column} {"between"} @{ad} AND @{ad}2)";
+                            param["@" + ad] = search.Value;
+                            param["@" + ad + "2"] = search.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
                             // The wildcards are added to the bound value, not the SQL. Any % or _
                             // typed by the user still acts as a wildcard.
-                            paramSearch += $" AND {search.Column} {"like"} @{search.Column}";
-                            param["@" + search.Column] = $"%{search.Value}%";
+                            paramSearch += $" AND {search.Column} {"like"} @{ad}";
+                            param["@" + ad] = $"%{search.Value}%";
                             break;
                         case SearchModel.FilterOperator.In:
                             {
                                 // The values are split on commas without trimming. For example,
                                 // "A, B" binds "A" and " B", one parameter for each piece.
                                 var inDegerler = search.Value.Split(',');
-                                paramSearch += $" AND {search.Column} {"IN"} ({ string.Join(",", inDegerler.Select((s, i) => "@" + search.Column + "_in" + i)) })";
+                                paramSearch += $" AND {search.Column} {"IN"} ({ string.Join(",", inDegerler.Select((s, i) => "@" + ad + "_in" + i)) })";
                                 for (int i = 0; i < inDegerler.Length; i++)
-                                    param["@" + search.Column + "_in" + i] = inDegerler[i];
+                                    param["@" + ad + "_in" + i] = inDegerler[i];
                             }
                             break;
                         case SearchModel.FilterOperator.NotIn:
                             {
                                 var notInDegerler = search.Value.Split(',');
-                                // NOT IN uses the same "_in" parameter suffix as IN. An IN and a
-                                // NOT IN on one column would therefore share parameter names.
-                                paramSearch += $" AND {search.Column} {"NOT IN"} ({ string.Join(",", notInDegerler.Select((s, i) => "@" + search.Column + "_in" + i)) })";
+                                // NOT IN uses the same "_in" parameter suffix as IN. The filter's
+                                // own name prefix keeps it apart from an IN on the same column.
+                                paramSearch += $" AND {search.Column} {"NOT IN"} ({ string.Join(",", notInDegerler.Select((s, i) => "@" + ad + "_in" + i)) })";
                                 for (int i = 0; i < notInDegerler.Length; i++)
-                                    param["@" + search.Column + "_in" + i] = notInDegerler[i];
+                                    param["@" + ad + "_in" + i] = notInDegerler[i];
                             }
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            paramSearch += $" AND {search.Column} {"like"} @{search.Column}";
-                            param["@" + search.Column] = $"{search.Value}%";
+                            paramSearch += $" AND {search.Column} {"like"} @{ad}";
+                            param["@" + ad] = $"{search.Value}%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            paramSearch += $" AND {search.Column} {"like"} @{search.Column}";
-                            param["@" + search.Column] = $"%{search.Value}";
+                            paramSearch += $" AND {search.Column} {"like"} @{ad}";
+                            param["@" + ad] = $"%{search.Value}";
                             break;
                         // Any operator without its own case falls back to equality.
                         default:
-                            paramSearch += $" AND {search.Column} {"="} @{search.Column}";
-                            param["@" + search.Column] = search.Value;
+                            paramSearch += $" AND {search.Column} {"="} @{ad}";
+                            param["@" + ad] = search.Value;
                             break;
                     }
                 }
