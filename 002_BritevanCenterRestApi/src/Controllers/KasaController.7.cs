@@ -100,10 +100,14 @@ namespace Britevan.Center.RestApi.Controllers
                     model.DuzeltmeYapan = Convert.ToString(r["DuzeltmeYapan"]);
                     model.ExtraAlfaNumeric1 = Convert.ToString(r["ExtraAlfaNumeric1"]);
                     model.ExtraAlfaNumeric2 = Convert.ToString(r["ExtraAlfaNumeric2"]);
-                    // float.Parse uses the current culture. It throws on an empty string, so a
-                    // NULL in these columns ends in the catch below.
-                    model.ExtraNumeric1 = float.Parse(Convert.ToString(r["ExtraNumeric1"]));
-                    model.ExtraNumeric2 = float.Parse(Convert.ToString(r["ExtraNumeric2"]));
+                    // float.Parse uses the current culture. A NULL in these columns reads as an
+                    // empty string and is left at the default value.
+                    model.ExtraNumeric1 = string.IsNullOrEmpty(Convert.ToString(r["ExtraNumeric1"]))
+                        ? default(float)
+                        : float.Parse(Convert.ToString(r["ExtraNumeric1"]));
+                    model.ExtraNumeric2 = string.IsNullOrEmpty(Convert.ToString(r["ExtraNumeric2"]))
+                        ? default(float)
+                        : float.Parse(Convert.ToString(r["ExtraNumeric2"]));
 
                     // Payment lines are appended in a fixed order: cash, card, bank, customer
                     // cheques, customer notes, debt cheques, debt notes. Each non-empty cheque or
