@@ -21,9 +21,9 @@ namespace Britevan.Center.RestApi.Controllers
             string FisNo = "000000000000001";
             MsSQLDatabase db = new MsSQLDatabase();
             Hashtable par = new Hashtable();
-            // Incoming and outgoing collections are numbered separately, "G" for Giris and "C" for
+            // Incoming and outgoing collections are numbered separately, "G" for Gelir and "C" for
             // every other type.
-            par["@GirisCikisKod"] = tahsilTipi == HizliTahsilatTipi.Giris ? "G" : "C";
+            par["@GirisCikisKod"] = tahsilTipi == HizliTahsilatTipi.Gelir ? "G" : "C";
             // FisNo is cast to bigint so the maximum is numeric; a plain string MAX would rank "9"
             // above "10".
             string sql = @"SELECT MAX(CAST(FisNo AS bigint)) FisNo FROM HizliTahsilat WITH(NOLOCK) WHERE GirisCikisKod = @GirisCikisKod";
