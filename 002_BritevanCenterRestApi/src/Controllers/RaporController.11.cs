@@ -305,6 +305,7 @@ namespace Britevan.Center.RestApi.Controllers
                 }
 
                 string whereAdded2 = @" WHERE 1=1 ";
+                string joinAdded2 = "";
                 string tarihilk = string.Format("{0:yyyy-MM-dd}", tarihDefault1);
                 string tarihson = string.Format("{0:yyyy-MM-dd}", tarihDefault2);
                 // This clause text must stay the same as the search string in the Replace on the
@@ -388,6 +389,7 @@ namespace Britevan.Center.RestApi.Controllers
                     string vadetarihilk = string.Format("{0:yyyy-MM-dd}", vadeTarihDefault1);
                     string vadetarihson = string.Format("{0:yyyy-MM-dd}", vadeTarihDefault2);
                     whereAdded2 += @"AND c1.VadeTarihi BETWEEN '" + @vadetarihilk + "' AND '" + @vadetarihson + "'";
+                    joinAdded2 += @" AND c2.VadeTarihi BETWEEN '" + @vadetarihilk + "' AND '" + @vadetarihson + "'";
                 }
 
                 if (!string.IsNullOrEmpty(ProjeKodu1) && !string.IsNullOrEmpty(ProjeKodu2))
@@ -395,6 +397,7 @@ namespace Britevan.Center.RestApi.Controllers
                     whereAdded2 += @"AND c1.ProjeKodu BETWEEN @pProjeKodu1 AND @pProjeKodu2 ";
                     params1["@pProjeKodu1"] = ProjeKodu1;
                     params1["@pProjeKodu2"] = ProjeKodu2;
+                    joinAdded2 += @" AND c2.ProjeKodu BETWEEN @pProjeKodu1 AND @pProjeKodu2 ";
                 }
 
                 if (!string.IsNullOrEmpty(PlasyerKodu1) && !string.IsNullOrEmpty(PlasyerKodu2))
@@ -402,6 +405,7 @@ namespace Britevan.Center.RestApi.Controllers
                     whereAdded2 += @"AND c1.PlasiyerKodu BETWEEN @pPlasiyerKodu1 AND @pPlasiyerKodu2 ";
                     params1["@pPlasiyerKodu1"] = PlasyerKodu1;
                     params1["@pPlasiyerKodu2"] = PlasyerKodu2;
+                    joinAdded2 += @" AND c2.PlasiyerKodu BETWEEN @pPlasiyerKodu1 AND @pPlasiyerKodu2 ";
                 }
 
                 // Without SubelerDahil the movements are limited to the caller's own company and
@@ -409,6 +413,7 @@ namespace Britevan.Center.RestApi.Controllers
                 if (!SubelerDahil)
                 {
                     whereAdded2 += @"AND c1.SirketKodu = " + model.SirketKodu + " AND c1.SubeKodu = " + model.SubeKodu + "";
+                    joinAdded2 += @" AND c2.SirketKodu = " + model.SirketKodu + " AND c2.SubeKodu = " + model.SubeKodu + " ";
                 }
 
                 // The first SELECT builds one DEVİR row per account as its opening balance. It
@@ -457,7 +462,7 @@ namespace Britevan.Center.RestApi.Controllers
                                     	   c1.ProjeKodu,
                                            c1.CariKodu
                                     FROM cteHesap c1 
-                                    LEFT JOIN cteHesap c2 ON c1.rowId>=c2.rowId and c1.CariKodu = c2.CariKodu
+                                    LEFT JOIN cteHesap c2 ON c1.rowId>=c2.rowId and c1.CariKodu = c2.CariKodu {3}
                                     LEFT JOIN CariKarti ck on c1.CariKodu = ck.CariKodu
                                     {2}
                                     GROUP BY  c1.Id,
@@ -490,7 +495,7 @@ namespace Britevan.Center.RestApi.Controllers
                                     	   ck.Acik1,
                                     	   ck.Acik2,
                                     	   ck.Acik3 ) AS CariHarSon
-                                    ", tarihilk, whereAdded2.Replace("c1.Tarih BETWEEN '" + tarihilk + "' AND '" + tarihson + "'", "c1.Tarih < '" + tarihilk + "'"), whereAdded2);
+                                    ", tarihilk, whereAdded2.Replace("c1.Tarih BETWEEN '" + tarihilk + "' AND '" + tarihson + "'", "c1.Tarih < '" + tarihilk + "'"), whereAdded2, joinAdded2);
 
                 // Each EventId carries a lookup query in encrypted form for the client's value
                 // picker.
