@@ -404,7 +404,7 @@ order by kh.Tarih desc";
 
                 // Each bank account gets one row. Giren sums 'B' movements and Cikan sums 'A'
                 // movements between @Tarih1 and @Tarih2 inclusive. Bakiye is the signed sum of all
-                // movements dated up to and including @Tarih1, with 'B' as plus and the rest as
+                // movements dated before @Tarih1, with 'B' as plus and the rest as
                 // minus. For example, earlier B 200 and A 50 give a Bakiye of 150. Accounts with
                 // no movements get 0 through ISNULL. Accounts with DovizTipi 0 use Tutar, and the
                 // others use DovizTutar.
@@ -435,7 +435,7 @@ select
 	,case when DovizSimge is null then 'TL' else DovizSimge end DovizSimge
 	,ISNULL(SUM(case when BorcAlacak = 'B' then (case when b.DovizTipi = 0 then Tutar else h.DovizTutar end) else (case when b.DovizTipi = 0 then -Tutar else -h.DovizTutar end) end), 0) Bakiye	
 from BankaHesap b with(nolock)
-left join BankaHesapHareket h with(nolock) on b.HesapKodu = h.HesapKodu and h.Tarih <= @Tarih1
+left join BankaHesapHareket h with(nolock) on b.HesapKodu = h.HesapKodu and h.Tarih < @Tarih1
 left join DovizIsim i with(nolock) on b.DovizTipi = i.Id
 group by  b.HesapKodu ,b.Aciklama, i.DovizSimge
 ) AS RP2 ON RP1.HesapKodu = RP2.HesapKodu";
