@@ -113,8 +113,10 @@ namespace Britevan.Center.RestApi.Controllers
                     ht["@Skip"] = Skip;
                     ht["@Take"] = filter.Filter.PageSize;
 
+                    int paramIndex = 0;
                     foreach (var item in filter.Filter.Search)
                     {
+                        string paramName = "p" + paramIndex++ + "_" + item.Column;
                         // Column names go into the SQL text rather than a parameter, so only word
                         // characters are accepted. Any other name rejects the whole request.
                         if (!Regex.IsMatch(item.Column ?? "", @"^\w+$"))
@@ -124,42 +126,41 @@ namespace Britevan.Center.RestApi.Controllers
                         switch (item.Operator)
                         {
                             case SearchModel.FilterOperator.Equals:
-                                // Each parameter is named after its column. Two conditions on the
-                                // same column share one parameter, and the later value is used for
-                                // both.
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "=", item.Column);
-                                ht["@" + item.Column] = item.Value;
+                                // Each parameter is named after its position and column, so two
+                                // conditions on the same column keep their own values.
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "=", paramName);
+                                ht["@" + paramName] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.DoesNotEqual:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "!=", item.Column);
-                                ht["@" + item.Column] = item.Value;
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "!=", paramName);
+                                ht["@" + paramName] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.LessThan:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "<", item.Column);
-                                ht["@" + item.Column] = item.Value;
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "<", paramName);
+                                ht["@" + paramName] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThan:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                                ht["@" + item.Column] = item.Value;
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, ">", paramName);
+                                ht["@" + paramName] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.LessThanOrEqualTo:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
-                                ht["@" + item.Column] = item.Value;
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "<=", paramName);
+                                ht["@" + paramName] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                                ht["@" + item.Column] = item.Value;
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, ">=", paramName);
+                                ht["@" + paramName] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.Between:
-                                // Between uses @Column for the lower bound and @Column2 for the
-                                // upper bound.
-                                wherePart += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);
-                                ht["@" + item.Column] = item.Value;
-                                ht["@" + item.Column + "2"] = item.Value2;
+                                // Between uses the parameter for the lower bound and the same
+                                // name with 2 appended for the upper bound.
+                                wherePart += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", paramName, paramName);
+                                ht["@" + paramName] = item.Value;
+                                ht["@" + paramName + "2"] = item.Value2;
                                 break;
                             case SearchModel.FilterOperator.Contains:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                                ht["@" + item.Column] = "%" + item.Value + "%";
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "like", paramName);
+                                ht["@" + paramName] = "%" + item.Value + "%";
                                 break;
                             case SearchModel.FilterOperator.In:
                                 // The comma-separated values are written as quoted literals with
@@ -178,25 +179,25 @@ namespace Britevan.Center.RestApi.Controllers
                                     })));
                                 break;
                             case SearchModel.FilterOperator.StartWith:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                                ht["@" + item.Column] = item.Value + "%";
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "like", paramName);
+                                ht["@" + paramName] = item.Value + "%";
                                 break;
                             case SearchModel.FilterOperator.EndWith:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                                ht["@" + item.Column] = "%" + item.Value;
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "like", paramName);
+                                ht["@" + paramName] = "%" + item.Value;
                                 break;
                             // Unknown operators fall back to equality.
                             default:
-                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "=", item.Column);
-                                ht["@" + item.Column] = item.Value;
+                                wherePart += string.Format(" AND {0} {1} @{2}", item.Column, "=", paramName);
+                                ht["@" + paramName] = item.Value;
                                 break;
                         }
                     }
 
-                    // This is a case-sensitive substring test. A query with "declare" anywhere
+                    // This is a case-insensitive substring test. A query with "declare" anywhere
                     // goes down the parameter path. With no parameters supplied, nothing is
                     // executed and only prompts are collected.
-                    if (sqlcmd.Contains("declare"))
+                    if (sqlcmd.IndexOf("declare", StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         if (filter.FilterParameters.Count > 0)
                         {
@@ -368,7 +369,7 @@ namespace Britevan.Center.RestApi.Controllers
                             // into the varchar and int branches. Only the first token containing
                             // "?" names the parameter.
                             string[] parts = sqlcmd.Split(';');
-                            var rows = parts.Where(q => q.Contains("declare")).ToList();
+                            var rows = parts.Where(q => q.IndexOf("declare", StringComparison.OrdinalIgnoreCase) >= 0).ToList();
                             foreach (var item in rows)
                             {
                                 if (item.Contains("datetime"))
