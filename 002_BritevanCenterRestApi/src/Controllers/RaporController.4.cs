@@ -129,70 +129,73 @@ namespace Britevan.Center.RestApi.Controllers
                 param["@Take"] = filter.Filter.PageSize;
                 // A column name is written into the SQL text, so each one must pass
                 // IsValidColumnName; a name that fails is skipped silently. Values always travel
-                // as parameters named after the column.
+                // as parameters named after the column and the condition's position, such as
+                // @Tarih_Search0.
+                int searchIndex = 0;
                 foreach (var item in filter.Filter.Search)
                 {
                     if (!IsValidColumnName(item.Column))
                         continue;
+                    string p = $"@{item.Column}_Search{searchIndex++}";
                     switch (item.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            where += $" AND {item.Column} {"="} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {"="} {p}";
+                            param[p] = item.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            where += $" AND {item.Column} {"!="} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {"!="} {p}";
+                            param[p] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            where += $" AND {item.Column} {"<"} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {"<"} {p}";
+                            param[p] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            where += $" AND {item.Column} {">"} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {">"} {p}";
+                            param[p] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            where += $" AND {item.Column} {"<="} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {"<="} {p}";
+                            param[p] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            where += $" AND {item.Column} {">="} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {">="} {p}";
+                            param[p] = item.Value;
                             break;
-                        // Between needs both Value and Value2. They bind to @Col and @Col2, for
-                        // example @Tarih and @Tarih2.
+                        // Between needs both Value and Value2. They bind to @Col_SearchN and
+                        // @Col_SearchN_2, for example @Tarih_Search0 and @Tarih_Search0_2.
                         case SearchModel.FilterOperator.Between:
-                            where += $" AND ({item.Column} {"between"} @{item.Column} AND @{item.Column}2)";
-                            param["@" + item.Column] = item.Value;
-                            param["@" + item.Column + "2"] = item.Value2;
+                            where += $" AND ({item.Column} {"between"} {p} AND {p}_2)";
+                            param[p] = item.Value;
+                            param[p + "_2"] = item.Value2;
                             break;
                         // The wildcard is added to the value, not the SQL. For example, Value "ab"
                         // becomes "%ab%"; StartWith gives "ab%" and EndWith gives "%ab".
                         case SearchModel.FilterOperator.Contains:
-                            where += $" AND {item.Column} {"like"} @{item.Column}";
-                            param["@" + item.Column] = "%" + item.Value + "%";
+                            where += $" AND {item.Column} {"like"} {p}";
+                            param[p] = "%" + item.Value + "%";
                             break;
                         // Value is a comma-separated list that expands to one parameter per item,
-                        // for example @Kod_In0,@Kod_In1.
+                        // for example @Kod_Search0_In0,@Kod_Search0_In1.
                         case SearchModel.FilterOperator.In:
-                            where += $" AND {item.Column} {"IN"} ({InParameterList(item.Column, "In", item.Value, param)})";
+                            where += $" AND {item.Column} {"IN"} ({InParameterList(p.Substring(1), "In", item.Value, param)})";
                             break;
                         case SearchModel.FilterOperator.NotIn:
-                            where += $" AND {item.Column} {"NOT IN"} ({InParameterList(item.Column, "NotIn", item.Value, param)})";
+                            where += $" AND {item.Column} {"NOT IN"} ({InParameterList(p.Substring(1), "NotIn", item.Value, param)})";
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            where += $" AND {item.Column} {"like"} @{item.Column}";
-                            param["@" + item.Column] = item.Value + "%";
+                            where += $" AND {item.Column} {"like"} {p}";
+                            param[p] = item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            where += $" AND {item.Column} {"like"} @{item.Column}";
-                            param["@" + item.Column] = "%" + item.Value;
+                            where += $" AND {item.Column} {"like"} {p}";
+                            param[p] = "%" + item.Value;
                             break;
                         // Any other operator value falls back to equality.
                         default:
-                            where += $" AND {item.Column} {"="} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {"="} {p}";
+                            param[p] = item.Value;
                             break;
                     }
                 }
