@@ -114,62 +114,64 @@ namespace Britevan.Center.RestApi.Controllers
                 ht = new Hashtable();
                 ht["@Skip"] = skip;
                 ht["@Take"] = filter.Filter.PageSize;
+                int searchIndex = 0;
 
                 foreach (var item in filter.Filter.Search)
                 {
                     ValidateIdentifier(item.Column);
+                    string paramName = $"{item.Column}_s{searchIndex++}";
                     switch (item.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            whereQuery += $" AND {item.Column} {"="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            whereQuery += $" AND {item.Column} {"!="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"!="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            whereQuery += $" AND {item.Column} {"<"} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"<"} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereQuery += $" AND {item.Column} {">"} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {">"} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            whereQuery += $" AND {item.Column} {"<="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"<="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereQuery += $" AND {item.Column} {">="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {">="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
-                            whereQuery += $" AND ({item.Column} {"between"} @{item.Column} AND @{item.Column}2)";
-                            ht[$"@{item.Column}"] = item.Value;
-                            ht[$"@{item.Column}2"] = item.Value2;
+                            whereQuery += $" AND ({item.Column} {"between"} @{paramName} AND @{paramName}2)";
+                            ht[$"@{paramName}"] = item.Value;
+                            ht[$"@{paramName}2"] = item.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
-                            whereQuery += $" AND {item.Column} {"like"} @{item.Column}";
-                            ht[$"@{item.Column}"] = "%" + item.Value + "%";
+                            whereQuery += $" AND {item.Column} {"like"} @{paramName}";
+                            ht[$"@{paramName}"] = "%" + item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.In:
-                            whereQuery += $" AND {item.Column} {"IN"} ({InParameters(item.Column, item.Value, ht)})";
+                            whereQuery += $" AND {item.Column} {"IN"} ({InParameters(paramName, item.Value, ht)})";
                             break;
                         case SearchModel.FilterOperator.NotIn:
-                            whereQuery += $" AND {item.Column} {"NOT IN"} ({InParameters(item.Column, item.Value, ht)})";
+                            whereQuery += $" AND {item.Column} {"NOT IN"} ({InParameters(paramName, item.Value, ht)})";
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            whereQuery += $" AND {item.Column} {"like"} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value + "%";
+                            whereQuery += $" AND {item.Column} {"like"} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            whereQuery += $" AND {item.Column} {"like"} @{item.Column}";
-                            ht[$"@{item.Column}"] = "%" + item.Value;
+                            whereQuery += $" AND {item.Column} {"like"} @{paramName}";
+                            ht[$"@{paramName}"] = "%" + item.Value;
                             break;
                         default:
-                            whereQuery += $" AND {item.Column} {"="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                     }
                 }
@@ -410,62 +412,64 @@ namespace Britevan.Center.RestApi.Controllers
                 ht = new Hashtable();
                 ht["@Skip"] = skip;
                 ht["@Take"] = filter.Filter.PageSize;
+                int searchIndex = 0;
 
                 foreach (var item in filter.Filter.Search)
                 {
                     ValidateIdentifier(item.Column);
+                    string paramName = $"{item.Column}_s{searchIndex++}";
                     switch (item.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            whereQuery += $" AND {item.Column} {"="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            whereQuery += $" AND {item.Column} {"!="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"!="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            whereQuery += $" AND {item.Column} {"<"} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"<"} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereQuery += $" AND {item.Column} {">"} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {">"} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            whereQuery += $" AND {item.Column} {"<="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"<="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereQuery += $" AND {item.Column} {">="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {">="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
-                            whereQuery += $" AND ({item.Column} {"between"} @{item.Column} AND @{item.Column}2)";
-                            ht[$"@{item.Column}"] = item.Value;
-                            ht[$"@{item.Column}2"] = item.Value2;
+                            whereQuery += $" AND ({item.Column} {"between"} @{paramName} AND @{paramName}2)";
+                            ht[$"@{paramName}"] = item.Value;
+                            ht[$"@{paramName}2"] = item.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
-                            whereQuery += $" AND {item.Column} {"like"} @{item.Column}";
-                            ht[$"@{item.Column}"] = "%" + item.Value + "%";
+                            whereQuery += $" AND {item.Column} {"like"} @{paramName}";
+                            ht[$"@{paramName}"] = "%" + item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.In:
-                            whereQuery += $" AND {item.Column} {"IN"} ({InParameters(item.Column, item.Value, ht)})";
+                            whereQuery += $" AND {item.Column} {"IN"} ({InParameters(paramName, item.Value, ht)})";
                             break;
                         case SearchModel.FilterOperator.NotIn:
-                            whereQuery += $" AND {item.Column} {"NOT IN"} ({InParameters(item.Column, item.Value, ht)})";
+                            whereQuery += $" AND {item.Column} {"NOT IN"} ({InParameters(paramName, item.Value, ht)})";
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            whereQuery += $" AND {item.Column} {"like"} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value + "%";
+                            whereQuery += $" AND {item.Column} {"like"} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            whereQuery += $" AND {item.Column} {"like"} @{item.Column}";
-                            ht[$"@{item.Column}"] = "%" + item.Value;
+                            whereQuery += $" AND {item.Column} {"like"} @{paramName}";
+                            ht[$"@{paramName}"] = "%" + item.Value;
                             break;
                         default:
-                            whereQuery += $" AND {item.Column} {"="} @{item.Column}";
-                            ht[$"@{item.Column}"] = item.Value;
+                            whereQuery += $" AND {item.Column} {"="} @{paramName}";
+                            ht[$"@{paramName}"] = item.Value;
                             break;
                     }
                 }
