@@ -455,7 +455,7 @@ namespace Britevan.Center.RestApi.Controllers
                         baseQuery = baseQuery + "\n" + satir;
                     }
                     if (satir == null)
-                        baseQuery += "\n";
+                        baseQuery = "\n";
 
                     // raporu gerçek sorgu kısmını al
                     bool flag = false;
