@@ -128,64 +128,66 @@ namespace Britevan.Center.RestApi.Controllers
                 ht = new Hashtable();
                 ht["@Skip"] = skipNumber;
                 ht["@Take"] = filter.Filter.PageSize;
+                var prmIndex = 0;
 
                 #region Filtreleme
 
                 foreach (var sf in filter.Filter.Search)
                 {
                     KolonAdiKontrol(sf.Column);
+                    var prm = sf.Column + "_" + prmIndex++ + "_p";
                     switch (sf.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "=", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "=", prm);
+                            ht["@" + prm] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "!=", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "!=", prm);
+                            ht["@" + prm] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "<", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "<", prm);
+                            ht["@" + prm] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, ">", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, ">", prm);
+                            ht["@" + prm] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "<=", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "<=", prm);
+                            ht["@" + prm] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, ">=", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, ">=", prm);
+                            ht["@" + prm] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
-                            whereQuery += string.Format(" AND ({0} {1} @{2} AND @{3}2)", sf.Column, "between", sf.Column, sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
-                            ht["@" + sf.Column + "2"] = sf.Value2;
+                            whereQuery += string.Format(" AND ({0} {1} @{2} AND @{3}2)", sf.Column, "between", prm, prm);
+                            ht["@" + prm] = sf.Value;
+                            ht["@" + prm + "2"] = sf.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "like", sf.Column);
-                            ht["@" + sf.Column] = "%" + sf.Value + "%";
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "like", prm);
+                            ht["@" + prm] = "%" + sf.Value + "%";
                             break;
                         case SearchModel.FilterOperator.In:
-                            whereQuery += string.Format(" AND {0} {1} ({2})", sf.Column, "IN", InParametreleri(sf.Column, sf.Value, ht));
+                            whereQuery += string.Format(" AND {0} {1} ({2})", sf.Column, "IN", InParametreleri(prm, sf.Value, ht));
                             break;
                         case SearchModel.FilterOperator.NotIn:
-                            whereQuery += string.Format(" AND {0} {1} ({2})", sf.Column, "NOT IN", InParametreleri(sf.Column, sf.Value, ht));
+                            whereQuery += string.Format(" AND {0} {1} ({2})", sf.Column, "NOT IN", InParametreleri(prm, sf.Value, ht));
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "like", sf.Column);
-                            ht["@" + sf.Column] = sf.Value + "%";
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "like", prm);
+                            ht["@" + prm] = sf.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "like", sf.Column);
-                            ht["@" + sf.Column] = "%" + sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "like", prm);
+                            ht["@" + prm] = "%" + sf.Value;
                             break;
                         default:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "=", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "=", prm);
+                            ht["@" + prm] = sf.Value;
                             break;
                     }
                 }
