@@ -112,8 +112,8 @@ namespace Britevan.Center.RestApi.Controllers
                             break;
 
                         case SearchModel.FilterOperator.LessThan:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, "<", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_lt", item.Column, "<", item.Column);
+                            parameters["@" + item.Column + "_lt"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.GreaterThan:
@@ -122,13 +122,13 @@ namespace Britevan.Center.RestApi.Controllers
                             break;
 
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_lte", item.Column, "<=", item.Column);
+                            parameters["@" + item.Column + "_lte"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_gte", item.Column, ">=", item.Column);
+                            parameters["@" + item.Column + "_gte"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.Between:
@@ -351,8 +351,8 @@ FETCH NEXT @Take ROWS ONLY;";
                             break;
 
                         case SearchModel.FilterOperator.LessThan:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, "<", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_lt", item.Column, "<", item.Column);
+                            parameters["@" + item.Column + "_lt"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.GreaterThan:
@@ -361,13 +361,13 @@ FETCH NEXT @Take ROWS ONLY;";
                             break;
 
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_lte", item.Column, "<=", item.Column);
+                            parameters["@" + item.Column + "_lte"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_gte", item.Column, ">=", item.Column);
+                            parameters["@" + item.Column + "_gte"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.Between:
@@ -610,11 +610,11 @@ where StokHareket.GCKod = 'G' AND StokHareket.StokKodu = @StokKodu
                 if (dtData.Rows.Count > 0)
                 {
                     var dr = dtData.Rows[0];
-                    item.Available = Convert.ToInt32(dr["Available"]);
-                    item.Redeemed = Convert.ToInt32(dr["Redeemed"]);
-                    item.Frozen = Convert.ToInt32(dr["Frozen"]);
+                    item.Available = dr["Available"] == DBNull.Value ? 0 : Convert.ToInt32(dr["Available"]);
+                    item.Redeemed = dr["Redeemed"] == DBNull.Value ? 0 : Convert.ToInt32(dr["Redeemed"]);
+                    item.Frozen = dr["Frozen"] == DBNull.Value ? 0 : Convert.ToInt32(dr["Frozen"]);
                     item.Expired = Convert.ToInt32(dr["Expired"]);
-                    item.Total = Convert.ToInt32(dr["Total"]);
+                    item.Total = dr["Total"] == DBNull.Value ? 0 : Convert.ToInt32(dr["Total"]);
                 }
 
                 return new SuccessDataResult<SerialsInventoryStatusModel>(item);
