@@ -112,8 +112,8 @@ namespace Britevan.Center.RestApi.Controllers
                             }
                         case FilterOperator.LessThan:
                             {
-                                sqlFilters += $" AND {item.Column} {"<"} @{item.Column}";
-                                ht[$"@{item.Column}"] = item.Value;
+                                sqlFilters += $" AND {item.Column} {"<"} @{item.Column}_lt";
+                                ht[$"@{item.Column}_lt"] = item.Value;
                                 break;
                             }
                         case FilterOperator.GreaterThan:
@@ -124,8 +124,8 @@ namespace Britevan.Center.RestApi.Controllers
                             }
                         case FilterOperator.LessThanOrEqualTo:
                             {
-                                sqlFilters += $" AND {item.Column} {"<="} @{item.Column}";
-                                ht[$"@{item.Column}"] = item.Value;
+                                sqlFilters += $" AND {item.Column} {"<="} @{item.Column}_lte";
+                                ht[$"@{item.Column}_lte"] = item.Value;
                                 break;
                             }
                         case FilterOperator.GreaterThanOrEqualTo:
@@ -551,7 +551,8 @@ FETCH NEXT @Take ROWS ONLY;";
 
                 ht = new Hashtable();
                 ht["@Id"] = id;
-                string query = $"select * from Recete with(nolock) where Id = @Id";
+                ht["@SirketKodu"] = security.SirketKodu;
+                string query = $"select * from Recete with(nolock) where Id = @Id and SirketKodu = @SirketKodu";
                 var dt = db.GetDataTable(query, ht);
                 if (dt.Rows.Count > 0)
                 {
