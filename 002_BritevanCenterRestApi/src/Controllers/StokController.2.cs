@@ -80,9 +80,8 @@ namespace Britevan.Center.RestApi.Controllers
                 parameter["@Skip"] = _skip;
                 parameter["@Take"] = filters.PageSize;
 
-                // When a body is sent without a Search list, this loop throws and the error is
-                // returned through the catch block.
-                foreach (var item in filters.Search)
+                // When a body is sent without a Search list, no search filters are applied.
+                foreach (var item in filters.Search ?? new List<SearchModel>())
                 {
                     // Column names are written straight into the SQL text, so only word characters
                     // (letters, digits, underscore) are accepted; any other filter is skipped
