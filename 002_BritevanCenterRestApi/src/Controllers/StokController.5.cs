@@ -88,48 +88,48 @@ namespace Britevan.Center.RestApi.Controllers
                 foreach (var item in filters.Search)
                 {
                     // Search columns are also pasted into the SQL text, both as the column and as
-                    // the parameter name, so each one is checked before it is used. Only the value
-                    // travels as a parameter.
+                    // the start of the parameter name, so each one is checked before it is used.
+                    // Only the value travels as a parameter.
                     KolonAdiKontrol(item.Column);
+                    string parametre = item.Column + "_" + hashtable.Count;
                     switch (item.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "!=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "!=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
-                            // Between uses two parameters: the column name and the column name
-                            // followed by "2". For example, column Tarih binds @Tarih and @Tarih2,
-                            // and both ends of the range are inclusive.
-                            filter += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);
-                            hashtable["@" + item.Column] = item.Value;
-                            hashtable["@" + item.Column + "2"] = item.Value2;
+                            // Between uses two parameters: the parameter name and the parameter
+                            // name followed by "_2". Both ends of the range are inclusive.
+                            filter += string.Format(" AND ({0} {1} @{2} AND @{3}_2)", item.Column, "between", parametre, parametre);
+                            hashtable["@" + parametre] = item.Value;
+                            hashtable["@" + parametre + "_2"] = item.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", parametre);
                             // The wildcards are added around the value here. Any % or _ characters
                             // inside the value itself still act as LIKE wildcards.
-                            hashtable["@" + item.Column] = "%" + item.Value + "%";
+                            hashtable["@" + parametre] = "%" + item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.In:
                             filter += InFiltresi(item, "IN", hashtable);
@@ -138,17 +138,17 @@ namespace Britevan.Center.RestApi.Controllers
                             filter += InFiltresi(item, "NOT IN", hashtable);
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                            hashtable["@" + item.Column] = item.Value + "%";
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", parametre);
+                            hashtable["@" + parametre] = item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                            hashtable["@" + item.Column] = "%" + item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", parametre);
+                            hashtable["@" + parametre] = "%" + item.Value;
                             break;
                         // Any operator not listed above is treated as equality.
                         default:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                     }
                 }
@@ -369,40 +369,41 @@ namespace Britevan.Center.RestApi.Controllers
                 foreach (var item in filters.Search)
                 {
                     KolonAdiKontrol(item.Column);
+                    string parametre = item.Column + "_" + hashtable.Count;
                     switch (item.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "!=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "!=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "<=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, ">=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
-                            filter += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);
-                            hashtable["@" + item.Column] = item.Value;
-                            hashtable["@" + item.Column + "2"] = item.Value2;
+                            filter += string.Format(" AND ({0} {1} @{2} AND @{3}_2)", item.Column, "between", parametre, parametre);
+                            hashtable["@" + parametre] = item.Value;
+                            hashtable["@" + parametre + "_2"] = item.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                            hashtable["@" + item.Column] = "%" + item.Value + "%";
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", parametre);
+                            hashtable["@" + parametre] = "%" + item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.In:
                             filter += InFiltresi(item, "IN", hashtable);
@@ -411,16 +412,16 @@ namespace Britevan.Center.RestApi.Controllers
                             filter += InFiltresi(item, "NOT IN", hashtable);
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                            hashtable["@" + item.Column] = item.Value + "%";
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", parametre);
+                            hashtable["@" + parametre] = item.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", item.Column);
-                            hashtable["@" + item.Column] = "%" + item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "like", parametre);
+                            hashtable["@" + parametre] = "%" + item.Value;
                             break;
                         default:
-                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", item.Column);
-                            hashtable["@" + item.Column] = item.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", item.Column, "=", parametre);
+                            hashtable["@" + parametre] = item.Value;
                             break;
                     }
                 }
