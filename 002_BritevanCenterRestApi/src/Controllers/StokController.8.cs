@@ -349,20 +349,20 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters["@" + column.Column] = column.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            whereLine += string.Format(" AND {0} {1} @{2}", column.Column, "<", column.Column);
-                            parameters["@" + column.Column] = column.Value;
+                            whereLine += string.Format(" AND {0} {1} @{2}Lt", column.Column, "<", column.Column);
+                            parameters["@" + column.Column + "Lt"] = column.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereLine += string.Format(" AND {0} {1} @{2}", column.Column, ">", column.Column);
-                            parameters["@" + column.Column] = column.Value;
+                            whereLine += string.Format(" AND {0} {1} @{2}Gt", column.Column, ">", column.Column);
+                            parameters["@" + column.Column + "Gt"] = column.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            whereLine += string.Format(" AND {0} {1} @{2}", column.Column, "<=", column.Column);
-                            parameters["@" + column.Column] = column.Value;
+                            whereLine += string.Format(" AND {0} {1} @{2}Lte", column.Column, "<=", column.Column);
+                            parameters["@" + column.Column + "Lte"] = column.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereLine += string.Format(" AND {0} {1} @{2}", column.Column, ">=", column.Column);
-                            parameters["@" + column.Column] = column.Value;
+                            whereLine += string.Format(" AND {0} {1} @{2}Gte", column.Column, ">=", column.Column);
+                            parameters["@" + column.Column + "Gte"] = column.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             whereLine += string.Format(" AND ({0} {1} @{2} AND @{3}2)", column.Column, "between", column.Column, column.Column);
