@@ -237,6 +237,9 @@ where h.Id = @Id";
             case DizaynTipi.AdisyonSiparisFisi:
                 dizayn = "Adisyon Sipariş Fişi";
                 break;
+            case DizaynTipi.StokBarkodBasimi:
+                dizayn = "Stok Barkod Basımı";
+                break;
             case DizaynTipi.SatisIrsaliye:
                 dizayn = "Satış İrsaliyesi";
                 break;
@@ -512,6 +515,12 @@ where h.Id = @Id";
                 case DizaynTipi.BiletSozlesme:
                     dizaynTip = "Bilet Sözleşme";
                     break;
+                case DizaynTipi.MusteriSiparisi:
+                    dizaynTip = "Müşteri Siparişi";
+                    break;
+                case DizaynTipi.SaticiSiparisi:
+                    dizaynTip = "Satıcı Siparişi";
+                    break;
                 case DizaynTipi.AdisyonTahsilatFisi:
                     dizaynTip = "Adisyon Tahsilat Fişi";
                     break;
@@ -519,7 +528,7 @@ where h.Id = @Id";
                     dizaynTip = "E-Fatura";
                     break;
                 case DizaynTipi.EArsiv:
-                    dizaynTip = "E-Arşiv";
+                    dizaynTip = "E-Arşiv Fatura";
                     break;
                 case DizaynTipi.EArsivInternet:
                     dizaynTip = "E-Arşiv İnternet";
