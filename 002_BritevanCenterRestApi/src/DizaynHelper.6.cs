@@ -28,8 +28,8 @@ public partial class DizaynHelper
         // returned, and Kalem_IptalDurum marks them with '**İptal**' so the layout can show them
         // as cancelled. Kalem_Tutar is Miktar * Fiyat with none of the Iskonto fields applied. For
         // example, 3 × 12.50 = 37.50. OdenenTutar sums only payments that are not deleted. When
-        // there are none, SUM gives NULL, not 0, and KalanTutar then becomes NULL as well, because
-        // IndirimliTutar minus NULL is NULL. With payments of 40 against an IndirimliTutar of 100,
+        // there are none, OdenenTutar is 0 and KalanTutar is the full IndirimliTutar.
+        // With payments of 40 against an IndirimliTutar of 100,
         // KalanTutar is 60. NOLOCK reads uncommitted rows, so a bill being edited at that moment
         // may print partly changed values.
         string query = @"SELECT [dbo].[RestoranAdisyon].[Id] AS Ust_Id
@@ -121,8 +121,8 @@ public partial class DizaynHelper
 				dbo.RestoranUrunVaryasyon.StokKodu AS Varyasyon_StokKodu ,
 				dbo.RestoranUrunVaryasyon.VaryasyonAdi AS Varyasyon_Adi ,
 				dbo.RestoranUrunVaryasyon.Carpan AS Varyasyon_Carpan,
-                (SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0) AS OdenenTutar,
-            [dbo].[RestoranAdisyon].[IndirimliTutar] - (SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0) AS KalanTutar
+                ISNULL((SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0), 0) AS OdenenTutar,
+            [dbo].[RestoranAdisyon].[IndirimliTutar] - ISNULL((SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0), 0) AS KalanTutar
   FROM [dbo].[RestoranAdisyon] WITH(NOLOCK)
   INNER JOIN dbo.RestoranAdisyonHareket WITH(NOLOCK) ON dbo.RestoranAdisyon.Id = dbo.RestoranAdisyonHareket.AdisyonId
   INNER JOIN dbo.RestoranMasa WITH(NOLOCK) ON dbo.RestoranAdisyon.MasaId = dbo.RestoranMasa.Id
