@@ -112,8 +112,8 @@ namespace Britevan.Center.RestApi
 				dbo.RestoranUrunVaryasyon.StokKodu AS Varyasyon_StokKodu ,
 				dbo.RestoranUrunVaryasyon.VaryasyonAdi AS Varyasyon_Adi ,
 				dbo.RestoranUrunVaryasyon.Carpan AS Varyasyon_Carpan,
-                (SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0) AS OdenenTutar,
-            [dbo].[RestoranAdisyon].[IndirimliTutar] - (SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0) AS KalanTutar
+                ISNULL((SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0), 0) AS OdenenTutar,
+            [dbo].[RestoranAdisyon].[IndirimliTutar] - ISNULL((SELECT SUM(Tutar) FROM dbo.RestoranAdisyonTahsilat WHERE AdisyonId = [dbo].[RestoranAdisyon].Id AND Silindi = 0), 0) AS KalanTutar
   FROM [dbo].[RestoranAdisyon] WITH(NOLOCK)
   INNER JOIN dbo.RestoranAdisyonHareket WITH(NOLOCK) ON dbo.RestoranAdisyon.Id = dbo.RestoranAdisyonHareket.AdisyonId
   INNER JOIN dbo.RestoranMasa WITH(NOLOCK) ON dbo.RestoranAdisyon.MasaId = dbo.RestoranMasa.Id
