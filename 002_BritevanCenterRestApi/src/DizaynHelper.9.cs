@@ -291,7 +291,7 @@ public partial class DizaynHelper
             	c.TcKimlikNo AS Cari_TcKimlikNo,
             	c.VergiDairesi AS Cari_VergiDairesi,
             	c.VergiNumarasi AS Cari_VergiNumarasi,
-            	'BORÇ ÇEKİ CİRO' AS OdemeTipi,
+            	'BORÇ SENETİ CİRO' AS OdemeTipi,
             	Senet.Tutar,
             	Senet.VerildiBodroNo AS OdemeKodu,
             	Senet.VadeTarihi AS CekSenet_VadeTarihi,
