@@ -95,7 +95,7 @@ public static class KasaIslemler
         }
         catch (Exception ex)
         {
-
+            throw;
         }
 
         return sonuc;
@@ -144,6 +144,7 @@ public static class KasaIslemler
         }
         catch (Exception ex)
         {
+            throw;
         }
 
         return sonuc;
