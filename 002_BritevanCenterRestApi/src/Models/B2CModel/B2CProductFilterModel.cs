@@ -10,9 +10,9 @@ namespace Britevan.Center.RestApi.Models.B2CModel
     public class B2CProductFilterModel
     {
         /// <summary>
-        /// The converter type is applied to this list as given.
+        /// The list is serialized with the default handling.
         /// </summary>
-        [JsonConverter(typeof(B2CFilterAttribute))]
+        [JsonProperty("attributes")]
         public List<B2CFilterAttribute> attributes { get; set; }
     }
 
