@@ -13,7 +13,7 @@ public class OrderItems
     public OrderItems()
     {
         OrderItemAttributes = new HashSet<OrderItemAttributes>();
-        OrderItemAttributes = new HashSet<OrderItemAttributes>();
+        OrderShippingPackageDetails = new HashSet<OrderShippingPackageDetails>();
     }
 
     [Required(ErrorMessage = "guidRequired")]
