@@ -46,9 +46,10 @@ internal class MsSQLDatabase
     /// <param name="mesaj"></param>
     public void BaglantiTest(out bool sonuc, out string mesaj)
     {
+        SqlConnection conn = null;
         try
         {
-            SqlConnection conn = new SqlConnection(dbConnection);
+            conn = new SqlConnection(dbConnection);
             conn.Open();
             sonuc = true;
             mesaj = "Bağlantı başarılı";
@@ -60,18 +61,18 @@ internal class MsSQLDatabase
         }
         finally
         {
-            if (cnn != null)
+            if (conn != null)
             {
                 try
                 {
-                    cnn.Close();
+                    conn.Close();
                 }
                 catch (Exception exCloseConn)
                 {
                 }
                 finally
                 {
-                    cnn.Dispose();
+                    conn.Dispose();
                 }
             }
         }
@@ -84,9 +85,10 @@ internal class MsSQLDatabase
     public DataTable GetDataTable(string sql)
     {
         DataTable dt = new DataTable();
+        SqlConnection conn = null;
         try
         {
-            SqlConnection conn = new SqlConnection(dbConnection);
+            conn = new SqlConnection(dbConnection);
             conn.Open();
             SqlCommand cmd = new SqlCommand(sql, conn);
             SqlDataReader rdr = cmd.ExecuteReader();
@@ -97,6 +99,13 @@ internal class MsSQLDatabase
         catch (System.Exception err)
         {
             throw new System.Exception(err.Message);
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Close();
+            }
         }
         return dt;
     }
@@ -109,9 +118,10 @@ internal class MsSQLDatabase
     public DataTable GetDataTable(string sql, Hashtable param)
     {
         DataTable dt = new DataTable();
+        SqlConnection conn = null;
         try
         {
-            SqlConnection conn = new SqlConnection(dbConnection);
+            conn = new SqlConnection(dbConnection);
             conn.Open();
             SqlCommand cmd = new SqlCommand(sql, conn);
             ParametreEkle(cmd, param);
@@ -122,6 +132,14 @@ internal class MsSQLDatabase
         }
         catch (System.Exception err)
         {
+            throw;
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Close();
+            }
         }
         return dt;
     }
@@ -133,11 +151,17 @@ internal class MsSQLDatabase
     public int ExecuteNonQuery(string sql)
     {
         SqlConnection conn = new SqlConnection(dbConnection);
-        conn.Open();
-        SqlCommand cmd = new SqlCommand(sql, conn);
-        int ro = cmd.ExecuteNonQuery();
-        conn.Close();
-        return ro;
+        try
+        {
+            conn.Open();
+            SqlCommand cmd = new SqlCommand(sql, conn);
+            int ro = cmd.ExecuteNonQuery();
+            return ro;
+        }
+        finally
+        {
+            conn.Close();
+        }
     }
 
     /// <summary>
@@ -147,10 +171,17 @@ internal class MsSQLDatabase
     public string ExecuteScalar(string sql)
     {
         SqlConnection conn = new SqlConnection(dbConnection);
-        conn.Open();
-        SqlCommand cmd = new SqlCommand(sql, conn);
-        var result = cmd.ExecuteScalar();
-        conn.Close();
+        object result;
+        try
+        {
+            conn.Open();
+            SqlCommand cmd = new SqlCommand(sql, conn);
+            result = cmd.ExecuteScalar();
+        }
+        finally
+        {
+            conn.Close();
+        }
         if (result != null)
         {
             return result.ToString();
@@ -189,12 +220,13 @@ internal class MsSQLDatabase
             paramS = (paramS.Substring(0, paramS.Length - 3));
         }
 
+        SqlConnection conn = null;
         try
         {
             Hashtable prms = UpdateWith(data, param);
 
             string str = String.Format("update {0} set {1} where {2};", tableName, dataS, paramS);
-            SqlConnection conn = new SqlConnection(dbConnection);
+            conn = new SqlConnection(dbConnection);
 
             SqlCommand cmd = new SqlCommand();
             cmd.CommandTimeout = 0;
@@ -211,6 +243,14 @@ internal class MsSQLDatabase
         catch (Exception err)
         {
             id = 0;
+            throw;
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Close();
+            }
         }
 
         return id;
@@ -350,6 +390,7 @@ internal class MsSQLDatabase
         string paramS = "";
         int id = 0;
 
+        SqlConnection conn = null;
         try
         {
             if (param.Count >= 1)
@@ -362,7 +403,7 @@ internal class MsSQLDatabase
             }
 
             string str = String.Format("delete from {0} where {1};", tableName, paramS);
-            SqlConnection conn = new SqlConnection(dbConnection);
+            conn = new SqlConnection(dbConnection);
 
             SqlCommand cmd = new SqlCommand();
             cmd.CommandTimeout = 0;
@@ -377,6 +418,14 @@ internal class MsSQLDatabase
         catch (Exception err)
         {
             id = 0;
+            throw;
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Close();
+            }
         }
 
         return id;
@@ -516,10 +565,11 @@ internal class MsSQLDatabase
         cols = (cols.Substring(0, cols.Length - 1));
         vals = (vals.Substring(0, vals.Length - 1));
 
+        SqlConnection conn = null;
         try
         {
             string str = String.Format("insert into {0}({1}) values({2});", tableName, cols, vals);
-            SqlConnection conn = new SqlConnection(dbConnection);
+            conn = new SqlConnection(dbConnection);
 
             SqlCommand cmd = new SqlCommand();
             cmd.CommandTimeout = 0;
@@ -534,6 +584,14 @@ internal class MsSQLDatabase
         catch (SqlException err)
         {
             id = 0;
+            throw;
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Close();
+            }
         }
 
         return id;
@@ -688,7 +746,7 @@ internal class MsSQLDatabase
     {
         try
         {
-            DataTable d = this.GetDataTable("select NAME from SQLITE_MASTER where type='table' order by NAME;");
+            DataTable d = this.GetDataTable("select TABLE_NAME as NAME from INFORMATION_SCHEMA.TABLES where TABLE_TYPE='BASE TABLE' order by TABLE_NAME;");
             foreach (DataRow row in d.Rows)
             {
                 this.ClearTable(row["NAME"].ToString());
