@@ -669,9 +669,8 @@ namespace Britevan.Center.RestApi
                 if (tablo.Rows.Count > 0)
                 {
                     var dr = tablo.Rows[0];
-                    // Both this line and the next write to SirketKodu. After both run, the value
-                    // read from the SirketKodu column is the one that remains.
-                    modelBilgileri.SirketKodu = Convert.ToInt32(dr["SubeKodu"]);
+                    // The branch code and the company code are each read from their own column.
+                    modelBilgileri.SubeKodu = Convert.ToInt32(dr["SubeKodu"]);
                     modelBilgileri.SirketKodu = Convert.ToInt32(dr["SirketKodu"]);
                     modelBilgileri.SubeAdi = Convert.ToString(dr["SubeAdi"]);
                     modelBilgileri.Adres = Convert.ToString(dr["Adres"]);
