@@ -1332,7 +1332,7 @@ AND SubeKodu = @SubeKodu";
             if (sirket.Rows.Count > 0)
             {
                 var row = sirket.Rows[0];
-                subeBilgi.SirketKodu = Convert.ToInt32(row["SubeKodu"]);
+                subeBilgi.SubeKodu = Convert.ToInt32(row["SubeKodu"]);
                 subeBilgi.SirketKodu = Convert.ToInt32(row["SirketKodu"]);
                 subeBilgi.SubeAdi = Convert.ToString(row["SubeAdi"]);
                 subeBilgi.Adres = Convert.ToString(row["Adres"]);
