@@ -30,7 +30,7 @@ public class PayThemVVSClient
 
     private string GenerateTimestamp()
     {
-        return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        return DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
     }
 
     private string GenerateHash(string content, string privateKey)
