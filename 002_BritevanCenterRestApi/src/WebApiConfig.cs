@@ -20,7 +20,7 @@ namespace Britevan.Center.RestApi
                 defaults: new { id = RouteParameter.Optional }
             );
 
-            config.IncludeErrorDetailPolicy = System.Web.Http.IncludeErrorDetailPolicy.Always;
+            config.IncludeErrorDetailPolicy = System.Web.Http.IncludeErrorDetailPolicy.LocalOnly;
         }
     }
 }
