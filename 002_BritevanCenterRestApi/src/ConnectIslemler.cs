@@ -307,7 +307,8 @@ SELECT
             }
             catch (Exception ex)
             {
-                XtraMessageBox.Show(ex.Message, "Hata", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                if (Environment.UserInteractive)
+                    XtraMessageBox.Show(ex.Message, "Hata", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             return sonuc;
         }

@@ -1203,9 +1203,9 @@ AND SubeKodu = @SubeKodu";
         }
         catch (Exception e)
         {
-            // The dialog is shown from inside the reader. Any caller of this method therefore puts
-            // a modal box in front of the user on failure.
-            XtraMessageBox.Show(e.Message, "Hata", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            // The dialog is shown from inside the reader, and only where a user can answer it.
+            if (Environment.UserInteractive)
+                XtraMessageBox.Show(e.Message, "Hata", MessageBoxButtons.OK, MessageBoxIcon.Error);
             uretimParametre = null;
         }
         return uretimParametre;
