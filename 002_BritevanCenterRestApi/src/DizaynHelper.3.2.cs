@@ -176,7 +176,8 @@ namespace Britevan.Center.RestApi
                                     CariKarti [CariKarti]  WITH(NOLOCK) ON (CariKarti.CariKodu = Fatura.CariKodu) 
                                     INNER JOIN
                                     StokHareket [StokHareket]  WITH(NOLOCK) ON ( (StokHareket.FisNo = Fatura.FaturaNo) AND  (StokHareket.FaturaTip = Fatura.FaturaTip) AND
-                                                                   (StokHareket.CariKod = Fatura.CariKodu) ) 
+                                                                   (StokHareket.CariKod = Fatura.CariKodu) AND
+                                                                   (StokHareket.SirketKodu = Fatura.SirketKodu) AND (StokHareket.SubeKodu = Fatura.SubeKodu) ) 
                                     INNER JOIN
                                     StokKarti [StokKarti]  WITH(NOLOCK) ON (StokKarti.StokKodu = StokHareket.StokKodu) 
                                     LEFT JOIN
