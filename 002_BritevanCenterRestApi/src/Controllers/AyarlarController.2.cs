@@ -136,16 +136,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += $" AND {search.Column} {">"} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {">"} @{search.Column}_Min";
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += $" AND {search.Column} {"<="} @{search.Column}";
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += $" AND {search.Column} {">="} @{search.Column}";
-                            parameters["@" + search.Column] = search.Value;
+                            filter += $" AND {search.Column} {">="} @{search.Column}_Min";
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += $" AND ({search.Column} {"between"} @{search.Column} AND @{search.Column}2)";

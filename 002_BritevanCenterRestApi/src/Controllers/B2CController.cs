@@ -111,16 +111,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // The upper bound goes in a second parameter with a "2" suffix, so
@@ -620,16 +620,16 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += String.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);
@@ -1467,16 +1467,16 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += String.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);
@@ -1620,16 +1620,16 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += String.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);
@@ -1768,16 +1768,16 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += String.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);
@@ -1916,16 +1916,16 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += String.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);

@@ -166,16 +166,16 @@ namespace Britevan.Center.RestApi.Controllers
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereStr += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            param["@" + item.Column] = item.Value;
+                            whereStr += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             whereStr += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereStr += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            param["@" + item.Column] = item.Value;
+                            whereStr += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             whereStr += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);
@@ -663,16 +663,16 @@ namespace Britevan.Center.RestApi.Controllers
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereStr += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            param["@" + item.Column] = item.Value;
+                            whereStr += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             whereStr += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereStr += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            param["@" + item.Column] = item.Value;
+                            whereStr += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             whereStr += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);
@@ -1232,16 +1232,16 @@ namespace Britevan.Center.RestApi.Controllers
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereStr += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            param["@" + item.Column] = item.Value;
+                            whereStr += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             whereStr += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereStr += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            param["@" + item.Column] = item.Value;
+                            whereStr += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             whereStr += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);

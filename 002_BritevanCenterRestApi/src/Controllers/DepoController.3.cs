@@ -94,16 +94,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += String.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);
@@ -344,16 +344,16 @@ and s.Id IN (
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += String.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += String.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += String.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += String.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);

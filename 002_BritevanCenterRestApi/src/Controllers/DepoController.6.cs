@@ -327,16 +327,16 @@ having SUM(sth.ToplananMiktar) > 0";
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // Between binds two parameters, the column name for the lower bound

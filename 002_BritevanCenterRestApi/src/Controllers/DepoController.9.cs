@@ -317,8 +317,8 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters[$"@{search.Column}"] = search.Value;
                             break;
                         case FilterOperator.GreaterThan:
-                            filter += $" AND {search.Column} > @{search.Column}";
-                            parameters[$"@{search.Column}"] = search.Value;
+                            filter += $" AND {search.Column} > @{search.Column}_Min";
+                            parameters[$"@{search.Column}_Min"] = search.Value;
                             break;
                         case FilterOperator.LessThanOrEqualTo:
                             filter +=
@@ -327,8 +327,8 @@ namespace Britevan.Center.RestApi.Controllers
                             break;
                         case FilterOperator.GreaterThanOrEqualTo:
                             filter +=
-                                $" AND {search.Column} >= @{search.Column}";
-                            parameters[$"@{search.Column}"] = search.Value;
+                                $" AND {search.Column} >= @{search.Column}_Min";
+                            parameters[$"@{search.Column}_Min"] = search.Value;
                             break;
                         case FilterOperator.Between:
                             filter +=

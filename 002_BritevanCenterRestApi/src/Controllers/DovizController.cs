@@ -111,16 +111,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += string.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);
@@ -521,16 +521,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
                             parameters["@" + search.Column] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
+                            parameters["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += string.Format(" AND ({0} {1} @{2} AND @{3}2)", search.Column, "between", search.Column, search.Column);

@@ -1082,16 +1082,16 @@ namespace Britevan.Center.RestApi.Controllers
                                 ht["@" + search.Column] = search.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThan:
-                                Where += $" AND {search.Column} {">"} @{search.Column}";
-                                ht["@" + search.Column] = search.Value;
+                                Where += $" AND {search.Column} {">"} @{search.Column}_Min";
+                                ht["@" + search.Column + "_Min"] = search.Value;
                                 break;
                             case SearchModel.FilterOperator.LessThanOrEqualTo:
                                 Where += $" AND {search.Column} {"<="} @{search.Column}";
                                 ht["@" + search.Column] = search.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                                Where += $" AND {search.Column} {">="} @{search.Column}";
-                                ht["@" + search.Column] = search.Value;
+                                Where += $" AND {search.Column} {">="} @{search.Column}_Min";
+                                ht["@" + search.Column + "_Min"] = search.Value;
                                 break;
                             case SearchModel.FilterOperator.Between:
                                 Where += $" AND ({search.Column} {"between"} @{search.Column} AND @{search.Column + "2"})";

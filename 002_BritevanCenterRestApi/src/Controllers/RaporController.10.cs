@@ -108,16 +108,16 @@ namespace Britevan.Center.RestApi.Controllers
                             ht["@" + q.Column] = q.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            where += string.Format(" AND {0} {1} @{2}", q.Column, ">", q.Column);
-                            ht["@" + q.Column] = q.Value;
+                            where += string.Format(" AND {0} {1} @{2}_Min", q.Column, ">", q.Column);
+                            ht["@" + q.Column + "_Min"] = q.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             where += string.Format(" AND {0} {1} @{2}", q.Column, "<=", q.Column);
                             ht["@" + q.Column] = q.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            where += string.Format(" AND {0} {1} @{2}", q.Column, ">=", q.Column);
-                            ht["@" + q.Column] = q.Value;
+                            where += string.Format(" AND {0} {1} @{2}_Min", q.Column, ">=", q.Column);
+                            ht["@" + q.Column + "_Min"] = q.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             where += string.Format(" AND ({0} {1} @{2} AND @{3}2)", q.Column, "between", q.Column, q.Column);

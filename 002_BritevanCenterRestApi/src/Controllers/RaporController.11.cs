@@ -109,16 +109,16 @@ namespace Britevan.Center.RestApi.Controllers
                             params1["@" + item.Column] = item.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.GreaterThan:
-                            whereAdded += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            params1["@" + item.Column] = item.Value;
+                            whereAdded += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            params1["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.LessThanOrEqualTo:
                             whereAdded += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                             params1["@" + item.Column] = item.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereAdded += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            params1["@" + item.Column] = item.Value;
+                            whereAdded += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                            params1["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.Between:
                             // The upper bound uses the column's parameter name with "2" added, so

@@ -127,16 +127,16 @@ namespace Britevan.Center.RestApi.Controllers
 								   hashtable["@" + item.Column] = item.Value;
 								   break;
 							  case SearchModel.FilterOperator.GreaterThan:
-								   _ekFiltre2 += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-								   hashtable["@" + item.Column] = item.Value;
+								   _ekFiltre2 += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+								   hashtable["@" + item.Column + "_Min"] = item.Value;
 								   break;
 							  case SearchModel.FilterOperator.LessThanOrEqualTo:
 								   _ekFiltre2 += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
 								   hashtable["@" + item.Column] = item.Value;
 								   break;
 							  case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-								   _ekFiltre2 += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-								   hashtable["@" + item.Column] = item.Value;
+								   _ekFiltre2 += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+								   hashtable["@" + item.Column + "_Min"] = item.Value;
 								   break;
 							  // Between uses @Column for the lower bound and @Column2 for the
 							  // upper bound.

@@ -83,16 +83,16 @@ namespace Britevan.Center.RestApi.Controllers
                             t["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            sqlWhere += $" AND {item.Column} {">"} @{item.Column}";
-                            t["@" + item.Column] = item.Value;
+                            sqlWhere += $" AND {item.Column} {">"} @{item.Column}_Min";
+                            t["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             sqlWhere += $" AND {item.Column} {"<="} @{item.Column}";
                             t["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            sqlWhere += $" AND {item.Column} {">="} @{item.Column}";
-                            t["@" + item.Column] = item.Value;
+                            sqlWhere += $" AND {item.Column} {">="} @{item.Column}_Min";
+                            t["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             sqlWhere += $" AND ({item.Column} {"between"} @{item.Column} AND @{item.Column}2)";
@@ -267,16 +267,16 @@ namespace Britevan.Center.RestApi.Controllers
                             t["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            sqlWhere += $" AND {item.Column} {">"} @{item.Column}";
-                            t["@" + item.Column] = item.Value;
+                            sqlWhere += $" AND {item.Column} {">"} @{item.Column}_Min";
+                            t["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             sqlWhere += $" AND {item.Column} {"<="} @{item.Column}";
                             t["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            sqlWhere += $" AND {item.Column} {">="} @{item.Column}";
-                            t["@" + item.Column] = item.Value;
+                            sqlWhere += $" AND {item.Column} {">="} @{item.Column}_Min";
+                            t["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             sqlWhere += $" AND ({item.Column} {"between"} @{item.Column} AND @{item.Column}2)";

@@ -456,16 +456,16 @@ namespace Britevan.Center.RestApi.Controllers
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            where += $" AND {item.Column} {">"} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {">"} @{item.Column}_Min";
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             where += $" AND {item.Column} {"<="} @{item.Column}";
                             param["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            where += $" AND {item.Column} {">="} @{item.Column}";
-                            param["@" + item.Column] = item.Value;
+                            where += $" AND {item.Column} {">="} @{item.Column}_Min";
+                            param["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             where += $" AND ({item.Column} {"between"} @{item.Column} AND @{item.Column}2)";

@@ -126,16 +126,16 @@ namespace Britevan.Center.RestApi.Controllers
                             pars["@" + src.Column] = src.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            searchText += string.Format(" AND {0} {1} @{2}", src.Column, ">", src.Column);
-                            pars["@" + src.Column] = src.Value;
+                            searchText += string.Format(" AND {0} {1} @{2}_Min", src.Column, ">", src.Column);
+                            pars["@" + src.Column + "_Min"] = src.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             searchText += string.Format(" AND {0} {1} @{2}", src.Column, "<=", src.Column);
                             pars["@" + src.Column] = src.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            searchText += string.Format(" AND {0} {1} @{2}", src.Column, ">=", src.Column);
-                            pars["@" + src.Column] = src.Value;
+                            searchText += string.Format(" AND {0} {1} @{2}_Min", src.Column, ">=", src.Column);
+                            pars["@" + src.Column + "_Min"] = src.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // Between needs two parameters: @Column for the lower bound and
@@ -425,16 +425,16 @@ namespace Britevan.Center.RestApi.Controllers
                             pars["@" + src.Column] = src.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            searchText += string.Format(" AND {0} {1} @{2}", src.Column, ">", src.Column);
-                            pars["@" + src.Column] = src.Value;
+                            searchText += string.Format(" AND {0} {1} @{2}_Min", src.Column, ">", src.Column);
+                            pars["@" + src.Column + "_Min"] = src.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             searchText += string.Format(" AND {0} {1} @{2}", src.Column, "<=", src.Column);
                             pars["@" + src.Column] = src.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            searchText += string.Format(" AND {0} {1} @{2}", src.Column, ">=", src.Column);
-                            pars["@" + src.Column] = src.Value;
+                            searchText += string.Format(" AND {0} {1} @{2}_Min", src.Column, ">=", src.Column);
+                            pars["@" + src.Column + "_Min"] = src.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             searchText += string.Format(" AND ({0} {1} @{2} AND @{3}2)", src.Column, "between", src.Column, src.Column);

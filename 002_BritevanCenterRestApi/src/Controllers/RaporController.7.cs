@@ -137,16 +137,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameter["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            where += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            parameter["@" + item.Column] = item.Value;
+                            where += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            parameter["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             where += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                             parameter["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            where += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            parameter["@" + item.Column] = item.Value;
+                            where += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                            parameter["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             where += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);
@@ -403,16 +403,16 @@ namespace Britevan.Center.RestApi.Controllers
                                 parameter["@" + item.Column] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThan:
-                                where += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                                parameter["@" + item.Column] = item.Value;
+                                where += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                                parameter["@" + item.Column + "_Min"] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.LessThanOrEqualTo:
                                 where += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                                 parameter["@" + item.Column] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                                where += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                                parameter["@" + item.Column] = item.Value;
+                                where += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                                parameter["@" + item.Column + "_Min"] = item.Value;
                                 break;
                             case SearchModel.FilterOperator.Between:
                                 where += string.Format(" AND ({0} {1} @{2} AND @{3}2)", item.Column, "between", item.Column, item.Column);

@@ -395,16 +395,16 @@ namespace Britevan.Center.RestApi.Controllers
                             ht["@" + sf.Column] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, ">", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}_Min", sf.Column, ">", sf.Column);
+                            ht["@" + sf.Column + "_Min"] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, "<=", sf.Column);
                             ht["@" + sf.Column] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            whereQuery += string.Format(" AND {0} {1} @{2}", sf.Column, ">=", sf.Column);
-                            ht["@" + sf.Column] = sf.Value;
+                            whereQuery += string.Format(" AND {0} {1} @{2}_Min", sf.Column, ">=", sf.Column);
+                            ht["@" + sf.Column + "_Min"] = sf.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             whereQuery += string.Format(" AND ({0} {1} @{2} AND @{3}2)", sf.Column, "between", sf.Column, sf.Column);

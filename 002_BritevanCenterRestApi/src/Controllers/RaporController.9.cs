@@ -222,9 +222,9 @@ namespace Britevan.Center.RestApi.Controllers
                             queryParameters["@" + s.Column] = s.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.GreaterThan:
-                            where += string.Format(" AND {0} {1} @{2}",
+                            where += string.Format(" AND {0} {1} @{2}_Min",
                                 s.Column, ">", s.Column);
-                            queryParameters["@" + s.Column] = s.Value;
+                            queryParameters["@" + s.Column + "_Min"] = s.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.LessThanOrEqualTo:
                             where += string.Format(" AND {0} {1} @{2}",
@@ -232,9 +232,9 @@ namespace Britevan.Center.RestApi.Controllers
                             queryParameters["@" + s.Column] = s.Value;
                             break;
                         case Models.Genel.SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            where += string.Format(" AND {0} {1} @{2}",
+                            where += string.Format(" AND {0} {1} @{2}_Min",
                                 s.Column, ">=", s.Column);
-                            queryParameters["@" + s.Column] = s.Value;
+                            queryParameters["@" + s.Column + "_Min"] = s.Value;
                             break;
                         // The upper bound goes in a second parameter named after the column with a
                         // "2" suffix.

@@ -113,16 +113,16 @@ namespace Britevan.Center.RestApi.Controllers
                             ht["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            searchWhere += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            ht["@" + item.Column] = item.Value;
+                            searchWhere += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            ht["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             searchWhere += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                             ht["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            searchWhere += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            ht["@" + item.Column] = item.Value;
+                            searchWhere += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                            ht["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // Between binds two parameters: "@Col" for the lower bound and "@Col2"

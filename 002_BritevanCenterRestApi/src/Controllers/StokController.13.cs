@@ -117,8 +117,8 @@ namespace Britevan.Center.RestApi.Controllers
                             break;
 
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            parameters["@" + item.Column + "_Min"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
@@ -356,8 +356,8 @@ FETCH NEXT @Take ROWS ONLY;";
                             break;
 
                         case SearchModel.FilterOperator.GreaterThan:
-                            whereClause += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            parameters["@" + item.Column] = item.Value;
+                            whereClause += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            parameters["@" + item.Column + "_Min"] = item.Value;
                             break;
 
                         case SearchModel.FilterOperator.LessThanOrEqualTo:

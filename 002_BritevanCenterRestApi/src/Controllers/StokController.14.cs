@@ -347,16 +347,16 @@ where seri.SeriNo = @SeriNo and seri.GCKod = 'G'";
               ht["@" + search.Column] = search.Value;
               break;
             case SearchModel.FilterOperator.GreaterThan:
-              filterText += $" AND {search.Column} {">"} @{search.Column}";
-              ht["@" + search.Column] = search.Value;
+              filterText += $" AND {search.Column} {">"} @{search.Column}_Min";
+              ht["@" + search.Column + "_Min"] = search.Value;
               break;
             case SearchModel.FilterOperator.LessThanOrEqualTo:
               filterText += $" AND {search.Column} {"<="} @{search.Column}";
               ht["@" + search.Column] = search.Value;
               break;
             case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-              filterText += $" AND {search.Column} {">="} @{search.Column}";
-              ht["@" + search.Column] = search.Value;
+              filterText += $" AND {search.Column} {">="} @{search.Column}_Min";
+              ht["@" + search.Column + "_Min"] = search.Value;
               break;
             case SearchModel.FilterOperator.Between:
               // Between binds a second parameter with a "2" suffix, e.g. @Fiyat and @Fiyat2.

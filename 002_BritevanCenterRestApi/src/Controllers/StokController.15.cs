@@ -106,16 +106,16 @@ namespace Britevan.Center.RestApi.Controllers {
                             parameters["@" + s.Column] = s.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, ">", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">", s.Column);
+                            parameters["@" + s.Column + "_Min"] = s.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "<=", s.Column);
                             parameters["@" + s.Column] = s.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, ">=", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">=", s.Column);
+                            parameters["@" + s.Column + "_Min"] = s.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // Between needs a second parameter named with a trailing "2"; for
@@ -310,16 +310,16 @@ FETCH NEXT @Take ROWS ONLY;";
                             parameters["@" + s.Column] = s.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, ">", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">", s.Column);
+                            parameters["@" + s.Column + "_Min"] = s.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "<=", s.Column);
                             parameters["@" + s.Column] = s.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, ">=", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">=", s.Column);
+                            parameters["@" + s.Column + "_Min"] = s.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             searchSql += string.Format(" AND ({0} {1} @{2} AND @{3}2)", s.Column, "between", s.Column, s.Column);

@@ -118,8 +118,8 @@ namespace Britevan.Center.RestApi.Controllers
                             }
                         case FilterOperator.GreaterThan:
                             {
-                                sqlFilters += $" AND {item.Column} {">"} @{item.Column}";
-                                ht[$"@{item.Column}"] = item.Value;
+                                sqlFilters += $" AND {item.Column} {">"} @{item.Column}_Min";
+                                ht[$"@{item.Column}_Min"] = item.Value;
                                 break;
                             }
                         case FilterOperator.LessThanOrEqualTo:
@@ -130,8 +130,8 @@ namespace Britevan.Center.RestApi.Controllers
                             }
                         case FilterOperator.GreaterThanOrEqualTo:
                             {
-                                sqlFilters += $" AND {item.Column} {">="} @{item.Column}";
-                                ht[$"@{item.Column}"] = item.Value;
+                                sqlFilters += $" AND {item.Column} {">="} @{item.Column}_Min";
+                                ht[$"@{item.Column}_Min"] = item.Value;
                                 break;
                             }
                         case FilterOperator.Between:

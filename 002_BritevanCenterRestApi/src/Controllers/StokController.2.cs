@@ -111,16 +111,16 @@ namespace Britevan.Center.RestApi.Controllers
                             parameter["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            searchQuery += string.Format(" AND {0} {1} @{2}", item.Column, ">", item.Column);
-                            parameter["@" + item.Column] = item.Value;
+                            searchQuery += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">", item.Column);
+                            parameter["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
                             searchQuery += string.Format(" AND {0} {1} @{2}", item.Column, "<=", item.Column);
                             parameter["@" + item.Column] = item.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            searchQuery += string.Format(" AND {0} {1} @{2}", item.Column, ">=", item.Column);
-                            parameter["@" + item.Column] = item.Value;
+                            searchQuery += string.Format(" AND {0} {1} @{2}_Min", item.Column, ">=", item.Column);
+                            parameter["@" + item.Column + "_Min"] = item.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             // Between uses two parameters, @Col and @Col2, so Value is the lower

@@ -251,16 +251,16 @@ namespace Britevan.Center.RestApi.Controllers
                             queryParams["@" + search.Column] = search.Value;
                             break;
                         case FilterOperator.GreaterThan:
-                            whereCon += $" AND {search.Column} {">"} @{search.Column}";
-                            queryParams["@" + search.Column] = search.Value;
+                            whereCon += $" AND {search.Column} {">"} @{search.Column}_Min";
+                            queryParams["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case FilterOperator.LessThanOrEqualTo:
                             whereCon += $" AND {search.Column} {"<="} @{search.Column}";
                             queryParams["@" + search.Column] = search.Value;
                             break;
                         case FilterOperator.GreaterThanOrEqualTo:
-                            whereCon += $" AND {search.Column} {">="} @{search.Column}";
-                            queryParams["@" + search.Column] = search.Value;
+                            whereCon += $" AND {search.Column} {">="} @{search.Column}_Min";
+                            queryParams["@" + search.Column + "_Min"] = search.Value;
                             break;
                         case FilterOperator.Between:
                             whereCon += $" AND ({search.Column} {"between"} @{search.Column} AND @{search.Column}2)";

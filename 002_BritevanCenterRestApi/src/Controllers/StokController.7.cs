@@ -114,16 +114,16 @@ namespace Britevan.Center.RestApi.Controllers
                                 dt["@" + filter.Column] = filter.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThan:
-                                filtreler += string.Format(" AND {0} {1} @{2}", filter.Column, ">", filter.Column);
-                                dt["@" + filter.Column] = filter.Value;
+                                filtreler += string.Format(" AND {0} {1} @{2}_Min", filter.Column, ">", filter.Column);
+                                dt["@" + filter.Column + "_Min"] = filter.Value;
                                 break;
                             case SearchModel.FilterOperator.LessThanOrEqualTo:
                                 filtreler += string.Format(" AND {0} {1} @{2}", filter.Column, "<=", filter.Column);
                                 dt["@" + filter.Column] = filter.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                                filtreler += string.Format(" AND {0} {1} @{2}", filter.Column, ">=", filter.Column);
-                                dt["@" + filter.Column] = filter.Value;
+                                filtreler += string.Format(" AND {0} {1} @{2}_Min", filter.Column, ">=", filter.Column);
+                                dt["@" + filter.Column + "_Min"] = filter.Value;
                                 break;
                             // BETWEEN needs two parameters, @Column and @Column2. Value is the
                             // lower bound and Value2 the upper bound, and both ends are inclusive.
@@ -601,16 +601,16 @@ namespace Britevan.Center.RestApi.Controllers
                                 dt["@" + filter.Column] = filter.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThan:
-                                filtreler += string.Format(" AND {0} {1} @{2}", filter.Column, ">", filter.Column);
-                                dt["@" + filter.Column] = filter.Value;
+                                filtreler += string.Format(" AND {0} {1} @{2}_Min", filter.Column, ">", filter.Column);
+                                dt["@" + filter.Column + "_Min"] = filter.Value;
                                 break;
                             case SearchModel.FilterOperator.LessThanOrEqualTo:
                                 filtreler += string.Format(" AND {0} {1} @{2}", filter.Column, "<=", filter.Column);
                                 dt["@" + filter.Column] = filter.Value;
                                 break;
                             case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                                filtreler += string.Format(" AND {0} {1} @{2}", filter.Column, ">=", filter.Column);
-                                dt["@" + filter.Column] = filter.Value;
+                                filtreler += string.Format(" AND {0} {1} @{2}_Min", filter.Column, ">=", filter.Column);
+                                dt["@" + filter.Column + "_Min"] = filter.Value;
                                 break;
                             case SearchModel.FilterOperator.Between:
                                 // As with Kod-2, BETWEEN uses @Column for the lower bound and
