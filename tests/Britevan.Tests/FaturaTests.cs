@@ -130,6 +130,8 @@ namespace Britevan.Tests
             var liste = Api.Post($"api/fatura/{token}/liste?faturaTip=AlisFaturasi&detail=false", filtre);
             Assert.Equal(2, (int)liste["PageInfo"]["TotalCount"]);
             Assert.Equal(no2, (string)liste["Data"].Single()["FaturaNo"]);
+            var aralik = new { PageSize = 10, OrderColumn = "FaturaNo", Search = new[] { new { Column = "CariKodu", Operator = "Equals", Value = cari }, new { Column = "FaturaNo", Operator = "GreaterThanOrEqualTo", Value = no1 }, new { Column = "FaturaNo", Operator = "LessThanOrEqualTo", Value = no2 } } };
+            Assert.Equal(2, (int)Api.Post($"api/fatura/{token}/liste?faturaTip=AlisFaturasi&detail=false", aralik)["PageInfo"]["TotalCount"]);
             var detay = Api.Post($"api/fatura/{token}/liste?faturaTip=AlisFaturasi&detail=true", filtre);
             Assert.Contains(no2, detay.ToString());
             Assert.Contains(stok + "K", detay.ToString());

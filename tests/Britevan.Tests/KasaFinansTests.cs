@@ -152,6 +152,9 @@ namespace Britevan.Tests
             Assert.True((bool)Api.Post($"api/finans/{token}/giderFisi/kaydet", Fis(id, "G1", "N", kasa, "C", cari, 130))["Status"]);
             Assert.Equal(130m, (decimal)Api.Post($"api/finans/{token}/giderFisi/oku/{id}", new { })["Data"]["KdvDahilTutar"]);
             Assert.Equal(130m, Convert.ToDecimal(Api.Scalar("SELECT Tutar FROM KasaHareket WHERE KasaKodu = @p0 AND FisNo = 'G1'", kasa)));
+            int id2 = (int)liste.Single(f => (string)f["FisNo"] == "G2")["Id"];
+            Assert.True((bool)Api.Post($"api/finans/{token}/giderFisi/kaydet", Fis(id2, "G2B", "B", hesap, "N", kasa, 50))["Status"]);
+            Assert.Equal("G2B", Api.Scalar("SELECT FisNo FROM KasaHareket WHERE KasaKodu = @p0 AND FisNo LIKE 'G2%'", kasa));
 
             Assert.True((bool)Api.Delete($"api/finans/{token}/giderFisi/sil?giderHareketId={id}&fisNo=G1&giderTarih=2026-12-12")["Status"]);
             Assert.Equal(0, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM KasaHareket WHERE KasaKodu = @p0 AND FisNo = 'G1'", kasa)));
@@ -161,6 +164,9 @@ namespace Britevan.Tests
             string dovizli = Api.Benzersiz("H");
             Api.Scalar("INSERT INTO BankaHesap (HesapKodu, Aciklama, BankaKodu, HesSubeKodu, Durum, HesapTipi, DovizliHesap, DovizTipi, SirketKodu, SubeKodu) VALUES (@p0, 'USD', 'ZB', '001', 1, 0, 1, 1, 1, 1)", dovizli);
             Assert.False((bool)Api.Post($"api/finans/{token}/giderFisi/kaydet", Fis(0, "G5", "B", dovizli, "C", cari, 10))["Status"]);
+            int id3 = (int)liste.Single(f => (string)f["FisNo"] == "G3")["Id"];
+            Assert.False((bool)Api.Post($"api/finans/{token}/giderFisi/kaydet", Fis(id3, "G3", "C", cari, "B", dovizli, 70))["Status"]);
+            Assert.Equal(70m, Convert.ToDecimal(Api.Scalar("SELECT Alacak FROM CariHareket WHERE CariKodu = @p0 AND OdemeKodu = 'GIDER-G3'", cari)));
         }
 
         [Fact]
