@@ -17,7 +17,7 @@ runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net48/xunit.console.e
 mono "$runner" tests/Britevan.Tests/bin/Debug/net48/Britevan.Tests.dll -noshadow -parallel none | tee .run/tests.log
 code=${PIPESTATUS[0]}
 "$root/stop.sh"
-# MsSQLDatabase.GetDataTable swallows SQL errors: any statement the stand-in could not run fails the run.
+# A statement the stand-in could not run also fails the run, whether or not the code passed its error on.
 sqlerrors=$(grep -c " ERROR db=" .run/sqlserver.log)
 [ "$sqlerrors" -gt 0 ] && { grep -A6 " ERROR db=" .run/sqlserver.log; echo "stand-in log: $sqlerrors failed statements"; code=1; }
 summary=$(grep -E "Total: [0-9]+" .run/tests.log | tail -1)
