@@ -108,32 +108,32 @@ namespace Britevan.Center.RestApi.Controllers
 
                 if (faturaModel.Tipi == Tipi.Acik)
                 {
-                    bool cariRisklimi = false;
-                    bool cariSatisRisklimi = false;
-                    bool cariAlisRisklimi = false;
+                    bool siparisRisklimi = false;
+                    bool irsaliyeRisklimi = false;
+                    bool faturaRisklimi = false;
                     decimal riskTutari = 0;
-                    CariIslemler.CariRiskKontrol(faturaModel.CariKodu, out cariRisklimi, out cariSatisRisklimi, out cariAlisRisklimi, out riskTutari);
+                    CariIslemler.CariRiskKontrol(faturaModel.CariKodu, out siparisRisklimi, out irsaliyeRisklimi, out faturaRisklimi, out riskTutari);
                     decimal toplamRisk = riskTutari + faturaModel.GenelToplam;
                     string riskMesaj = $"Dikkat! MÜŞTERİ RİSKLİ\n\nBelge Tutarı: {faturaModel.GenelToplam:n2}\nRisk Değeri: {riskTutari:n2}\nToplam Riski: {toplamRisk:n2}";
 
                     switch (faturaModel.FaturaTip)
                     {
                         case FaturaTip.SatisFaturasi:
-                            if (cariAlisRisklimi && toplamRisk > 0)
+                            if (faturaRisklimi && toplamRisk > 0)
                             {
                                 errors1.Add("Risk", new string[] { riskMesaj });
                                 return new ErrorDataResult<FaturaModel>(errors1, "Müşteri Risk");
                             }
                             break;
                         case FaturaTip.SatisIrsaliyesi:
-                            if (cariSatisRisklimi && toplamRisk > 0)
+                            if (irsaliyeRisklimi && toplamRisk > 0)
                             {
                                 errors1.Add("Risk", new string[] { riskMesaj });
                                 return new ErrorDataResult<FaturaModel>(errors1, "Müşteri Risk");
                             }
                             break;
                         case FaturaTip.MusteriSiparisi:
-                            if (cariRisklimi && toplamRisk > 0)
+                            if (siparisRisklimi && toplamRisk > 0)
                             {
                                 errors1.Add("Risk", new string[] { riskMesaj });
                                 return new ErrorDataResult<FaturaModel>(errors1, "Müşteri Risk");

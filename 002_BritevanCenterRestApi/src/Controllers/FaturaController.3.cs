@@ -117,31 +117,31 @@ namespace Britevan.Center.RestApi.Controllers
 
                 if (fatura.Tipi == Models.Fatura.Tipi.Acik)
                 {
-                    bool science = false;
-                    bool value = false;
-                    bool isKontrol = false;
+                    bool siparisRisklimi = false;
+                    bool irsaliyeRisklimi = false;
+                    bool faturaRisklimi = false;
                     decimal riskDegeri = 0;
-                    CariIslemler.CariRiskKontrol(fatura.CariKodu, out science, out value, out isKontrol, out riskDegeri);
+                    CariIslemler.CariRiskKontrol(fatura.CariKodu, out siparisRisklimi, out irsaliyeRisklimi, out faturaRisklimi, out riskDegeri);
                     decimal totalRisk = riskDegeri + fatura.GenelToplam;
                     string riskMsg = string.Format("Dikkat! MÜŞTERİ RİSKLİ\n\nBelge Tutarı: {0:n2}\nRisk Değeri: {1:n2}\nToplam Riski: {2:n2}", fatura.GenelToplam, riskDegeri, totalRisk);
                     switch (fatura.FaturaTip)
                     {
                         case FaturaTip.SatisFaturasi:
-                            if (isKontrol && totalRisk > 0)
+                            if (faturaRisklimi && totalRisk > 0)
                             {
                                 validList.Add("Risk", new[] { riskMsg });
                                 return new ErrorDataResult<FaturaModel>(validList, "Müşteri Risk");
                             }
                             break;
                         case FaturaTip.SatisIrsaliyesi:
-                            if (value && totalRisk > 0)
+                            if (irsaliyeRisklimi && totalRisk > 0)
                             {
                                 validList.Add("Risk", new[] { riskMsg });
                                 return new ErrorDataResult<FaturaModel>(validList, "Müşteri Risk");
                             }
                             break;
                         case FaturaTip.MusteriSiparisi:
-                            if (science && totalRisk > 0)
+                            if (siparisRisklimi && totalRisk > 0)
                             {
                                 validList.Add("Risk", new[] { riskMsg });
                                 return new ErrorDataResult<FaturaModel>(validList, "Müşteri Risk");
