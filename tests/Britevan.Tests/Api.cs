@@ -79,12 +79,12 @@ namespace Britevan.Tests
         }
 
         /// <summary>
-        /// The token of a new user whose own rights on the module allow nothing.
+        /// The token of a new user whose own rights on the module allow nothing, or only reading.
         /// </summary>
-        internal static string YetkisizToken(string modul)
+        internal static string YetkisizToken(string modul, bool okur = false)
         {
             string ad = YeniKullanici(Benzersiz("y") + "@example.com", "Y.1");
-            Scalar("INSERT INTO KullaniciYetki (KullaniciId, ModulId, ReadIslem, InsertIslem, UpdateIslem, DeleteIslem) SELECT K.Id, M.Id, 0, 0, 0, 0 FROM Kullanicilar K, Modul M WHERE K.KullaniciAdi = @p0 AND M.Child = @p1", ad, modul);
+            Scalar("INSERT INTO KullaniciYetki (KullaniciId, ModulId, ReadIslem, InsertIslem, UpdateIslem, DeleteIslem) SELECT K.Id, M.Id, @p2, 0, 0, 0 FROM Kullanicilar K, Modul M WHERE K.KullaniciAdi = @p0 AND M.Child = @p1", ad, modul, okur);
             return Token(ad, "Y.1");
         }
 

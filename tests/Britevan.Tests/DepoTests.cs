@@ -64,6 +64,10 @@ namespace Britevan.Tests
             Assert.Equal(d.Kod1 + "-S3", (string)Api.Scalar(seriler.Replace("COUNT(*)", "S.SeriNo"), d.Siparis2));
             Assert.False((bool)Api.Post($"{url}/{d.Toplama}/giris", new { StokKodu = d.Kod2, ToplananMiktar = 2, Seris = new object[0] })["Status"]);
             Assert.False((bool)Api.Post($"{url}/{d.Toplama}/giris", new { StokKodu = "YOK", ToplananMiktar = 1, Seris = new object[0] })["Status"]);
+            // A user who may only read the list neither picks nor finishes it.
+            string okur = $"api/depo/{Api.YetkisizToken("Toplama Listesi", true)}/toplama";
+            Assert.False((bool)Api.Post($"{okur}/{d.Toplama}/giris", new { StokKodu = d.Kod2, ToplananMiktar = 1, Seris = new object[0] })["Status"]);
+            Assert.False((bool)Api.Post($"{okur}/bitir/{d.Toplama}?forceFinish=true", new { })["Status"]);
 
             var detay = Api.Post($"{url}/detay/{d.Toplama}", TumSayfa)["Data"];
             var kalem = detay.Single(k => (string)k["Urun"] == d.Kod1);
@@ -116,6 +120,8 @@ namespace Britevan.Tests
             Assert.Equal("Beklemede", (string)liste["Durum"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/ekle", new { SiparisTipi = "I", PaketStokKodu = d.Kod1 + "K", Aciklama = "Koli 1" })["Status"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/ekle", new { SiparisTipi = "I", PaketStokKodu = d.Kod1 + "K", Aciklama = "Koli 2" })["Status"]);
+            string okur = $"api/depo/{Api.YetkisizToken("Toplama Listesi", true)}/paket/{d.Siparis1}";
+            Assert.False((bool)Api.Post($"{okur}/ekle", new { SiparisTipi = "I", PaketStokKodu = d.Kod1 + "K", Aciklama = "Koli 3" })["Status"]);
             var paketler = Api.Post($"{url}/paket/liste/{d.Siparis1}", TumSayfa)["Data"];
             long paket = (long)paketler.First()["Id"];
             Assert.Equal(2, paketler.Count());
@@ -124,6 +130,7 @@ namespace Britevan.Tests
             Assert.False((bool)Api.Post($"{url}/paketleme/bitir/{d.Siparis1}", new { })["Status"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Barkod1, Miktar = 2, Seris = new[] { new { SeriNo = d.Kod1 + "-S1", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S2", Miktar = 1 } } })["Status"]);
             Assert.False((bool)Api.Post($"{url}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 3, Seris = new object[0] })["Status"]);
+            Assert.False((bool)Api.Post($"{okur}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 1, Seris = new object[0] })["Status"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 1, Seris = new object[0] })["Status"]);
 
             var icerik = Api.Post($"{url}/paket/detay/{paket}", TumSayfa)["Data"];
@@ -195,6 +202,10 @@ namespace Britevan.Tests
             Assert.Equal(new[] { onay[0], red[0], sil[0] }, Liste("BeklemedekiTransferler"));
             var satir = Api.Post($"{url}/detay?durum=BeklemedekiTransferler", Ara("StokKodu", kod))["Data"].First();
             Assert.Equal((2.5m, 12.75m), ((decimal)satir["Miktar"], (decimal)satir["NetFiyat"]));
+            // A user who may only read transfers neither approves nor deletes them.
+            string okur = $"api/depo/{Api.YetkisizToken("Depolar arası transfer", true)}/dat";
+            Assert.False((bool)Api.Post($"{okur}/islem?id={onay[0]}&datIslem=Onay", new { FisNo = kod + "1", StokKodu = kod })["Status"]);
+            Assert.False((bool)Api.Post($"{okur}/islem?id={sil[0]}&datIslem=Sil", new { FisNo = kod + "3", StokKodu = kod })["Status"]);
             Assert.True((bool)Api.Post($"{url}/islem?id={onay[0]}&datIslem=Onay", new { FisNo = kod + "1", StokKodu = kod })["Status"]);
             Assert.True((bool)Api.Post($"{url}/islem?id={red[0]}&datIslem=Red", new { FisNo = kod + "2", StokKodu = kod })["Status"]);
             Assert.True((bool)Api.Post($"{url}/islem?id={sil[0]}&datIslem=Sil", new { FisNo = kod + "3", StokKodu = kod })["Status"]);

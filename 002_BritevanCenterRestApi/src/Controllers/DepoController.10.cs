@@ -63,9 +63,9 @@ namespace Britevan.Center.RestApi.Controllers
                 if (!security.Admin)
                 {
                     YetkiModel yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Depolar arası transfer");
-                    if (yetki != null && !yetki.ReadIslem)
+                    if (yetki != null && !(datIslem == DatIslemType.Sil ? yetki.DeleteIslem : yetki.UpdateIslem))
                     {
-                        return new ErrorDataResult<List<DatDetay>>(Resource.DatDetayListeYetkisizİslem);
+                        return new ErrorDataResult<List<DatDetay>>(Resource.YetkisizIslem);
                     }
                 }
                 /*kullanıcı yetki kontrol*/

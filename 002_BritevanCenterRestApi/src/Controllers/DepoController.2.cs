@@ -422,7 +422,7 @@ FETCH NEXT
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Toplama Listesi");
                     if (yetki != null)
                     {
-                        if (yetki.ReadIslem == false)
+                        if (yetki.UpdateIslem == false)
                         {
                             return new ErrorResult(Resources.Resource.YetkisizIslem + Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok);
                         }

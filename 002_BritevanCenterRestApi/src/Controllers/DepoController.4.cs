@@ -230,7 +230,7 @@ FETCH NEXT
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Toplama Listesi");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.UpdateIslem)
                         {
                             return new ErrorResult(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok);
                         }
@@ -466,7 +466,7 @@ FETCH NEXT
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Toplama Listesi");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.InsertIslem)
                         {
                             return new ErrorResult(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok);
                         }

@@ -38,7 +38,7 @@ namespace Britevan.Center.RestApi.Controllers
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Toplama Listesi");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem) return new ErrorResult($"{Resources.Resource.YetkisizIslem}:\n{Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok}");
+                        if (!yetki.InsertIslem) return new ErrorResult($"{Resources.Resource.YetkisizIslem}:\n{Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok}");
                     }
                 }
 
