@@ -69,6 +69,13 @@ namespace Britevan.Tests
 
             Assert.True((bool)Api.Post($"api/doviz/{token}/kur/kaydet", new { Tarih = "2026-11-30", DovizIsimId = id, DovizAlis = 43.1, DovizSatis = 43.3, EffAlis = 43, EffSatis = 43.4 })["Status"]);
             Assert.Equal(43.3m, (decimal)Api.Post($"api/doviz/{token}/kur/liste?tarih=2026-11-30", new { })["Data"].Single(k => (int)k["DovizIsimId"] == id)["DovizSatis"]);
+            // A user who may only read names and rates neither saves, edits nor deletes them.
+            string okurIsim = $"api/doviz/{Api.YetkisizToken("Döviz İsim", true)}/isim", okurKur = $"api/doviz/{Api.YetkisizToken("Döviz Kur", true)}/kur";
+            Assert.False((bool)Api.Post($"{okurIsim}/kaydet", new { Birim = 1, Isim = isim + "2", ErpId = "GBP", DovizSimge = "£" })["Status"]);
+            Assert.False((bool)Api.Put($"{okurIsim}/duzelt", new { Id = id, Birim = 1, Isim = isim, ErpId = "GBP", DovizSimge = "£" })["Status"]);
+            Assert.False((bool)Api.Delete($"{okurIsim}/sil?id={id}")["Status"]);
+            Assert.False((bool)Api.Post($"{okurKur}/kaydet", new { Tarih = "2026-11-30", DovizIsimId = id, DovizAlis = 1 })["Status"]);
+            Assert.False((bool)Api.Delete($"{okurKur}/sil?dovizIsimId={id}&tarih=2026-11-30")["Status"]);
             Assert.True((bool)Api.Delete($"api/doviz/{token}/kur/sil?dovizIsimId={id}&tarih=2026-11-30")["Status"]);
             Assert.DoesNotContain(Api.Post($"api/doviz/{token}/kur/liste?tarih=2026-11-30", new { })["Data"], k => (int)k["DovizIsimId"] == id);
 

@@ -245,9 +245,9 @@ namespace Britevan.Center.RestApi.Controllers
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Döviz İsim");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.InsertIslem)
                         {
-                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.DovizGoruntulemeYetkisiYok);
+                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem);
                         }
                     }
                 }
@@ -314,9 +314,9 @@ namespace Britevan.Center.RestApi.Controllers
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Döviz İsim");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.UpdateIslem)
                         {
-                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.DovizGoruntulemeYetkisiYok);
+                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem);
                         }
                     }
                 }
@@ -389,9 +389,9 @@ namespace Britevan.Center.RestApi.Controllers
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Döviz İsim");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.DeleteIslem)
                         {
-                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.DovizGoruntulemeYetkisiYok);
+                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem);
                         }
                     }
                 }
@@ -651,9 +651,9 @@ namespace Britevan.Center.RestApi.Controllers
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Döviz Kur");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.InsertIslem)
                         {
-                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.DovizGoruntulemeYetkisiYok);
+                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem);
                         }
                     }
                 }
@@ -717,9 +717,9 @@ namespace Britevan.Center.RestApi.Controllers
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Döviz Kur");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.DeleteIslem)
                         {
-                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.DovizGoruntulemeYetkisiYok);
+                            return new ErrorDataResult<List<DovizIsimModel>>(Resources.Resource.YetkisizIslem);
                         }
                     }
                 }
