@@ -143,6 +143,11 @@ namespace Britevan.Tests
             Assert.Equal(new[] { cari + "-2" }, Api.Post($"{url}/liste?status=New&startDate=2026-12-01&endDate=2026-12-31", ara)["Data"].Select(s => (string)s["SiparisNo"]));
 
             Assert.False((bool)Api.Post($"api/b2c/{Api.YetkisizToken("Stok Kart")}/siparis/liste?status=All&startDate=2026-12-01&endDate=2026-12-31", ara)["Status"]);
+
+            // A user who may only read the picking list neither saves orders nor moves them.
+            string okur = Api.YetkisizToken("Toplama Listesi", true);
+            Assert.Throws<Xunit.Sdk.TrueException>(() => SiparisleriKaydet(okur));
+            Assert.False((bool)Api.Post($"api/b2c/{okur}/siparis/durum/degistir?status=New", new[] { id })["Status"]);
         }
 
         [Fact]

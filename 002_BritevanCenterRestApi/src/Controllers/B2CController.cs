@@ -1010,9 +1010,9 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                     YetkiModel yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Toplama Listesi");
                     if (yetki != null)
                     {
-                        if (yetki.ReadIslem == false)
+                        if (yetki.InsertIslem == false)
                         {
-                            return new ErrorResult(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.CariGoruntulemeYetkisiYok);
+                            return new ErrorResult(Resources.Resource.YetkisizIslem);
                         }
                     }
                 }
@@ -1266,9 +1266,9 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                     YetkiModel yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Toplama Listesi");
                     if (yetki != null)
                     {
-                        if (yetki.ReadIslem == false)
+                        if (yetki.UpdateIslem == false)
                         {
-                            return new ErrorResult(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.CariGoruntulemeYetkisiYok);
+                            return new ErrorResult(Resources.Resource.YetkisizIslem);
                         }
                     }
                 }
