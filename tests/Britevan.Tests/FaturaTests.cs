@@ -186,6 +186,8 @@ namespace Britevan.Tests
         public void Documents_AreRefusedToAUserWithoutTheRight()
         {
             Assert.False((bool)Api.Post($"api/fatura/{Api.YetkisizToken("Satış Faturası")}/liste?faturaTip=SatisFaturasi", new { })["Status"]);
+            Assert.False((bool)Api.Post($"api/fatura/{Api.YetkisizToken("Müşteri Siparişi")}/liste?faturaTip=KapatilmisMusteriSiparisi", new { })["Status"]);
+            Assert.False((bool)Api.Post($"api/fatura/{Api.YetkisizToken("Satıcı Siparişi")}/liste?faturaTip=KapatilmisSaticiSiparisi", new { })["Status"]);
         }
     }
 }

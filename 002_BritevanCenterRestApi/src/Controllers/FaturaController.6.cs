@@ -44,8 +44,8 @@ namespace Britevan.Center.RestApi.Controllers
                     return new ErrorDataResult<List<FaturaListModel>>(true, message);
                 }
                 
-                // Admins skip the permission check. For types not listed in the switch, such as
-                // closed orders, yetki stays null and the request is allowed.
+                // Admins skip the permission check. Closed orders are checked against their
+                // order's module.
                 if (securityInfo.Admin == false)
                 {
                     YetkiModel yetki = null;
@@ -70,10 +70,12 @@ namespace Britevan.Center.RestApi.Controllers
                             yetkiHata = "Kullanıcının Satış İrsaliyesi görüntüleme yetkisi yoktur.";
                             break;
                         case FaturaTip.MusteriSiparisi:
+                        case FaturaTip.KapatilmisMusteriSiparisi:
                             yetki = Helper.KullaniciYetkiKontrol(securityInfo.KullaniciId, "Müşteri Siparişi");
                             yetkiHata = "Kullanıcının Müşteri Siparişi görüntüleme yetkisi yoktur.";
                             break;
                         case FaturaTip.SaticiSiparisi:
+                        case FaturaTip.KapatilmisSaticiSiparisi:
                             yetki = Helper.KullaniciYetkiKontrol(securityInfo.KullaniciId, "Satıcı Siparişi");
                             yetkiHata = "Kullanıcının Satıcı Siparişi görüntüleme yetkisi yoktur.";
                             break;
