@@ -33,6 +33,8 @@ namespace Britevan.Tests
             Assert.Contains("Subject: Britevan - Google Authenticator Setup", posta);
             Assert.Contains("Content-Id: <qrimage>", posta);
             Assert.Contains(secret, posta.Replace("=\r\n", ""));
+            // Asking again for the same address keeps the secret the authenticator already holds.
+            Assert.True((bool)Api.Post("api/kernel/google-otp", new { AppName = "Britevan", Email = eposta })["Status"]);
 
             string yanlis = Pin(secret, 5);
             var reddedildi = Api.Post("api/kernel/one-time-access-login", new { SirketKodu = 1, SubeKodu = 1, email = eposta, accessCode = yanlis });

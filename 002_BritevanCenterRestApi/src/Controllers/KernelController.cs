@@ -566,7 +566,9 @@ namespace Britevan.Center.RestApi.Controllers
                 {
                     Google.Authenticator.TwoFactorAuthenticator tfa = new Google.Authenticator.TwoFactorAuthenticator();
                     var key = OtpNet.KeyGeneration.GenerateRandomKey(20); // Tüm ya da herhangi bir kullanıcıya özel secret key 
-                    string secretKey = Google.Authenticator.Base32Encoding.ToString(key);
+                    // A user who already has a secret keeps it, so the authenticator already set up goes on working.
+                    string secretKey = Convert.ToString(table.Rows[0]["SecretKey"]);
+                    if (string.IsNullOrEmpty(secretKey)) secretKey = Google.Authenticator.Base32Encoding.ToString(key);
                     Google.Authenticator.SetupCode setupInfo = tfa.GenerateSetupCode(req.AppName, req.Email, secretKey, true, 3);
 
                     string qrCodeUrl = setupInfo.QrCodeSetupImageUrl;
