@@ -431,9 +431,9 @@ namespace Britevan.Center.RestApi.Controllers
                 // With empty lists, the delete above is the only change to the VAT table.
                 if (insertLists.Count > 0)
                 {
-                    // The return value is not checked, so the outcome reported to the caller
-                    // depends only on the main record below.
-                    await db.InsertTransaction(security, insertLists);
+                    // A failed insert is reported, and the main record below is left as it was.
+                    if (await db.InsertTransaction(security, insertLists) == 0)
+                        return new ErrorResult(Resource.KayitYapilamadi + ": " + Resource.KayitBeklenmeyenHata);
                 }
 
                 // The main record is only checked for existence after the VAT rows are replaced.
