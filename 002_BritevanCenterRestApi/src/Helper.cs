@@ -20,10 +20,10 @@ namespace Britevan.Center.RestApi
     public static class Helper
     {
         /// <summary>
-        /// The key KernelController.CreateToken encrypts the token with.
+        /// The key KernelController.CreateToken encrypts the token with (Web.config TokenKey).
         /// </summary>
-        private const string TokenKey = "TOKEN_CRYPTO_KEY_PLACEHOLDER";
-        private const string SifreKey = "SIFRE_CRYPTO_KEY_PLACEHOLDER";
+        private static readonly string TokenKey = ConfigurationManager.AppSettings["TokenKey"];
+        private static readonly string SifreKey = ConfigurationManager.AppSettings["SifreKey"];
 
         #region Lisans ürün kodları (SiparisHareket.StokKodu)
         public const string pridetecTemelsetCode = "TEMELSET";

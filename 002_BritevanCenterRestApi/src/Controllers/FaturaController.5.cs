@@ -37,7 +37,7 @@ namespace Britevan.Center.RestApi.Controllers
             {
                 // The Crypto instance is only used when isCrypto is true, to decrypt the
                 // serial-number text fields further down.
-                Crypto crypto = new Crypto("test");
+                Crypto crypto = new Crypto(System.Configuration.ConfigurationManager.AppSettings["SeriKey"]);
 
                 String message;
                 SecurityModel securityModel;

@@ -260,7 +260,7 @@ namespace Britevan.Center.RestApi.Controllers
                 if (table.Rows.Count > 0)
                 {
                     /**_Burada şifreleme yapıyoruz._**/
-                    Crypto enc = new Crypto("TOKEN_CRYPTO_KEY_PLACEHOLDER");
+                    Crypto enc = new Crypto(System.Configuration.ConfigurationManager.AppSettings["TokenKey"]);
                     DataRow row = table.Rows[0];
 
                     if (giris.SirketKodu == null)

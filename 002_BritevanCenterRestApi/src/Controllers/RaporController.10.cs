@@ -442,7 +442,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 // The EventId queries for the filter fields are encrypted with this key before
                 // they are returned to the client.
-                Crypto crypto = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
+                Crypto crypto = new Crypto(System.Configuration.ConfigurationManager.AppSettings["RehberKey"]);
 
                 string persistData = "";
                 string persistData2 = "";

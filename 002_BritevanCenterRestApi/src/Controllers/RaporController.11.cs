@@ -499,7 +499,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 // Each EventId carries a lookup query in encrypted form for the client's value
                 // picker.
-                var cryptoUtil = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
+                var cryptoUtil = new Crypto(System.Configuration.ConfigurationManager.AppSettings["RehberKey"]);
                 string columns = "";
                 string data = "";
                 PageInfoDto pageInfo = null;

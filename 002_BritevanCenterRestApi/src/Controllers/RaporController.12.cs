@@ -372,7 +372,7 @@ namespace Britevan.Center.RestApi.Controllers
 					 "\t   c1.DovizFiyat \r\n" +
 					 "";
 
-					Crypto _crypto = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
+					Crypto _crypto = new Crypto(System.Configuration.ConfigurationManager.AppSettings["RehberKey"]);
 					string _columns = "";
 					string _data = "";
 					var _pageInfoDto = (PageInfoDto)null;

@@ -416,7 +416,7 @@ namespace Britevan.Center.RestApi.Controllers
                                             }
                                             if (spParams["Tip"].ToLower() == "rehber")
                                             {
-                                                Crypto cr = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
+                                                Crypto cr = new Crypto(System.Configuration.ConfigurationManager.AppSettings["RehberKey"]);
                                                 // Rehber parameters are offered as text fields.
                                                 // Their lookup query travels to the client only in
                                                 // encrypted form, in EventId.

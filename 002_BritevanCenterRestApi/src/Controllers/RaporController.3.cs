@@ -49,7 +49,7 @@ namespace Britevan.Center.RestApi.Controllers
 
                 Hashtable t = new Hashtable();
 
-                Crypto crypto = new Crypto("REHBER_EVENT_KEY_PLACEHOLDER");
+                Crypto crypto = new Crypto(System.Configuration.ConfigurationManager.AppSettings["RehberKey"]);
                 var sql = crypto.DecryptString(req.EventId);
                 
 

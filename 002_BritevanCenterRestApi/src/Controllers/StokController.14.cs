@@ -22,7 +22,7 @@ namespace Britevan.Center.RestApi.Controllers
     {
       try
       {
-        var c = new Crypto("test");
+        var c = new Crypto(System.Configuration.ConfigurationManager.AppSettings["SeriKey"]);
 
         string Message;
         Models.Kernel.SecurityModel AktifKullanici;

@@ -8,7 +8,7 @@ namespace Britevan.Backup
     {
 
         #region Constructors
-        public Crypto() : this("key") { }
+        public Crypto() : this(System.Configuration.ConfigurationManager.AppSettings["CryptoKey"]) { }
 
         public Crypto(string key) { Key = key; }
 
