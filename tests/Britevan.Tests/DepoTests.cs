@@ -120,8 +120,8 @@ namespace Britevan.Tests
             Assert.Equal("Beklemede", (string)liste["Durum"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/ekle", new { SiparisTipi = "I", PaketStokKodu = d.Kod1 + "K", Aciklama = "Koli 1" })["Status"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/ekle", new { SiparisTipi = "I", PaketStokKodu = d.Kod1 + "K", Aciklama = "Koli 2" })["Status"]);
-            string okur = $"api/depo/{Api.YetkisizToken("Toplama Listesi", true)}/paket/{d.Siparis1}";
-            Assert.False((bool)Api.Post($"{okur}/ekle", new { SiparisTipi = "I", PaketStokKodu = d.Kod1 + "K", Aciklama = "Koli 3" })["Status"]);
+            string okur = $"api/depo/{Api.YetkisizToken("Toplama Listesi", true)}";
+            Assert.False((bool)Api.Post($"{okur}/paket/{d.Siparis1}/ekle", new { SiparisTipi = "I", PaketStokKodu = d.Kod1 + "K", Aciklama = "Koli 3" })["Status"]);
             var paketler = Api.Post($"{url}/paket/liste/{d.Siparis1}", TumSayfa)["Data"];
             long paket = (long)paketler.First()["Id"];
             Assert.Equal(2, paketler.Count());
@@ -130,7 +130,7 @@ namespace Britevan.Tests
             Assert.False((bool)Api.Post($"{url}/paketleme/bitir/{d.Siparis1}", new { })["Status"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Barkod1, Miktar = 2, Seris = new[] { new { SeriNo = d.Kod1 + "-S1", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S2", Miktar = 1 } } })["Status"]);
             Assert.False((bool)Api.Post($"{url}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 3, Seris = new object[0] })["Status"]);
-            Assert.False((bool)Api.Post($"{okur}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 1, Seris = new object[0] })["Status"]);
+            Assert.False((bool)Api.Post($"{okur}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 1, Seris = new object[0] })["Status"]);
             Assert.True((bool)Api.Post($"{url}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 1, Seris = new object[0] })["Status"]);
 
             var icerik = Api.Post($"{url}/paket/detay/{paket}", TumSayfa)["Data"];
@@ -144,6 +144,7 @@ namespace Britevan.Tests
             Assert.True((bool)Api.Delete($"{url}/paket/icerik/sil?id={ikinci}")["Status"]);
             Assert.False((bool)Api.Post($"{url}/paketleme/bitir/{d.Siparis1}", new { })["Status"]);
             Api.Post($"{url}/paket/{d.Siparis1}/urunlerEkle", new { PaketId = paket, StokKodu = d.Kod2, Miktar = 1, Seris = new object[0] });
+            Assert.False((bool)Api.Post($"{okur}/paketleme/bitir/{d.Siparis1}", new { })["Status"]);
             Assert.True((bool)Api.Post($"{url}/paketleme/bitir/{d.Siparis1}", new { })["Status"]);
             Assert.Equal("Paketlendi", (string)Api.Post($"{url}/paket/liste", Ara("Id", d.Siparis1))["Data"].Single()["Durum"]);
 

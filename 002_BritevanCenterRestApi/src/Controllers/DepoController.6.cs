@@ -37,13 +37,13 @@ namespace Britevan.Center.RestApi.Controllers
                 }
 
                 // Admins skip the permission lookup. A null permission record is let through too,
-                // so only an explicit record without read rights blocks the request.
+                // so only an explicit record without update rights blocks the request.
                 if (!security.Admin)
                 {
                     var yetki = await Helper.KullaniciYetkiKontrol(security.KullaniciId, "Toplama Listesi");
                     if (yetki != null)
                     {
-                        if (!yetki.ReadIslem)
+                        if (!yetki.UpdateIslem)
                         {
                             return new ErrorResult(Resources.Resource.YetkisizIslem + ":\n" + Resources.Resource.KullaniciDepoSiparisToplamaYetkisiYok);
                         }
