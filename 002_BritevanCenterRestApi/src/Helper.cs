@@ -22,7 +22,7 @@ namespace Britevan.Center.RestApi
         /// <summary>
         /// The key KernelController.CreateToken encrypts the token with (Web.config TokenKey).
         /// </summary>
-        private static readonly string TokenKey = ConfigurationManager.AppSettings["TokenKey"];
+        internal static readonly string TokenKey = ConfigurationManager.AppSettings["TokenKey"];
         private static readonly string SifreKey = ConfigurationManager.AppSettings["SifreKey"];
 
         #region Lisans ürün kodları (SiparisHareket.StokKodu)

@@ -260,7 +260,7 @@ namespace Britevan.Center.RestApi.Controllers
                 if (table.Rows.Count > 0)
                 {
                     /**_Burada şifreleme yapıyoruz._**/
-                    Crypto enc = new Crypto(System.Configuration.ConfigurationManager.AppSettings["TokenKey"]);
+                    Crypto enc = new Crypto(Helper.TokenKey);
                     DataRow row = table.Rows[0];
 
                     if (giris.SirketKodu == null)
