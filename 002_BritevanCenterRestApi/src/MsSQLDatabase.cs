@@ -261,17 +261,21 @@ internal class MsSQLDatabase
     /// Manuel Commit
     /// </summary>
     /// <param name="updateList"></param>
-    public int UpdateTransaction(List<UpdateList> updateList)
+    /// <param name="otoTransaction">false: runs in the transaction InsertTransaction(..., false) left open, which the caller commits</param>
+    public int UpdateTransaction(List<UpdateList> updateList, bool otoTransaction = true)
     {
         int id = 0;
-        SqlConnection cnn = null;
+        SqlConnection cnn = otoTransaction ? null : this.cnn;
         SqlCommand cmd = null;
-        SqlTransaction trn = null;
+        SqlTransaction trn = otoTransaction ? null : tr;
         try
         {
-            cnn = new SqlConnection(dbConnection);
-            cnn.Open();
-            trn = cnn.BeginTransaction();
+            if (otoTransaction)
+            {
+                cnn = new SqlConnection(dbConnection);
+                cnn.Open();
+                trn = cnn.BeginTransaction();
+            }
             cmd = cnn.CreateCommand();
             cmd.Transaction = trn;
             cmd.CommandTimeout = 0;
@@ -323,7 +327,8 @@ internal class MsSQLDatabase
                 ParametreTemizle(cmd);
             }
 
-            trn.Commit();
+            if (otoTransaction)
+                trn.Commit();
         }
         catch (SqlException err)
         {
@@ -353,12 +358,12 @@ internal class MsSQLDatabase
                 cmd.Dispose();
             }
 
-            if (trn != null)
+            if (otoTransaction && trn != null)
             {
                 trn.Dispose();
             }
 
-            if (cnn != null)
+            if (otoTransaction && cnn != null)
             {
                 try
                 {

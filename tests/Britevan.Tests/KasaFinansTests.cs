@@ -41,6 +41,10 @@ namespace Britevan.Tests
                 var cevap = Api.Post($"api/kasa/hareket/{token}/kaydet?odemeTipi={odemeTipi}", govde);
                 Assert.True((bool)cevap["Status"], odemeTipi + cevap);
             }
+            // A note or cheque number that matches none is refused and leaves no cash row.
+            foreach (var (odemeTipi, tip) in new[] { ("Senet", "S"), ("Cek", "E") })
+                Assert.False((bool)Api.Post($"api/kasa/hareket/{token}/kaydet?odemeTipi={odemeTipi}", Hareket(0, tip, cari, "YOK" + tip, 1))["Status"], odemeTipi);
+            Assert.Equal(0, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM KasaHareket WHERE KasaKodu = @p0 AND FisNo LIKE 'YOK%'", kasa)));
             Assert.Equal(100m, Convert.ToDecimal(Api.Scalar("SELECT Alacak FROM CariHareket WHERE CariKodu = @p0 AND HareketTuru = 'D'", cari)));
             Assert.Equal("O", Api.Scalar("SELECT SonDurum FROM Senet WHERE SenetNo = @p0", senet));
             Assert.Equal("O", Api.Scalar("SELECT SonDurum FROM Cek WHERE CekNo = @p0", cek));

@@ -274,11 +274,16 @@ namespace Britevan.Center.RestApi.Controllers
                             TableName = "KasaHareket",
                             Data = transWriteHash
                         });
-                        saveResult = mssqlDb.InsertTransaction(sModel, insertList, true);
+                        // The cash row is committed only together with the status update, and only
+                        // when that update finds the note; closing the connection otherwise rolls it back.
+                        saveResult = mssqlDb.InsertTransaction(sModel, insertList, false);
                         if (saveResult > 0)
                         {
-                            mssqlDb.UpdateTransaction(updateList);
+                            saveResult = mssqlDb.UpdateTransaction(updateList, false);
+                            if (saveResult > 0)
+                                mssqlDb.tr.Commit();
                         }
+                        mssqlDb.cnn.Close();
                         break;
                     case OdemeTipi.Cek:
                         if (!CariIslemler.CariKoduKontrol(kasa.Kod))
@@ -330,11 +335,16 @@ namespace Britevan.Center.RestApi.Controllers
                             TableName = "KasaHareket",
                             Data = transWriteHash
                         });
-                        saveResult = mssqlDb.InsertTransaction(sModel, insertList, true);
+                        // The cash row is committed only together with the status update, and only
+                        // when that update finds the cheque; closing the connection otherwise rolls it back.
+                        saveResult = mssqlDb.InsertTransaction(sModel, insertList, false);
                         if (saveResult > 0)
                         {
-                            mssqlDb.UpdateTransaction(updateList);
+                            saveResult = mssqlDb.UpdateTransaction(updateList, false);
+                            if (saveResult > 0)
+                                mssqlDb.tr.Commit();
                         }
+                        mssqlDb.cnn.Close();
                         break;
 
                     case OdemeTipi.Banka:

@@ -851,13 +851,26 @@ namespace Britevan.Center.RestApi.Controllers
                         }
                     }
 
-                    // Inserts run before updates. The two counts are added together, so success
-                    // only needs at least one row to have been inserted or updated.
-                    var insert = msSQLDatabase.InsertTransaction(securityModel, insertList, true);
-                    insert += msSQLDatabase.UpdateTransaction(updateList);
+                    // Inserts run before updates, in one transaction that is committed only when
+                    // neither failed; closing the connection otherwise rolls it back. The two counts
+                    // are added together, so success only needs at least one row to have been
+                    // inserted or updated.
+                    var insert = msSQLDatabase.InsertTransaction(securityModel, insertList, false);
+                    if (insertList.Count == 0 || insert > 0)
+                    {
+                        var update = msSQLDatabase.UpdateTransaction(updateList, false);
+                        if (updateList.Count == 0 || update > 0)
+                        {
+                            msSQLDatabase.tr.Commit();
+                            insert += update;
+                        }
+                        else
+                            insert = 0;
+                    }
+                    msSQLDatabase.cnn.Close();
 
-                    // A zero total, meaning nothing was inserted or updated, is reported as a
-                    // failure.
+                    // A zero total, meaning nothing was inserted or updated or a write failed, is
+                    // reported as a failure.
                     if (insert > 0)
                     {
                         return new SuccessResult("Düzeltme yapıldı.");
