@@ -147,6 +147,10 @@ namespace Britevan.Tests
             var belge = (JObject)Oku("SatisFaturasi", no)["Data"];
             belge["FaturaKalem"] = new JArray(belge["FaturaKalem"].First(k => (string)k["StokKodu"] == stok + "K"));
             belge["FaturaKalem"][0]["Miktar"] = 20;
+            // Payments that don't add up to the total are refused before the dropped line's stock row goes.
+            belge["FaturaTahsilat"][0]["Tutar"] = 1m;
+            Assert.False((bool)Api.Put($"api/fatura/{token}/duzelt", belge)["Status"]);
+            Assert.Equal(2, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM StokHareket WHERE FisNo = @p0", no)));
             belge["FaturaTahsilat"][0]["Tutar"] = 97.2m;
             var duzelt = Api.Put($"api/fatura/{token}/duzelt", belge);
             Assert.True((bool)duzelt["Status"], duzelt.ToString());

@@ -251,6 +251,24 @@ namespace Britevan.Center.RestApi.Controllers
                 var parameter = new Hashtable();
                 var newItem = new Hashtable();
 
+                // The lines and the payments are checked as below before anything is deleted, so a
+                // refused update leaves the stored document and its movements as they were.
+                foreach (var item in fatura.FaturaKalem)
+                {
+                    newItem["@StokKodu"] = item.StokKodu;
+                    string msg = null;
+                    if (databaseApi.GetDataTable("SELECT StokKodu FROM StokKarti WITH(NOLOCK) WHERE StokKodu = @StokKodu", newItem).Rows.Count == 0)
+                        msg = "Stok Kodu: {0}\nKalem bilgisi bulunamadı.";
+                    else if (fatura.FaturaTip != FaturaTip.MusteriSiparisi && fatura.FaturaTip != FaturaTip.SaticiSiparisi && item.KalemSeri != null && item.KalemSeri.Count == 0 && StokIslemler.SeriKontrol(fatura.FaturaTip, item.StokKodu))
+                        msg = "Stok Kodu: {0}\nKalem bilgileinde seri girilmemiş ürün var.";
+                    else if (genelParametre.DepoUygulamasi && !genelParametre.DepoErpSubesiMi && item.DepoKodu == 0)
+                        msg = "Stok Kodu: {0}\nKalem bilgileinde depo kodu girilmemiş ürün var.";
+                    if (msg != null)
+                        return new ErrorDataResult<FaturaModel>(string.Format(msg, item.StokKodu));
+                }
+                if (fatura.FaturaTahsilat != null && fatura.FaturaTahsilat.Count > 0 && fatura.GenelToplam != fatura.FaturaTahsilat.Sum(s => s.Tutar))
+                    return new ErrorDataResult<FaturaModel>(string.Format("Belge No: {0}, Fatura toplamı ile tahsilat toplamı farklı.", fatura.FaturaNo));
+
                 if (fatura.FaturaTip == FaturaTip.SatisFaturasi || fatura.FaturaTip == FaturaTip.SatisIrsaliyesi ||
                     fatura.FaturaTip == FaturaTip.AlisFaturasi || fatura.FaturaTip == FaturaTip.AlisIrsaliyesi || fatura.FaturaTip == FaturaTip.DepolarArasiTransfer)
                 {
