@@ -78,6 +78,10 @@ namespace Britevan.Tests
             Assert.False((bool)Api.Post($"{url}/bitir/{d.Toplama}", new { })["Status"]);
             Assert.True((bool)Api.Post($"{url}/bitir/{d.Toplama}?forceFinish=true", new { })["Status"]);
             Assert.Equal("Toplandı", (string)Api.Post($"{url}/liste", Ara("Id", d.Toplama))["Data"].Single()["Durum"]);
+            // Lines of the stock in two depots: the quantity is checked against both, and each serial takes its line's depot.
+            Api.Scalar("UPDATE SiparisToplamaHareket SET DepoKodu = 2 WHERE SiparisId = @p0", d.Siparis2);
+            Assert.True((bool)Api.Post($"{url}/{d.Toplama}/giris", new { StokKodu = d.Kod1, ToplananMiktar = 3, Seris = new[] { new { SeriNo = d.Kod1 + "-S1", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S2", Miktar = 1 }, new { SeriNo = d.Kod1 + "-S3", Miktar = 1 } } })["Status"]);
+            Assert.Equal(2, Convert.ToInt32(Api.Scalar(seriler.Replace("COUNT(*)", "S.DepoKodu"), d.Siparis2)));
 
             Assert.False((bool)Api.Post($"api/depo/{Api.YetkisizToken("Toplama Listesi")}/toplama/liste", TumSayfa)["Status"]);
         }
@@ -137,6 +141,9 @@ namespace Britevan.Tests
             Assert.Equal(new[] { d.Kod1, d.Kod2 }, icerik.Select(i => (string)i["StokKodu"]).OrderBy(k => k));
             long seriIcerik = (long)icerik.Single(i => (string)i["StokKodu"] == d.Kod1)["Id"];
             Assert.Equal(2, Api.Post($"{url}/paket/seri?PaketIcerikId={seriIcerik}", TumSayfa)["Data"].Count());
+            // A serial that a package of another order also holds is listed once, with this order's packing.
+            long baska = Convert.ToInt64(Api.Scalar("INSERT INTO SiparisPaket (SiparisId, SiparisTipi) VALUES (@p0, 'I'); SELECT SCOPE_IDENTITY()", d.Siparis2));
+            Api.Scalar("INSERT INTO SiparisPaketIcerik (PaketId, StokKodu, Miktar) VALUES (@p0, @p1, 1); INSERT INTO SiparisPaketIcerikSeri (PaketIcerikId, SeriNo, StokKodu, Miktar) VALUES (SCOPE_IDENTITY(), @p2, @p1, 1)", baska, d.Kod1, d.Kod1 + "-S1");
             Assert.Equal(2, Api.Post($"{url}/siparis/seri/liste/{d.Siparis1}?stokKodu={d.Kod1}", TumSayfa)["Data"].Count());
             Assert.All(Api.Post($"{url}/siparis/detay/{d.Siparis1}", TumSayfa)["Data"], s => Assert.Equal((decimal)s["SiparisMiktar"], (decimal)s["PaketlenenMiktar"]));
 

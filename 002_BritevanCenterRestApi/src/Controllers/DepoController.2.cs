@@ -438,7 +438,7 @@ FETCH NEXT
                 }
 
                 // Sums per stock and depot. With lines in several depots there is one row per
-                // depot, and only the first row's depot and ordered quantity are used below.
+                // depot; the ordered quantities of all of them are added up below.
                 string kontrolQuery = @"select 
         	 sth.StokKodu
         	,sk.StokAdi
@@ -465,10 +465,8 @@ FETCH NEXT
                     return new ErrorResult("Girdiğiniz ürün bu listeye ait değildir!!!");
                 }
 
-                DataRow dataRow = dt.Rows[0];
                 long toplamaId = siparisToplamaId;
-                int depoKodu = Convert.ToInt32(dataRow["DepoKodu"]);
-                decimal siparisMiktar = Convert.ToDecimal(dataRow["SiparisMiktar"]);
+                decimal siparisMiktar = dt.AsEnumerable().Sum(r => Convert.ToDecimal(r["SiparisMiktar"]));
                 string stokKodu = req.StokKodu;
                 decimal toplananMiktar = req.ToplananMiktar;
 
@@ -550,7 +548,7 @@ FETCH NEXT
                             decimal seriMiktar = seri.Miktar > kalanPay ? kalanPay : seri.Miktar;
                             data["@Miktar"] = seriMiktar;
                             data["@SonKullanmaTarihi"] = seri.SonKullanmaTarihi;
-                            data["@DepoKodu"] = depoKodu;
+                            data["@DepoKodu"] = Convert.ToInt32(dr["DepoKodu"]);
                             data["@GCKod"] = "G";
                             data["@Tarih"] = DateTime.Now.Date;
                             data["@StokKodu"] = stokKodu;

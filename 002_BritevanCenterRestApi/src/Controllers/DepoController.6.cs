@@ -376,10 +376,11 @@ having SUM(sth.ToplananMiktar) > 0";
                     }
                 }
 
-                // The inner select joins serial rows to packed serials by serial number. Filters
-                // and paging apply to the outer RP1 alias, so search columns must be names from
-                // the inner select list. COUNT(*) OVER() is computed before OFFSET/FETCH, so every
-                // row carries the total for the whole filtered set, not just this page.
+                // The inner select joins serial rows to the serials packed for the same order by
+                // serial number. Filters and paging apply to the outer RP1 alias, so search
+                // columns must be names from the inner select list. COUNT(*) OVER() is computed
+                // before OFFSET/FETCH, so every row carries the total for the whole filtered set,
+                // not just this page.
                 string query = @"SELECT totalCount = COUNT(*) OVER(), * FROM (
                                  SELECT 
 								 sth.SiparisMiktar,sth.ToplananMiktar,sth.SiparisNo,
@@ -389,6 +390,7 @@ having SUM(sth.ToplananMiktar) > 0";
 								 inner join SiparisToplama st with(nolock) on st.Id=sth.SiparisToplamaId
 								 inner join SiparisToplamaHareketSeri sths on sth.Id=sths.ToplamaHareketId
 								 inner join SiparisPaketIcerikSeri spis on sths.SeriNo=spis.SeriNo
+								 and spis.PaketIcerikId in (select spi.Id from SiparisPaketIcerik spi with(nolock) inner join SiparisPaket sp with(nolock) on spi.PaketId = sp.Id where sp.SiparisId = sth.SiparisId)
 where sth.SiparisId=@siparisId and sth.StokKodu=@stokKodu and st.SirketKodu=@SirketKodu and st.SubeKodu=@SubeKodu
                                       ) AS RP1 WHERE 1 = 1 " + filter + @"
 ORDER BY 
