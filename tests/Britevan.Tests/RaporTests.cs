@@ -58,7 +58,7 @@ namespace Britevan.Tests
                 + "order by h.Tarih";
             int rapor = Convert.ToInt32(Api.Scalar("INSERT INTO KullaniciRaporlari (RaporAdi, Aktif, RaporQuery) VALUES (@p0, 1, @p1); SELECT SCOPE_IDENTITY()", ad, sorgu));
             int xml = Convert.ToInt32(Api.Scalar("INSERT INTO KullaniciRaporlari (RaporAdi, Aktif, RaporQuery, SirketKodu, SubeKodu) VALUES (@p0, 1, @p1, 1, 1); SELECT SCOPE_IDENTITY()", ad + " Xml",
-                "declare @Esik decimal(18, 2) = 60\n--!<--sorgu-->\nselect BelgeNo, Borc from CariHareket where Borc > @Esik and CariKodu = '" + d.Cari + "'"));
+                "declare @Esik decimal(18, 2) = 60\n--!<--sorgu-->\nselect BelgeNo, Borc, 'Esik < Borc' as Aciklama from CariHareket where Borc > @Esik and CariKodu = '" + d.Cari + "'"));
             int pasif = Convert.ToInt32(Api.Scalar("INSERT INTO KullaniciRaporlari (RaporAdi, Aktif, RaporQuery, KullaniciKodu) VALUES (@p0, 0, 'select 1 as X', 'admin'); SELECT SCOPE_IDENTITY()", ad + " Pasif"));
             Api.Scalar("INSERT INTO KullaniciRaporlari (RaporAdi, Aktif, RaporQuery, KullaniciKodu) VALUES (@p0, 1, 'select 1 as X', 'baskasi')", ad + " Gizli");
 
@@ -78,6 +78,7 @@ namespace Britevan.Tests
 
             string belge = Api.Http.GetStringAsync($"api/rapor/{token}/xml/{xml}").Result;
             Assert.Contains("<BelgeNo>B1</BelgeNo>", belge);
+            Assert.Contains("<Aciklama>Esik &lt; Borc</Aciklama>", belge);
             Assert.DoesNotContain("B2", belge);
             Assert.DoesNotContain("<X>", Api.Http.GetStringAsync($"api/rapor/{token}/xml/{pasif}").Result);
 
@@ -182,6 +183,15 @@ namespace Britevan.Tests
 
             var stok = Rapor("stok-raporlar/stok-hareket-raporu", Istek(null, null, Parametre("text", "StokKodu", d.Stok), Parametre("datetime", "Tarih1", "2026-12-01"), Parametre("datetime", "Tarih2", "2026-12-31")))["Data"];
             Assert.Equal(new[] { -3m, 7m }, stok.Select(h => (decimal)h["Bakiye"]));
+            // Openings in two depots, free goods before and inside the range: each opening row shows its own
+            // depot, free goods count in every balance, and a balance range keeps the rows whose balance lies in it.
+            Api.Scalar("INSERT INTO StokHareket (Tarih, StokKodu, Miktar, MalFazlasi, GCKod, Onay, SirketKodu, SubeKodu, DepoKodu) VALUES ('2026-11-20', @p0, 4, 1, 'G', 1, 1, 1, 1), ('2026-11-21', @p0, 2, 0, 'G', 1, 1, 1, 2), ('2026-12-10', @p0, 1, 1, 'G', 1, 1, 1, 1)", d.Stok);
+            var stokParametreleri = new[] { Parametre("text", "StokKodu", d.Stok), Parametre("datetime", "Tarih1", "2026-12-01"), Parametre("datetime", "Tarih2", "2026-12-31") };
+            stok = Rapor("stok-raporlar/stok-hareket-raporu", Istek(null, null, stokParametreleri))["Data"];
+            Assert.Equal(new[] { 2m, 5m }, stok.Where(h => (string)h["Aciklama"] == "DEVİR").Select(h => (decimal)h["Bakiye"]).OrderBy(b => b));
+            Assert.Equal(new[] { 4m, 14m, 16m }, stok.Where(h => (string)h["Aciklama"] != "DEVİR").Select(h => (decimal)h["Bakiye"]));
+            var aralik10 = stokParametreleri.Concat(new[] { Parametre("text", "Bakiye1", "10"), Parametre("text", "Bakiye2", "20") }).ToArray();
+            Assert.Equal(new[] { 14m, 16m }, Rapor("stok-raporlar/stok-hareket-raporu", Istek(null, null, aralik10))["Data"].Select(h => (decimal)h["Bakiye"]));
 
             Assert.False((bool)Api.Post($"api/rapor/{Api.YetkisizToken("Cari Hareket Raporu")}/cari-raporlar/cari-hareket-raporu", Istek(null, null, aralik))["Status"]);
         }

@@ -511,7 +511,6 @@ namespace Britevan.Center.RestApi.Controllers
                     data = ConvertDatatableToXML(fdata);
                 }
 
-                data = data.Replace("&lt;", "<").Replace("&gt;", ">");
                 return new HttpResponseMessage()
                 {
                     StatusCode = System.Net.HttpStatusCode.OK,
