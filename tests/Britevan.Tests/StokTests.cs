@@ -126,6 +126,11 @@ namespace Britevan.Tests
 
             Assert.True((bool)Api.Delete($"api/stok/{token}/resim/sil?id={on["Id"]}")["Status"]);
             Assert.Equal("arka.png", (string)Api.Get($"api/stok/{token}/resim/oku?stokKodu={stok}")["Data"].Single()["ResimAdi"]);
+            // A later upload is numbered after the product's images and leaves the default alone.
+            var ek = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 6 }), "yan", "yan.png" } };
+            Assert.Contains("\"Status\":true", Api.Http.PostAsync($"api/stok/{token}/resim/kaydet?stokKodu={stok}", ek).Result.Content.ReadAsStringAsync().Result);
+            var yan = Api.Get($"api/stok/{token}/resim/oku?stokKodu={stok}")["Data"].Single(r => (string)r["ResimAdi"] == "yan.png");
+            Assert.Equal((3, false), ((int)yan["Sira"], (bool)yan["Varsayilan"]));
         }
 
         [Fact]
@@ -139,6 +144,9 @@ namespace Britevan.Tests
             Assert.Equal(2, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM Sayim WHERE SayimKodu = @p0", kod)));
             Assert.Equal(seri + "00000000006", (string)Api.Get($"api/stok/{token}/sayim/yeni-sayim-kodu?seri={seri}")["Data"]);
             Assert.False((bool)Api.Post($"api/stok/{token}/sayim/kaydet", satirlar)["Status"]);
+            // Lines without a count code, which the parameters don't ask for, are stored all the same.
+            Assert.True((bool)Api.Post($"api/stok/{token}/sayim/kaydet", new[] { new { StokKodu = stok, DepoKodu = 1, Miktar = 2, Tarih = "2026-12-15" } })["Status"]);
+            Assert.Equal(1, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM Sayim WHERE SayimKodu IS NULL AND StokKodu = @p0", stok)));
         }
 
         [Fact]
@@ -212,6 +220,9 @@ namespace Britevan.Tests
             var bilesenler = Api.Post($"api/stok/{token}/recete/oku?mamulKodu={mamul}", new { })["Data"];
             Assert.Equal(new[] { ("Un", "KG"), ("Şeker", "GR") }, bilesenler.Select(b => ((string)b["HammaddeAdi"], (string)b["OlcuBirim"])));
             var baslik = Api.Post($"api/stok/{token}/recete/liste", new { PageSize = 100, Search = new[] { new { Column = "StokKodu", Operator = "Equals", Value = mamul } } })["Data"].Single();
+            // The table-qualified name filters the same column, and a null search list filters nothing.
+            Assert.Equal((int)baslik["Id"], (int)Api.Post($"api/stok/{token}/recete/liste", new { PageSize = 100, Search = new[] { new { Column = "Recete.StokKodu", Operator = "Equals", Value = mamul } } })["Data"].Single()["Id"]);
+            Assert.Contains(Api.Post($"api/stok/{token}/recete/liste", new { PageSize = 100, Search = (object)null })["Data"], r => (string)r["StokKodu"] == mamul);
 
             int seker_id = (int)bilesenler.Last()["Id"];
             var duzelt = new { Id = (int)baslik["Id"], StokKodu = mamul, MamulMu = true, FormulToplami = 3, Bilesens = new object[] { new { Id = (int)bilesenler.First()["Id"], HammaddeKodu = un, Miktar = 2m, OlcuBirim = "0" }, new { Id = seker_id, HammaddeKodu = seker, Miktar = 0.5m, OlcuBirim = "1" }, new { Id = 0, HammaddeKodu = seker, Miktar = 0.5m, OlcuBirim = "0" } } };

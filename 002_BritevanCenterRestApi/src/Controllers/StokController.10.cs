@@ -139,6 +139,11 @@ namespace Britevan.Center.RestApi.Controllers
                     MsSQLDatabase db = new MsSQLDatabase();
                     Hashtable htParams = new Hashtable();
 
+                    // New images are numbered after the product's existing ones, and only a
+                    // product without images gets a default one.
+                    htParams["@StokKodu"] = stokKodu;
+                    sira = Convert.ToInt32(db.GetDataTable("SELECT ISNULL(MAX(Sira), 0) FROM StokResimleri WITH(NOLOCK) WHERE StokKodu = @StokKodu", htParams).Rows[0][0]);
+
                     var uploadRoot = System.IO.Path.GetFullPath(HttpContext.Current.Server.MapPath("~/uploads/"));
                     var root = System.IO.Path.GetFullPath(HttpContext.Current.Server.MapPath("~/uploads/" + stokKodu));
 
@@ -385,7 +390,7 @@ namespace Britevan.Center.RestApi.Controllers
                 Hashtable htParams = new Hashtable();
                 Hashtable htValidate = new Hashtable();
 
-                htValidate["@SayimKodu"] = sayims.FirstOrDefault().SayimKodu.PadLeft(15, '0');
+                htValidate["@SayimKodu"] = sayims.FirstOrDefault().SayimKodu?.PadLeft(15, '0');
                 htValidate["@SirketKodu"] = securityModel.SirketKodu;
                 htValidate["@SubeKodu"] = securityModel.SubeKodu;
 
@@ -405,7 +410,7 @@ namespace Britevan.Center.RestApi.Controllers
                     htParams["@MaliyetFiyat"] = sayim.MaliyetFiyat;
                     htParams["@Aciklama"] = sayim.Aciklama;
                     htParams["@Tarih"] = sayim.Tarih;
-                    htParams["@SayimKodu"] = sayim.SayimKodu.PadLeft(15, '0');
+                    htParams["@SayimKodu"] = sayim.SayimKodu?.PadLeft(15, '0');
                     htParams["@SayimAciklama"] = sayim.SayimAciklama;
                     htParams["@KayitTarihi"] = DateTime.Now;
                     htParams["@KayitYapan"] = securityModel.KullaniciAdi;

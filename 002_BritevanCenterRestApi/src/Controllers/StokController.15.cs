@@ -58,7 +58,7 @@ namespace Britevan.Center.RestApi.Controllers {
 
 
                 // A missing body gives page 1 of 20 rows, ascending by StokKodu, with no filters.
-                // A body without Search leaves it null, and the loop below then throws.
+                // A body whose Search is null is read as one without filters.
                 if (filters == null)
                     filters = new FilterModel
                     {
@@ -83,7 +83,7 @@ namespace Britevan.Center.RestApi.Controllers {
                 parameters["@CariKodu"] = cariKodu;
                 parameters["@Skip"] = skip;
                 parameters["@Take"] = filters.PageSize;
-                foreach (SearchModel s in filters.Search)
+                foreach (SearchModel s in filters.Search ?? new List<SearchModel>())
                 {
                     // The return value is ignored; the call only serves to throw before an
                     // unchecked name reaches the filter SQL, which uses s.Column directly.
@@ -292,43 +292,45 @@ FETCH NEXT @Take ROWS ONLY;";
                 var parameters = new Hashtable();
                 parameters["@Skip"] = skip;
                 parameters["@Take"] = filters.PageSize;
-                foreach (SearchModel s in filters.Search)
+                foreach (SearchModel s in filters.Search ?? new List<SearchModel>())
                 {
                     SqlKolonKontrol(s.Column);
+                    // A qualified name such as Recete.StokKodu gives the parameter @Recete_StokKodu.
+                    var parametreAdi = s.Column.Replace(".", "_");
                     switch (s.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "=", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "=", parametreAdi);
+                            parameters["@" + parametreAdi] = s.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "!=", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "!=", parametreAdi);
+                            parameters["@" + parametreAdi] = s.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "<", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "<", parametreAdi);
+                            parameters["@" + parametreAdi] = s.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">", s.Column);
-                            parameters["@" + s.Column + "_Min"] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">", parametreAdi);
+                            parameters["@" + parametreAdi + "_Min"] = s.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "<=", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "<=", parametreAdi);
+                            parameters["@" + parametreAdi] = s.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">=", s.Column);
-                            parameters["@" + s.Column + "_Min"] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}_Min", s.Column, ">=", parametreAdi);
+                            parameters["@" + parametreAdi + "_Min"] = s.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
-                            searchSql += string.Format(" AND ({0} {1} @{2} AND @{3}2)", s.Column, "between", s.Column, s.Column);
-                            parameters["@" + s.Column] = s.Value;
-                            parameters["@" + s.Column + "2"] = s.Value2;
+                            searchSql += string.Format(" AND ({0} {1} @{2} AND @{3}2)", s.Column, "between", parametreAdi, parametreAdi);
+                            parameters["@" + parametreAdi] = s.Value;
+                            parameters["@" + parametreAdi + "2"] = s.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "like", s.Column);
-                            parameters["@" + s.Column] = "%" + s.Value + "%";
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "like", parametreAdi);
+                            parameters["@" + parametreAdi] = "%" + s.Value + "%";
                             break;
                         case SearchModel.FilterOperator.In:
                             searchSql += string.Format(" AND {0} {1} ({2})", s.Column, "IN", InParametreleri(parameters, s.Value));
@@ -337,16 +339,16 @@ FETCH NEXT @Take ROWS ONLY;";
                             searchSql += string.Format(" AND {0} {1} ({2})", s.Column, "NOT IN", InParametreleri(parameters, s.Value));
                             break;
                         case SearchModel.FilterOperator.StartWith:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "like", s.Column);
-                            parameters["@" + s.Column] = s.Value + "%";
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "like", parametreAdi);
+                            parameters["@" + parametreAdi] = s.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "like", s.Column);
-                            parameters["@" + s.Column] = "%" + s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "like", parametreAdi);
+                            parameters["@" + parametreAdi] = "%" + s.Value;
                             break;
                         default:
-                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "=", s.Column);
-                            parameters["@" + s.Column] = s.Value;
+                            searchSql += string.Format(" AND {0} {1} @{2}", s.Column, "=", parametreAdi);
+                            parameters["@" + parametreAdi] = s.Value;
                             break;
                     }
                 }
