@@ -44,6 +44,8 @@ namespace Britevan.Tests
             Assert.Equal(new DateTime(2026, 12, 1), (DateTime)liste["Data"].First()["KayitTarihi"]);
             // Without an order column the documents come in their own order.
             Assert.Equal(2, (int)Api.Post($"api/servis/{token}/liste?durumId={durum}", new { })["PageInfo"]["TotalCount"]);
+            // A search on a table-qualified column of the joined query.
+            Assert.Equal(1, (int)Api.Post($"api/servis/{token}/liste?durumId={durum}", new { Search = new[] { new { Column = "S.BelgeNo", Operator = "Equals", Value = "SRV1" } } })["PageInfo"]["TotalCount"]);
         }
 
         [Fact]

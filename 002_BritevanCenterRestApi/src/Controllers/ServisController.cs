@@ -351,40 +351,42 @@ namespace Britevan.Center.RestApi.Controllers
 				foreach (var search in filters.Search)
 				{
 					KolonKontrol(search.Column);
+					// A qualified name such as S.BelgeNo gives the parameter @S_BelgeNo.
+					var parametreAdi = search.Column.Replace(".", "_");
 					switch (search.Operator)
 					{
 						case SearchModel.FilterOperator.Equals:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-							parameters["@" + search.Column] = search.Value;
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", parametreAdi);
+							parameters["@" + parametreAdi] = search.Value;
 							break;
 						case SearchModel.FilterOperator.DoesNotEqual:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", search.Column);
-							parameters["@" + search.Column] = search.Value;
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", parametreAdi);
+							parameters["@" + parametreAdi] = search.Value;
 							break;
 						case SearchModel.FilterOperator.LessThan:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", search.Column);
-							parameters["@" + search.Column] = search.Value;
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", parametreAdi);
+							parameters["@" + parametreAdi] = search.Value;
 							break;
 						case SearchModel.FilterOperator.GreaterThan:
-							filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
-							parameters["@" + search.Column + "_Min"] = search.Value;
+							filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", parametreAdi);
+							parameters["@" + parametreAdi + "_Min"] = search.Value;
 							break;
 						case SearchModel.FilterOperator.LessThanOrEqualTo:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
-							parameters["@" + search.Column] = search.Value;
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", parametreAdi);
+							parameters["@" + parametreAdi] = search.Value;
 							break;
 						case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-							filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
-							parameters["@" + search.Column + "_Min"] = search.Value;
+							filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", parametreAdi);
+							parameters["@" + parametreAdi + "_Min"] = search.Value;
 							break;
 						case SearchModel.FilterOperator.Between:
-							filter += string.Format(" AND ({0} {1} @{2} AND @{2}2)", search.Column, "between", search.Column);
-							parameters["@" + search.Column] = search.Value;
-							parameters["@" + search.Column + "2"] = search.Value2;
+							filter += string.Format(" AND ({0} {1} @{2} AND @{2}2)", search.Column, "between", parametreAdi);
+							parameters["@" + parametreAdi] = search.Value;
+							parameters["@" + parametreAdi + "2"] = search.Value2;
 							break;
 						case SearchModel.FilterOperator.Contains:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", search.Column);
-							parameters["@" + search.Column] = "%" + search.Value + "%";
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", parametreAdi);
+							parameters["@" + parametreAdi] = "%" + search.Value + "%";
 							break;
 						case SearchModel.FilterOperator.In:
 							filter += string.Format(" AND {0} {1} ({2})", search.Column, "IN", InParametreleri(parameters, search.Value));
@@ -393,16 +395,16 @@ namespace Britevan.Center.RestApi.Controllers
 							filter += string.Format(" AND {0} {1} ({2})", search.Column, "NOT IN", InParametreleri(parameters, search.Value));
 							break;
 						case SearchModel.FilterOperator.StartWith:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", search.Column);
-							parameters["@" + search.Column] = search.Value + "%";
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", parametreAdi);
+							parameters["@" + parametreAdi] = search.Value + "%";
 							break;
 						case SearchModel.FilterOperator.EndWith:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", search.Column);
-							parameters["@" + search.Column] = "%" + search.Value;
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "like", parametreAdi);
+							parameters["@" + parametreAdi] = "%" + search.Value;
 							break;
 						default:
-							filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-							parameters["@" + search.Column] = search.Value;
+							filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", parametreAdi);
+							parameters["@" + parametreAdi] = search.Value;
 							break;
 					}
 				}
