@@ -66,6 +66,9 @@ namespace Britevan.Tests
             Assert.True((bool)kayit["Status"], kayit.ToString());
             Assert.Equal("RenkKodu", (string)Api.Get($"api/ayarlar/{token}/uretimParametreleri/oku")["Data"]["KullaniciSahaFields"].Single()["FieldName"]);
             Assert.Equal("YES", Api.Scalar("SELECT IS_NULLABLE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'UretimEk' AND COLUMN_NAME = 'RenkKodu'"));
+            // Saved again as required, the existing field's column is changed to match.
+            Assert.True((bool)Api.Post($"api/ayarlar/{token}/uretimParametreleri/kaydet", new { KullaniciTanimliSahaVarMi = true, KullaniciSahaFields = new[] { new { Caption = "Renk kodu", DataType = "Text", Sira = 1, Nullable = false } } })["Status"]);
+            Assert.Equal("NO", Api.Scalar("SELECT IS_NULLABLE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'UretimEk' AND COLUMN_NAME = 'RenkKodu'"));
         }
 
         [Fact]

@@ -388,7 +388,7 @@ namespace Britevan.Center.RestApi.Controllers
                     int insertRows = 0;
 
                     deleteRows = await db.DeleteTransaction(deleteLists);
-                    await db.UpdateTransaction(updateLists);
+                    updateRows = await db.UpdateTransaction(updateLists);
                     insertRows = await db.InsertTransaction(security, insertLists);
 
                     string uretimEkColumnSQL = "";
@@ -429,8 +429,6 @@ namespace Britevan.Center.RestApi.Controllers
                                     break;
                             }
 
-                            uretimEkColumnSQL += Environment.NewLine + "EXEC sp_rename 'UretimEk." + f.FieldName + "', '" + f.FieldName + "', 'COLUMN' " + Environment.NewLine + "GO";
-                            uretimEkColumnSQL += Environment.NewLine + "EXEC sp_rename 'UretimEk." + f.FieldName + "', '" + columnType + "', 'USERDATATYPE' " + Environment.NewLine + "GO";
                             uretimEkColumnSQL += Environment.NewLine + "ALTER TABLE dbo.UretimEk ALTER COLUMN [" + f.FieldName + "] " + columnType + " " + nullable + " " + Environment.NewLine + "GO";
 
                         });
