@@ -452,16 +452,9 @@ namespace Britevan.Center.RestApi.Models.Fatura
 
         private string streetNameField;
 
-        /// <summary>
-        /// byte holds 0 to 255; a larger building number fails when XML is read into it.
-        /// </summary>
-        private byte buildingNumberField;
+        private string buildingNumberField;
 
-        /// <summary>
-        /// ushort holds 0 to 65535, so postal codes above that, or ones with leading zeros such as
-        /// 01000, do not survive intact.
-        /// </summary>
-        private ushort postalZoneField;
+        private string postalZoneField;
 
         public string Country
         {
@@ -511,7 +504,7 @@ namespace Britevan.Center.RestApi.Models.Fatura
             }
         }
 
-        public byte BuildingNumber
+        public string BuildingNumber
         {
             get
             {
@@ -523,7 +516,7 @@ namespace Britevan.Center.RestApi.Models.Fatura
             }
         }
 
-        public ushort PostalZone
+        public string PostalZone
         {
             get
             {

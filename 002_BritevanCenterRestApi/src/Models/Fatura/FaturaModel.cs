@@ -767,8 +767,8 @@ namespace Britevan.Center.RestApi.Models.Fatura
     }
 
     /// <summary>
-    /// Recipient address. Room, PostalZone and ID are value types, so they are always written, as 0
-    /// when unset, and cannot be left out.
+    /// Recipient address. Room and ID are value types, so they are always written, as 0 when unset,
+    /// and cannot be left out.
     /// </summary>
     [System.Serializable()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -793,11 +793,7 @@ namespace Britevan.Center.RestApi.Models.Fatura
 
         private string buildingNumberField;
 
-        /// <summary>
-        /// ushort keeps only 0–65535 and drops leading zeros, so a postal code sent as 06100 is
-        /// stored and written as 6100.
-        /// </summary>
-        private ushort postalZoneField;
+        private string postalZoneField;
 
         private string regionField;
 
@@ -891,7 +887,7 @@ namespace Britevan.Center.RestApi.Models.Fatura
             }
         }
 
-        public ushort PostalZone
+        public string PostalZone
         {
             get
             {
