@@ -80,7 +80,11 @@ namespace Britevan.Tests
             Assert.DoesNotContain(Api.Post($"api/doviz/{token}/kur/liste?tarih=2026-11-30", new { })["Data"], k => (int)k["DovizIsimId"] == id);
 
             // The central bank's bulletin of 1 December: forex rates are DovizAlis/DovizSatis, banknote (efektif) rates EffAlis/EffSatis.
+            // A currency the bulletin no longer carries is left without a rate.
+            string eski = Api.Benzersiz("Avusturya Şilini ");
+            Assert.True((bool)Api.Post($"api/doviz/{token}/isim/kaydet", new { Birim = 1, Isim = eski, ErpId = "ATS", DovizSimge = "ATS" })["Status"]);
             Assert.True((bool)Api.Post($"api/doviz/{token}/kur/getir?DovizKaynak=1&tarih=2026-12-01", new { })["Status"]);
+            Api.Scalar("DELETE FROM DovizIsim WHERE Isim = @p0", eski);
             var tcmb = Api.Post($"api/doviz/{token}/kur/liste?tarih=2026-12-01", new { })["Data"].Single(k => (int)k["DovizIsimId"] == id);
             Assert.Equal(new[] { 43.7010m, 43.9288m, 43.6704m, 43.9947m }, new[] { "DovizAlis", "DovizSatis", "EffAlis", "EffSatis" }.Select(a => (decimal)tcmb[a]));
             Assert.False((bool)Api.Post($"api/doviz/{token}/kur/getir?DovizKaynak=1&tarih=2026-12-05", new { })["Status"]);

@@ -842,7 +842,7 @@ namespace Britevan.Center.RestApi.Controllers
                             {
                                 int dovizSiraNo = Convert.ToInt32(dr["ErpId"]);
                                 string dovizKod = DovizKodBul(dovizSiraNo);
-                                if (!string.IsNullOrEmpty(dovizKod))
+                                if (!string.IsNullOrEmpty(dovizKod) && dovizKursHarems.Any(q => q.Isim.Contains(dovizKod)))
                                 {
                                     var banknoteSelling = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).EffSatis;
                                     var banknoteBuying = dovizKursHarems.FirstOrDefault(q => q.Isim.Contains(dovizKod)).EffAlis;
