@@ -44,6 +44,12 @@ namespace Britevan.Tests
             Assert.Equal("Geçersiz erişim kodu.", (string)reddedildi["Description"]);
             Assert.True((bool)giris["Status"], giris.ToString());
             Assert.Equal(ad, (string)Api.Get($"api/kernel/{giris["Data"]["token"]}/user-information")["Data"]["KullaniciAdi"]);
+            // Without a company and branch, the user's own are taken.
+            Assert.True((bool)Api.Post("api/kernel/one-time-access-login", new { email = eposta, accessCode = Pin(secret) })["Status"]);
+            // A setup mail that can't be sent is reported as such.
+            string yazimHatali = Api.Benzersiz("otp") + " x@ornek.com";
+            Api.YeniKullanici(yazimHatali, "Otp.1");
+            Assert.Equal("E-posta gönderilemedi.", (string)Api.Post("api/kernel/google-otp", new { AppName = "Britevan", Email = yazimHatali })["Description"]);
         }
 
         [Fact]
@@ -75,11 +81,14 @@ namespace Britevan.Tests
             var giris = Api.Post("api/kernel/one-time-access-login", new { SirketKodu = 1, SubeKodu = 1, email = eposta, accessCode = "482913" });
             var ikinci = Api.Post("api/kernel/one-time-access-login", new { SirketKodu = 1, SubeKodu = 1, email = eposta, accessCode = "482913" });
             var suresiGecmis = Api.Post("api/kernel/one-time-access-login", new { SirketKodu = 1, SubeKodu = 1, email = eposta, accessCode = "111111" });
+            Api.Scalar("INSERT INTO AccessCode (Email, AccessCode, Expire) VALUES (@p0, @p1, @p2)", sifre.EncryptString(eposta), sifre.EncryptString("573920"), DateTime.Now.AddMinutes(5));
+            var sirketsiz = Api.Post("api/kernel/one-time-access-login", new { email = eposta, accessCode = "573920" });
 
             Assert.True((bool)giris["Status"], giris.ToString());
             Assert.Equal(ad, (string)giris["Data"]["userInfo"]["KullaniciAdi"]);
             Assert.False((bool)ikinci["Status"]);
             Assert.False((bool)suresiGecmis["Status"]);
+            Assert.True((bool)sirketsiz["Status"], sirketsiz.ToString());
             Assert.Equal(0, Convert.ToInt32(Api.Scalar("SELECT COUNT(*) FROM AccessCode WHERE Email = @p0", sifre.EncryptString(eposta))));
         }
 
@@ -98,6 +107,7 @@ namespace Britevan.Tests
             Assert.True((bool)giris["Status"], giris.ToString());
             Assert.Equal(ad, (string)giris["Data"]["userInfo"]["KullaniciAdi"]);
             Assert.False((bool)baskaUygulama["Status"]);
+            Assert.True((bool)Api.Post("api/kernel/google-login", new { Provider = "GOOGLE", IdToken = idToken(eposta, "GOOGLE_WEB_CLIENT_ID_PLACEHOLDER") })["Status"]);
             Assert.Equal("JWT contains untrusted 'aud' claim.", (string)baskaUygulama["Error"]["InnerException"]["Message"]);
             Assert.False((bool)bilinmeyen["Status"]);
             Assert.Equal("Kullanıcı adı veya şifre hatalı.", (string)bilinmeyen["Description"]);
@@ -117,6 +127,7 @@ namespace Britevan.Tests
             Assert.True((bool)giris["Status"], giris.ToString());
             Assert.Equal(ad, (string)giris["Data"]["userInfo"]["KullaniciAdi"]);
             Assert.Equal("Apple doğrulaması başarısız.", (string)epostasiz["Description"]);
+            Assert.True((bool)Api.Post("api/kernel/apple-login", new { IdToken = $"{baslik}.{Base64Url("{\"email\":\"" + eposta + "\"}")}." })["Status"]);
             Assert.False((bool)bilinmeyen["Status"]);
         }
 

@@ -471,9 +471,9 @@ namespace Britevan.Center.RestApi.Controllers
                         {
                             DataRow row = table.Rows[0];
                             GirisModel girisModel = new GirisModel();
-                            girisModel.SirketKodu = giris.SirketKodu != null ? giris.SirketKodu.Value : 0;
-                            girisModel.SubeKodu = giris.SubeKodu != null ? giris.SubeKodu.Value : 0;
-                            girisModel.Donem = giris.Donem != null ? giris.Donem.Value : DateTime.Now.Year;
+                            girisModel.SirketKodu = giris.SirketKodu;
+                            girisModel.SubeKodu = giris.SubeKodu;
+                            girisModel.Donem = giris.Donem;
                             girisModel.KullaniciAdi = Convert.ToString(row["KullaniciAdi"]);
                             girisModel.Sifre = Helper.ToSifreCoz(Convert.ToString(row["Sifre"]));
                             girisModel.TokenExpired = true;
@@ -516,9 +516,9 @@ namespace Britevan.Center.RestApi.Controllers
                         {
                             row = table.Rows[0];
                             GirisModel girisModel = new GirisModel();
-                            girisModel.SirketKodu = giris.SirketKodu != null ? giris.SirketKodu.Value : 0;
-                            girisModel.SubeKodu = giris.SubeKodu != null ? giris.SubeKodu.Value : 0;
-                            girisModel.Donem = giris.Donem != null ? giris.Donem.Value : DateTime.Now.Year;
+                            girisModel.SirketKodu = giris.SirketKodu;
+                            girisModel.SubeKodu = giris.SubeKodu;
+                            girisModel.Donem = giris.Donem;
                             girisModel.KullaniciAdi = Convert.ToString(row["KullaniciAdi"]);
                             girisModel.Sifre = Helper.ToSifreCoz(Convert.ToString(row["Sifre"]));
                             girisModel.TokenExpired = true;
@@ -588,7 +588,14 @@ namespace Britevan.Center.RestApi.Controllers
                     if (update > 0)
                     {
                         string htmlBody = @"<div style=""text-align: center;""><span style=""font-size: 13.008px; font-family: &quot; Arial Black&quot; ;""><b>Set Up Two-Factor Authenticator</b></span></div><div><span style=""font-size: 13.008px;""><br></span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;""><b>Download an authenticator app</b></span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;"">Android - <a href=""https://play.google.com/store/apps/details?id=com.google.android.apps.authenticator2"" target=""_blank"">Google Authenticator</a></span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;"">iOS - <a href=""https://apps.apple.com/tr/app/google-authenticator/id388497605"" target=""_blank"">Google Authenticator</a></span></div><div><span style=""font-size: 13.008px;""><br></span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;"">Scan this code with the app</span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;""><br></span></div><div style=""text-align: center;""><img src=""cid:qrimage"" alt=""qrcode"" /><span style=""font-size: 13.008px;""><br></span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;""><br></span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;""><br></span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;"">...or enter this secret key into your Google Authenticator device:</span></div><div style=""text-align: center;""><span style=""font-size: 13.008px;""><b>" + resp.SecretKey + "</b></span></div><div><br></div>";
-                        Helper.SendEmail(req.Email, req.AppName + " - Google Authenticator Setup", htmlBody, resp.QrCodeUrl.Replace("data:image/png;base64,", ""));
+                        if (!Helper.SendEmail(req.Email, req.AppName + " - Google Authenticator Setup", htmlBody, resp.QrCodeUrl.Replace("data:image/png;base64,", "")))
+                        {
+                            return new ErrorResult(Resources.Resource.MailGonderilemedi);
+                        }
+                    }
+                    else
+                    {
+                        return new ErrorResult(Resources.Resource.KayitYapilamadi);
                     }
                     return new SuccessResult();
                 }
@@ -643,9 +650,9 @@ namespace Britevan.Center.RestApi.Controllers
                         {
                             DataRow row = table.Rows[0];
                             GirisModel girisModel = new GirisModel();
-                            girisModel.SirketKodu = externalAuthDto.SirketKodu != null ? externalAuthDto.SirketKodu.Value : 0;
-                            girisModel.SubeKodu = externalAuthDto.SubeKodu != null ? externalAuthDto.SubeKodu.Value : 0;
-                            girisModel.Donem = externalAuthDto.Donem != null ? externalAuthDto.Donem.Value : DateTime.Now.Year;
+                            girisModel.SirketKodu = externalAuthDto.SirketKodu;
+                            girisModel.SubeKodu = externalAuthDto.SubeKodu;
+                            girisModel.Donem = externalAuthDto.Donem;
                             girisModel.KullaniciAdi = Convert.ToString(row["KullaniciAdi"]);
                             girisModel.Sifre = Helper.ToSifreCoz(Convert.ToString(row["Sifre"]));
                             girisModel.TokenExpired = true;
@@ -706,9 +713,9 @@ namespace Britevan.Center.RestApi.Controllers
                         {
                             DataRow row = table.Rows[0];
                             GirisModel girisModel = new GirisModel();
-                            girisModel.SirketKodu = externalAuthDto.SirketKodu != null ? externalAuthDto.SirketKodu.Value : 0;
-                            girisModel.SubeKodu = externalAuthDto.SubeKodu != null ? externalAuthDto.SubeKodu.Value : 0;
-                            girisModel.Donem = externalAuthDto.Donem != null ? externalAuthDto.Donem.Value : DateTime.Now.Year;
+                            girisModel.SirketKodu = externalAuthDto.SirketKodu;
+                            girisModel.SubeKodu = externalAuthDto.SubeKodu;
+                            girisModel.Donem = externalAuthDto.Donem;
                             girisModel.KullaniciAdi = Convert.ToString(row["KullaniciAdi"]);
                             girisModel.Sifre = Helper.ToSifreCoz(Convert.ToString(row["Sifre"]));
                             girisModel.TokenExpired = true;
