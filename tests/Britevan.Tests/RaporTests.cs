@@ -158,6 +158,8 @@ namespace Britevan.Tests
             var satir = borcAlacak["Data"].Single();
             Assert.Equal(new[] { 100m, 50m, 120m, 30m }, new[] { (decimal)satir["DevirBakiye < 15.11.2026"], (decimal)satir["Borc"], (decimal)satir["Alacak"], (decimal)satir["BorcBakiye"] });
             Assert.Equal(120m, (decimal)borcAlacak["Columns"].Single(c => (string)c["Name"] == "Alacak")["Footer"]);
+            // With zero balances included, the account range still keeps to its accounts.
+            Assert.Single(Rapor("cari-raporlar/cari-borc-alacak-raporu", Istek(null, null, aralik.Concat(new[] { Parametre("bool", "SifirBakiyelilerDahilEdilsin", "true") }).ToArray()))["Data"]);
             // A sales-rep range keeps the movements of that sales rep: the 50 of December.
             Api.Scalar("UPDATE CariHareket SET PlasiyerKodu = 'PL1' WHERE CariKodu = @p0 AND BelgeNo = 'B2'", d.Cari);
             var plasiyer = Rapor("cari-raporlar/cari-borc-alacak-raporu", Istek(null, null, aralik.Concat(new[] { Parametre("text", "PlasiyerKodu1", "PL1"), Parametre("text", "PlasiyerKodu2", "PL1") }).ToArray()))["Data"].Single();

@@ -270,6 +270,9 @@ namespace Britevan.Center.RestApi.Controllers
                 #endregion
                 string having = " HAVING 1=1";
                 string whereString = " ";
+                // Conditions on the account card (C) go in a WHERE after the join, not in its ON,
+                // so that an account they don't match is left out of the report.
+                string cariWhereString = "";
                 string firstRunDateString = $"{tw1:yyyy-MM-dd}";
                 string secondRunDateString = $"{tw2:yyyy-MM-dd}";
                 // Dates are put in as literal yyyy-MM-dd text, not as parameters. The
@@ -281,7 +284,7 @@ namespace Britevan.Center.RestApi.Controllers
                 // ignored.
                 if (!string.IsNullOrEmpty(r1) && !string.IsNullOrEmpty(r2))
                 {
-                    whereString += "AND C.CariKodu BETWEEN @RaporCariKodu1 AND @RaporCariKodu2 ";
+                    cariWhereString += "AND C.CariKodu BETWEEN @RaporCariKodu1 AND @RaporCariKodu2 ";
                     ht["@RaporCariKodu1"] = r1;
                     ht["@RaporCariKodu2"] = r2;
                 }
@@ -289,51 +292,51 @@ namespace Britevan.Center.RestApi.Controllers
                 // comma list, with or without parentheses and quotes.
                 if (!string.IsNullOrEmpty(g1))
                 {
-                    whereString += $"AND C.GrupKodu IN {InParametreleri(ht, "@RaporGrupKodu", g1)}";
+                    cariWhereString += $"AND C.GrupKodu IN {InParametreleri(ht, "@RaporGrupKodu", g1)}";
                 }
                 if (!string.IsNullOrEmpty(k1))
                 {
-                    whereString += $"AND C.Kod1 IN {InParametreleri(ht, "@RaporKod1_", k1)}";
+                    cariWhereString += $"AND C.Kod1 IN {InParametreleri(ht, "@RaporKod1_", k1)}";
                 }
                 if (!string.IsNullOrEmpty(k2))
                 {
-                    whereString += $"AND C.Kod2 IN {InParametreleri(ht, "@RaporKod2_", k2)}";
+                    cariWhereString += $"AND C.Kod2 IN {InParametreleri(ht, "@RaporKod2_", k2)}";
                 }
                 if (!string.IsNullOrEmpty(k3))
                 {
-                    whereString += $"AND C.Kod3 IN {InParametreleri(ht, "@RaporKod3_", k3)}";
+                    cariWhereString += $"AND C.Kod3 IN {InParametreleri(ht, "@RaporKod3_", k3)}";
                 }
                 if (!string.IsNullOrEmpty(k4))
                 {
-                    whereString += $"AND C.Kod4 IN {InParametreleri(ht, "@RaporKod4_", k4)}";
+                    cariWhereString += $"AND C.Kod4 IN {InParametreleri(ht, "@RaporKod4_", k4)}";
                 }
                 if (!string.IsNullOrEmpty(k5))
                 {
-                    whereString += $"AND C.Kod5 IN {InParametreleri(ht, "@RaporKod5_", k5)}";
+                    cariWhereString += $"AND C.Kod5 IN {InParametreleri(ht, "@RaporKod5_", k5)}";
                 }
                 if (ct1)
                 {
-                    whereString += $"AND C.CariTipi = 'A'";
+                    cariWhereString += $"AND C.CariTipi = 'A'";
                 }
                 if (ct2)
                 {
-                    whereString += $"AND C.CariTipi = 'S'";
+                    cariWhereString += $"AND C.CariTipi = 'S'";
                 }
                 if (ct3)
                 {
-                    whereString += $"AND C.CariTipi = 'T'";
+                    cariWhereString += $"AND C.CariTipi = 'T'";
                 }
                 if (ct6)
                 {
-                    whereString += $"AND C.CariTipi = 'D'";
+                    cariWhereString += $"AND C.CariTipi = 'D'";
                 }
                 if (ct5)
                 {
-                    whereString += $"AND C.CariTipi = 'K'";
+                    cariWhereString += $"AND C.CariTipi = 'K'";
                 }
                 if (ct4)
                 {
-                    whereString += $"AND C.CariTipi = 'M'";
+                    cariWhereString += $"AND C.CariTipi = 'M'";
                 }
                 if (vt1.HasValue && vt2.HasValue)
                 {
@@ -468,7 +471,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) > 0 THEN SUM(H.Borc) - SUM(H.Alacak) ELSE 0 END) AS BorcBakiye,
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) < 0 THEN SUM(H.Alacak) - SUM(H.Borc) ELSE 0 END) AS AlacakBakiye
                                 	FROM dbo.CariKarti C
-                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString} 
+                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString} WHERE 1 = 1 {cariWhereString}
                                 	GROUP BY C.CariKodu,
                                 	C.CariIsim,
                                 	C.CariTelefon,
@@ -487,7 +490,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) > 0 THEN SUM(H.Borc) - SUM(H.Alacak) ELSE 0 END) AS BorcBakiye,
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) < 0 THEN SUM(H.Alacak) - SUM(H.Borc) ELSE 0 END) AS AlacakBakiye
                                 	FROM dbo.CariKarti C
-                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString.Replace($"H.Tarih BETWEEN '{firstRunDateString}' AND '{secondRunDateString}'", $"H.Tarih < '{firstRunDateString}'")}
+                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString.Replace($"H.Tarih BETWEEN '{firstRunDateString}' AND '{secondRunDateString}'", $"H.Tarih < '{firstRunDateString}'")} WHERE 1 = 1 {cariWhereString}
                                     GROUP BY C.CariKodu,
                                 	C.CariIsim,
                                 	C.CariTelefon,
@@ -529,7 +532,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) > 0 THEN SUM(H.Borc) - SUM(H.Alacak) ELSE 0 END) AS BorcBakiye,
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) < 0 THEN SUM(H.Alacak) - SUM(H.Borc) ELSE 0 END) AS AlacakBakiye
                                 	FROM dbo.CariKarti C
-                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString} 
+                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString} WHERE 1 = 1 {cariWhereString}
                                 	GROUP BY C.CariKodu,
                                 	C.CariIsim,
                                 	C.CariTelefon,
@@ -548,7 +551,7 @@ namespace Britevan.Center.RestApi.Controllers
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) > 0 THEN SUM(H.Borc) - SUM(H.Alacak) ELSE 0 END) AS BorcBakiye,
                                 		 (CASE WHEN SUM(H.Borc) - SUM(H.Alacak) < 0 THEN SUM(H.Alacak) - SUM(H.Borc) ELSE 0 END) AS AlacakBakiye
                                 	FROM dbo.CariKarti C
-                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString.Replace($"H.Tarih BETWEEN '{firstRunDateString}' AND '{secondRunDateString}'", $"H.Tarih < '{firstRunDateString}'")}
+                                	LEFT JOIN dbo.CariHareket H ON C.CariKodu = H.CariKodu{whereString.Replace($"H.Tarih BETWEEN '{firstRunDateString}' AND '{secondRunDateString}'", $"H.Tarih < '{firstRunDateString}'")} WHERE 1 = 1 {cariWhereString}
                                     GROUP BY C.CariKodu,
                                 	C.CariIsim,
                                 	C.CariTelefon,
