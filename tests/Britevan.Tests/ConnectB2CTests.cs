@@ -100,6 +100,9 @@ namespace Britevan.Tests
             Assert.Equal(5m, (decimal)tarihli["KuponIndirimi"]);
             Assert.Equal(120m, (decimal)tarihli["NetTutar"]);
             var tarihsiz = Api.Post($"{url}/order-list?cariKodu={cari}&faturalandi=false", TumSayfa)["Data"].Single();
+            // A search on a column the joined tables share is given with its table.
+            var kimlikle = new { Page = 1, PageSize = 50, Search = new[] { new { Column = "cs.Id", Operator = "Equals", Value = (string)tarihli["Id"] } } };
+            Assert.Equal(cari + "-1", (string)Api.Post($"{url}/order-list?cariKodu={cari}&faturalandi=false&odemeTarihi=2026-12-20", kimlikle)["Data"].Single()["SiparisNo"]);
             Assert.Equal(72m, (decimal)tarihsiz["NetTutar"]);
 
             var kalemler = Api.Get($"{url}/order-detail/{(long)tarihli["Id"]}")["Data"];
@@ -143,6 +146,16 @@ namespace Britevan.Tests
             Assert.Equal(new[] { cari + "-2" }, Api.Post($"{url}/liste?status=New&startDate=2026-12-01&endDate=2026-12-31", ara)["Data"].Select(s => (string)s["SiparisNo"]));
 
             Assert.False((bool)Api.Post($"api/b2c/{Api.YetkisizToken("Stok Kart")}/siparis/liste?status=All&startDate=2026-12-01&endDate=2026-12-31", ara)["Status"]);
+
+            // A batch whose first order is not saved (its order row is gone) is not reported as saved, though the next one is.
+            Api.Scalar("DELETE FROM ConnectSiparis WHERE Id = @p0", id);
+            var yarim = Api.Post($"api/b2c/{token}/siparis/kaydet", new object[]
+            {
+                new { MusteriIsim = "Ayşe Yılmaz", SiparisEk = new { Platform = 1, PlatformSiparisNo = cari + "-TY" }, SiparisKalems = new object[0] },
+                new { SiparisTarihi = new DateTime(2026, 12, 12), SiparisNo = cari + "-3", SiparisEk = new { Platform = 1, PlatformApiId = 1, PlatformSiparisNo = cari + "-TY3", CariKodu = cari }, SiparisKalems = new object[0], TeslimatAdresi = new { }, FaturaAdresi = new { } },
+            });
+            Assert.False((bool)yarim["Status"]);
+            Assert.Equal(new[] { cari + "-2", cari + "-3" }, Api.Post($"{url}/liste?status=All&startDate=2026-12-01&endDate=2026-12-31", ara)["Data"].Select(s => (string)s["SiparisNo"]));
 
             // A user who may only read the picking list neither saves orders nor moves them.
             string okur = Api.YetkisizToken("Toplama Listesi", true);

@@ -1020,9 +1020,10 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
                 List<long> urunIds = new List<long>();
                 List<long> siparisIds = new List<long>();
                 int sonuc = 0;
-                // Each order is written in its own transaction. sonuc keeps only the result of the
-                // last order, so the success message reflects that order alone. An empty list
-                // returns the failure message.
+                bool kaydedilmeyenVar = false;
+                // Each order is written in its own transaction. sonuc keeps the result of the last
+                // order and kaydedilmeyenVar records any earlier one that was not saved, so the
+                // success message needs every order saved. An empty list returns the failure message.
                 foreach (SiparisDetay order in orders)
                 {
                     if (string.IsNullOrEmpty(order.OdemeTipi))
@@ -1227,10 +1228,11 @@ left join ConnectKategoriler k with(nolock) on urun.KategoriId = k.Id
 
                         sonuc = await db.InsertTransaction(security, insertLists);
                     }
-
+                    if (sonuc <= 0)
+                        kaydedilmeyenVar = true;
                 }
 
-                if (sonuc > 0)
+                if (sonuc > 0 && !kaydedilmeyenVar)
                 {
                     return new SuccessResult(Resources.Resource.SiparisBasariylaKaydedildi);
                 }

@@ -33,7 +33,7 @@ namespace Britevan.Center.RestApi.Controllers
             var names = new List<string>();
             for (int i = 0; i < values.Length; i++)
             {
-                string name = "@" + search.Column + "_In" + i;
+                string name = "@" + search.Column.Replace(".", "_") + "_In" + i;
                 parameters[name] = values[i];
                 names.Add(name);
             }
@@ -114,42 +114,44 @@ namespace Britevan.Center.RestApi.Controllers
                 foreach (var search in filters.Search)
                 {
                     KolonKontrol(search.Column);
+                    // A qualified name such as ce.OdemeTarihi gives the parameter @ce_OdemeTarihi.
+                    var parametreAdi = search.Column.Replace(".", "_");
                     switch (search.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
-                            parameters["@" + search.Column + "_Min"] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", parametreAdi);
+                            parameters["@" + parametreAdi + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column + "_Min"] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", parametreAdi);
+                            parameters["@" + parametreAdi + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += string.Format(" AND ({0} {1} @{2} AND @{2}2)", search.Column, "between",
-                                search.Column);
-                            parameters["@" + search.Column] = search.Value;
-                            parameters["@" + search.Column + "2"] = search.Value2;
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
+                            parameters["@" + parametreAdi + "2"] = search.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column, "like",
-                                search.Column);
-                            parameters["@" + search.Column] = "%" + search.Value + "%";
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = "%" + search.Value + "%";
                             break;
 
                         case SearchModel.FilterOperator.In:
@@ -163,18 +165,18 @@ namespace Britevan.Center.RestApi.Controllers
                         case SearchModel.FilterOperator.StartWith:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column,
                                 "like",
-                                search.Column);
-                            parameters["@" + search.Column] = search.Value + "%";
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column,
                                 "like",
-                                search.Column);
-                            parameters["@" + search.Column] = "%" + search.Value;
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = "%" + search.Value;
                             break;
                         default:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                     }
                 }
@@ -325,42 +327,44 @@ FETCH NEXT @Take ROWS ONLY;";
                 foreach (var search in filters.Search)
                 {
                     KolonKontrol(search.Column);
+                    // A qualified name such as ce.OdemeTarihi gives the parameter @ce_OdemeTarihi.
+                    var parametreAdi = search.Column.Replace(".", "_");
                     switch (search.Operator)
                     {
                         case SearchModel.FilterOperator.Equals:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.DoesNotEqual:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "!=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThan:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThan:
-                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", search.Column);
-                            parameters["@" + search.Column + "_Min"] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">", parametreAdi);
+                            parameters["@" + parametreAdi + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.LessThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "<=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                         case SearchModel.FilterOperator.GreaterThanOrEqualTo:
-                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", search.Column);
-                            parameters["@" + search.Column + "_Min"] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}_Min", search.Column, ">=", parametreAdi);
+                            parameters["@" + parametreAdi + "_Min"] = search.Value;
                             break;
                         case SearchModel.FilterOperator.Between:
                             filter += string.Format(" AND ({0} {1} @{2} AND @{2}2)", search.Column, "between",
-                                search.Column);
-                            parameters["@" + search.Column] = search.Value;
-                            parameters["@" + search.Column + "2"] = search.Value2;
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
+                            parameters["@" + parametreAdi + "2"] = search.Value2;
                             break;
                         case SearchModel.FilterOperator.Contains:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column, "like",
-                                search.Column);
-                            parameters["@" + search.Column] = "%" + search.Value + "%";
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = "%" + search.Value + "%";
                             break;
 
                         case SearchModel.FilterOperator.In:
@@ -374,18 +378,18 @@ FETCH NEXT @Take ROWS ONLY;";
                         case SearchModel.FilterOperator.StartWith:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column,
                                 "like",
-                                search.Column);
-                            parameters["@" + search.Column] = search.Value + "%";
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value + "%";
                             break;
                         case SearchModel.FilterOperator.EndWith:
                             filter += string.Format(" AND {0} {1} @{2}", search.Column,
                                 "like",
-                                search.Column);
-                            parameters["@" + search.Column] = "%" + search.Value;
+                                parametreAdi);
+                            parameters["@" + parametreAdi] = "%" + search.Value;
                             break;
                         default:
-                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", search.Column);
-                            parameters["@" + search.Column] = search.Value;
+                            filter += string.Format(" AND {0} {1} @{2}", search.Column, "=", parametreAdi);
+                            parameters["@" + parametreAdi] = search.Value;
                             break;
                     }
                 }
